@@ -1,0 +1,18 @@
+using Server;
+using nState;
+using nModule.nBackend;
+
+
+
+using Server.Generated.Payload;
+
+
+namespace nModule.nBackend {
+    public class JsonEventLeaderboardLeagueUnlocked : JsonResponse {
+
+
+        [Newtonsoft.Json.JsonProperty]
+        public string leagueId { get; set; }
+    }
+
+}

@@ -1,0 +1,25 @@
+using Server;
+using nState;
+using nModule.nBackend;
+
+
+
+
+
+using Server.Generated.Payload;
+
+
+
+namespace nModule.nBackend {
+    public class JsonResponseLeaderboardLeagueOk : JsonResponse {
+
+        //param
+
+        [Newtonsoft.Json.JsonProperty]
+        public string leagueId { get; set; }
+
+        [Newtonsoft.Json.JsonProperty]
+        public Payload.LeaderBoardEntry[] top { get; set; }
+    }
+
+}

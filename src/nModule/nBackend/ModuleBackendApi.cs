@@ -1,0 +1,13 @@
+namespace nModule.nBackend {
+
+
+    public class ModuleBackendApi  {
+
+        public BackendApiAnnouncement announcement;
+
+        public BackendApiLeaderboard leaderboard;
+
+        public BackendApiReport report;
+    }
+
+}

@@ -1,0 +1,20 @@
+using Server;
+using nState;
+using nModule.nBackend;
+
+
+
+
+using Game;
+
+
+namespace nModule.nBackend {
+    public class SocketRequestAnnouncementListAsk : SocketRequest<JsonRequestAnnouncementListAsk> {
+
+        public SocketRequestAnnouncementListAsk() : base( "Announcement.listAsk" ) {
+
+            RequestData.lang = STATE.localization.lang.val.ToString();
+        }
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace nModule.nBackend
+{
+	public class SocketRequestBonusApplyAsk : BackendRequest
+	{
+		/// <summary>
+		/// No payload.
+		/// </summary>
+		public SocketRequestBonusApplyAsk() : base ("Bonus.applyAsk")
+		{
+			
+		}
+	}
+}

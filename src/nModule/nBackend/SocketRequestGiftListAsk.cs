@@ -1,0 +1,13 @@
+namespace nModule.nBackend
+{
+	public class SocketRequestGiftListAsk : BackendRequest
+	{
+		/// <summary>
+		/// No payload.
+		/// </summary>
+		public SocketRequestGiftListAsk() : base ("Gift.listAsk")
+		{
+			
+		}
+	}
+}

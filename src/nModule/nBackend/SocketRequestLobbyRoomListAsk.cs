@@ -1,0 +1,12 @@
+namespace nModule.nBackend
+{
+	public class SocketRequestLobbyRoomListAsk : BackendRequest
+	{
+		/// <summary>
+		/// No payload.
+		/// </summary>
+		public SocketRequestLobbyRoomListAsk() : base("Lobby.roomListAsk")
+		{
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using Server;
+using nState;
+using nModule.nBackend;
+
+using Game;
+
+
+
+
+
+
+using Server.Generated.Payload;
+
+
+
+namespace nModule.nBackend {
+    public class SocketResponseLeaderboardLeagueError : SocketResponse<JsonResponseLeaderboardLeagueError> {
+
+        //cmd
+
+        public override string Command { get { return "LeaderBoard.getLeagueTopError"; } }
+        public override void Process(string json) {
+
+			base.Process(json);
+
+			var league = STATE.backend.api.leaderboard.GetLeague(ResponseData.leagueId);
+			league.pending = false;
+
+			UnityEngine.Debug.LogWarning("ERROR: " + ResponseData.code + " - " + ResponseData.text);
+		}
+
+    }
+
+}

@@ -1,0 +1,34 @@
+using Server;
+using nState;
+using nModule.nBackend;
+
+using Game;
+
+
+
+
+
+
+using Server.Generated.Payload;
+
+
+
+namespace nModule.nBackend {
+    public class SocketResponseLeaderboardPositionError : SocketResponse<JsonResponseLeaderboardPositionError> {
+
+        //cmd
+
+        public override string Command { get { return "LeaderBoard.getMyPositionError"; } }
+        public override void Process(string json) {
+
+			base.Process(json);
+
+			var you = STATE.backend.leaderboard.you;
+			you.pending = false;
+
+			UnityEngine.Debug.LogWarning("ERROR: " + ResponseData.code + " - " + ResponseData.text);
+		}
+
+    }
+
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+namespace nState {
+	public class PropTrig {
+		public delegate void Changed ();
+		Changed dChanged;
+		Changed dChangedOneTime;
+
+		public PropTrig () {}
+
+
+		#region IMPLICIT
+		public static implicit operator PropTrig ( State.Empty value ) {
+			return new PropTrig();
+		}
+		#endregion
+
+
+		#region Change methods
+		public void Watch ( Changed changed ) {
+			dChanged += changed;
+		}
+
+		public void StopWatch ( Changed changed  ) {
+			dChanged -= changed;
+		}
+
+		public void WatchOneTime ( Changed changed  ) {
+			dChangedOneTime += changed;
+		}
+
+		public void StopWatchOneTime ( Changed changed ) {
+			dChangedOneTime -= changed;
+		}
+
+		public void Trigger ( ) {
+			if (dChanged != null) dChanged();
+			if (dChangedOneTime != null) {
+				// Watchers are invoked before clearing, so one added during this call is dropped
+				// without ever running.
+				dChangedOneTime();
+				dChangedOneTime = null;
+			}
+		}
+		#endregion
+	}
+}

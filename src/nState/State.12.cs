@@ -1,0 +1,13 @@
+namespace nState
+{
+    public partial class State
+    {
+        /// <summary>
+        /// Holds only the readiness flag that comes from MODULE.
+        /// </summary>
+        public class Logger : MODULE
+        {
+
+        }
+    }
+}
