@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule;
 using UnityEngine.Networking;
 using System.Collections;

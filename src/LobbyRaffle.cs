@@ -1,5 +1,5 @@
-using PinkCore.Binding;
-using PinkCore.Tools;
+using BelteNor.Binding;
+using BelteNor.Tools;
 using Server.Generated.Payload.LuckyStarz;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nView;
 using nModule.nView.nPopups;
 using nState;

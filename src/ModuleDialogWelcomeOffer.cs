@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using nState.Payload;
-using nModule.nBackend.Payload;
-using nModule.Game;
+using static nModule.nBackend.Payload;
 using nModule.nView;
 using nState;
 using UnityEngine.UI;

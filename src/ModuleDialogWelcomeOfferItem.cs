@@ -1,6 +1,6 @@
-using nModule.Game;
+using static nModule.Game;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using UnityEngine;
 using UnityEngine.UI;
 

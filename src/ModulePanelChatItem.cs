@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text;
-using nModule.Game.Stats;
-using nModule.Game;
+using static nModule.Game;
 using nModule.nView;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using nm;
 using nModule.nBackend;
 using UnityEngine;
 using UnityEngine.UI;

@@ -64,7 +64,7 @@ public class TweenCard : MonoBehaviour
 	/// <summary>
 	/// Returns null on a repeat call, so callers must not rely on getting a Sequence.
 	/// </summary>
-	public Sequence Reveal(Texture2D tex, float delay = 0.0f)
+	public Sequence Reveal(Texture2D tex = null, float delay = 0.0f)
 	{
 		if (isRevealed) return null;
 		isRevealed = true;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using nModule.Game;
+using static nModule.Game;
 using nModule.nBackend;
 using UnityEngine;
 using UnityEngine.UI;

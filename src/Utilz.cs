@@ -9,7 +9,6 @@ using UnityEngine.UI;
 
 using nModule;
 using Newtonsoft.Json;
-using nModule.Net;
 
 public static class Utilz
 {
@@ -49,12 +48,17 @@ public static class Utilz
         return time.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
     }
 
-    public static string SetCommas(long value)
+    public static string SetCommas(this long value)
     {
         return value.ToString("N0");
     }
 
-    public static string Truncate(string value, int maxChars = 100)
+    public static string SetCommas(this int value)
+    {
+        return SetCommas((long)value);
+    }
+
+    public static string Truncate(this string value, int maxChars = 100)
     {
         if (string.IsNullOrEmpty(value))
             return string.Empty;

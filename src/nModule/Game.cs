@@ -12,5 +12,15 @@ namespace nModule
 	{
 		public static State STATE;
 		public static ModuleStats Stats;
+
+		/// <summary>
+		/// Progress of the first-run tutorial, as stored in STATE.storage.tutorial (an int).
+		/// </summary>
+		public enum TutorialState
+		{
+			NotStarted = 0,
+			InProgress = 1,
+			Finished = 2
+		}
 	}
 }

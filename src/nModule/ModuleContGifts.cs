@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using nCore;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nState;
 
 namespace nModule

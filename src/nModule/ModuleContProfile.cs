@@ -1,5 +1,5 @@
 using nCore;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nState;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using nModule.nCore.Localization;
 using Server.Generated.Payload;
 using System;
 

@@ -1,5 +1,3 @@
-using Server.Generated.Api;
-
 namespace nState
 {
     public partial class State

@@ -1,5 +1,4 @@
 using nModule.nStore;
-using Server.Generated.Api;
 
 namespace nState
 {

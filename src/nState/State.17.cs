@@ -1,6 +1,5 @@
 using nModule.nBackend;
-using nModule.nBackend.Payload;
-using nModule.nTable.TableComponent;
+using static nModule.nBackend.Payload;
 using nModule.nView;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using nModule.nWeChat;
-using Tymski;
 
 namespace nState
 {

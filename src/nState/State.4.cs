@@ -1,7 +1,6 @@
 using System;
-using Server.Generated.Payload;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nCont;
 
 namespace nState

@@ -1,5 +1,4 @@
-using Server.Generated.Api;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 
 namespace nState
 {

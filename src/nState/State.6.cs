@@ -1,6 +1,5 @@
 using UnityEngine;
-using Server.Generated.Payload;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nCont;
 
 namespace nState

@@ -1,4 +1,3 @@
-using nModule.nCore.Coroutines;
 using System;
 using nModule.nDeltaDna;
 namespace nState

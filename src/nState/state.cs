@@ -1,18 +1,12 @@
 using DeltaDNA;
-using MediaPlayer;
 using nModule.nAppsFlyer;
-using nModule.nAudio;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
 using nModule.nCont;
-using nModule.nCore.Coroutines;
 using nModule.nDeltaDna;
 using nModule.nFacebook;
 using nModule.nStore;
-using nModule.nTable;
 using nModule.nView;
 using nModule.nWeChat;
-using Packages.MediaPlayer.Source.MediaPlayer;
 using Server.Generated.Payload;
 using UnityEngine;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.Purchasing;
 using System.Text;
 using nModule.nStore;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 
 namespace nModule.nAppsFlyer {
 	public class AppsFlyerEvents {

@@ -1,8 +1,6 @@
 using DG.Tweening;
-using Game;
 using nCore;
 using nState;
-using nUtilities;
 using UnityEngine;
 
 namespace nModule.nAuth

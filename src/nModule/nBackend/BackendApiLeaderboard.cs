@@ -1,5 +1,3 @@
-using Game;
-using Game.Facebook;
 using nState;
 using Server;
 using System.Linq;

@@ -4,7 +4,6 @@ using nModule.nBackend;
 
 
 
-using Server.Generated.Payload;
 
 
 namespace nModule.nBackend {

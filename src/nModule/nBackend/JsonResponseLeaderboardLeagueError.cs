@@ -8,7 +8,6 @@ using nModule.nBackend;
 
 
 
-using Server.Generated.Payload;
 
 
 

@@ -6,7 +6,6 @@ using nModule.nBackend;
 
 
 
-using Server.Generated.Payload;
 
 
 

@@ -1,6 +1,4 @@
-using nModule.nAudio;
 using UnityEngine;
-using nModule.nProvider;
 using nModule.nView;
 
 namespace nModule.nBackend

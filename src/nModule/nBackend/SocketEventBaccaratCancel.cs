@@ -1,5 +1,4 @@
 using UnityEngine;
-using nModule.nProvider;
 using nModule.nView;
 
 namespace nModule.nBackend

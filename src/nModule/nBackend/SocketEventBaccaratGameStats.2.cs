@@ -14,7 +14,7 @@ namespace nModule.nBackend
 		{
 			base.Process(json);
 			
-			if (Game.STATE.VIEW.showRoom.val == State.Room.Public)
+			if (Game.STATE.VIEW.showRoom.val == State.Room.Dealer)
 			{
 				State.View.Panel.Broadcaster module = Game.STATE.VIEW.PANEL.broadcaster;
 				

@@ -1,5 +1,4 @@
 using nModule.nStats;
-using nPayload;
 
 namespace nModule.nBackend
 {

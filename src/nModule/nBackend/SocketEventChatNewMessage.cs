@@ -1,5 +1,3 @@
-using nPayload;
-
 namespace nModule.nBackend
 {
 	public class JsonEventChatNewMessage : JsonResponse

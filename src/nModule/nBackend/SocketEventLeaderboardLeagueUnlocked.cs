@@ -2,10 +2,9 @@ using Server;
 using nState;
 using nModule.nBackend;
 
-using Game;
+using static nModule.Game;
 
 
-using Server.Generated.Payload;
 
 
 

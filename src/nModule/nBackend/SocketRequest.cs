@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Server.Generated.Payload;
 
 namespace nModule.nBackend
 {
@@ -13,5 +12,17 @@ namespace nModule.nBackend
 		/// Параметры запроса
 		/// </summary>
 		public readonly TData RequestData;
+
+		/// <summary>
+		/// The request data is the body that Send serializes, so every field set on it goes out with cmd.
+		/// </summary>
+		protected SocketRequest(string cmd) : this(new TData { cmd = cmd })
+		{
+		}
+
+		private SocketRequest(TData requestData) : base(requestData)
+		{
+			RequestData = requestData;
+		}
 	}
 }

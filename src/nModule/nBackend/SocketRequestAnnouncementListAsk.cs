@@ -5,7 +5,7 @@ using nModule.nBackend;
 
 
 
-using Game;
+using static nModule.Game;
 
 
 namespace nModule.nBackend {

@@ -1,6 +1,5 @@
 using nState;
 using nModule.nStats;
-using nPayload;
 
 namespace nModule.nBackend
 {

@@ -1,5 +1,3 @@
-using Server.Generated.Request;
-
 namespace nModule.nBackend {
 	/// <summary>
 	/// Sends a nickname update to the backend as fire and forget message.

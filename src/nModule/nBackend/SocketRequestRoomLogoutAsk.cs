@@ -1,5 +1,3 @@
-using Server.Generated.Request;
-
 namespace nModule.nBackend {
 	/// <summary>
 	/// Sends a command "log out of the room" to the backend as fire and forget message.

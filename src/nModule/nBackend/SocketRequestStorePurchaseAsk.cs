@@ -1,4 +1,3 @@
-using Server.Generated.Request;
 using Newtonsoft.Json;
 
 namespace nModule.nBackend {

@@ -1,5 +1,3 @@
-using Server.Generated.Request;
-
 namespace nModule.nBackend {
 	/// <summary>
 	/// Asks the backend for the server time.

@@ -1,5 +1,3 @@
-using Server.Generated.Request;
-
 namespace nModule.nBackend {
 	/// <summary>
 	/// Sends the final ask in tutorial.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Server.Generated.Response;
-using Server.Generated.Payload;
+using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
 
 namespace nModule.nBackend {

@@ -1,4 +1,3 @@
-using Server.Generated.Response;
 using Newtonsoft.Json;
 using System;
 using nModule.nView.nPopups;

@@ -1,8 +1,6 @@
-using Server.Generated.Response;
-using Server.Generated.Payload;
-using Server.Generated.Event;
+using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
-using nState.State.View.Dialog;
+using static nState.State.View.Dialog;
 
 namespace nModule.nBackend {
 	/// <summary>

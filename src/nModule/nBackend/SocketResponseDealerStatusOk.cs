@@ -1,5 +1,3 @@
-using Server.Generated.Response;
-using Server.Generated.Payload;
 using Newtonsoft.Json;
 
 namespace nModule.nBackend {

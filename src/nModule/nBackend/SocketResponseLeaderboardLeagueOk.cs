@@ -2,13 +2,12 @@ using Server;
 using nState;
 using nModule.nBackend;
 
-using Game;
+using static nModule.Game;
 
 
 
 
 
-using Server.Generated.Payload;
 
 
 

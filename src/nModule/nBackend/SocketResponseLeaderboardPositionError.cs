@@ -2,14 +2,13 @@ using Server;
 using nState;
 using nModule.nBackend;
 
-using Game;
+using static nModule.Game;
 
 
 
 
 
 
-using Server.Generated.Payload;
 
 
 

@@ -3,13 +3,12 @@ using nState;
 using System;
 using nModule.nBackend;
 
-using Game;
+using static nModule.Game;
 
 
 
 
 
-using Server.Generated.Payload;
 
 
 

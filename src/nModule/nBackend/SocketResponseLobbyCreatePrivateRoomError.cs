@@ -1,6 +1,4 @@
 using UnityEngine;
-using Server.Generated.Response;
-using Server.Generated.Payload;
 using Newtonsoft.Json;
 using nModule.nView.nPopups;
 

@@ -1,5 +1,4 @@
-using Server.Generated.Response;
-using Server.Generated.Payload;
+using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
 using nModule.nView.nPopups;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Server.Generated.Response;
-using Server.Generated.Payload;
+using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
 using nModule.nView.nPopups;
 

@@ -1,8 +1,6 @@
 using System;
 using nState;
-using nState.State;
-using Server.Generated.Response;
-using Server.Generated.Payload;
+using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
 
 namespace nModule.nBackend {
@@ -74,7 +72,7 @@ namespace nModule.nBackend {
 				Game.STATE.deltaDna.Room.Enter();
 
 				// A dealer id of "autodealer" picks the autoplay room view.
-				Game.STATE.VIEW.showRoom.SetByForce( room.dealer.dealerId == "autodealer" ? nState.State.Room.Autoplay : nState.State.Room.Standart);
+				Game.STATE.VIEW.showRoom.SetByForce( room.dealer.dealerId == "autodealer" ? nState.State.Room.Autodeal : nState.State.Room.Dealer);
 
 				if(ResponseData.recentChatMessages != null){
 					for(int i = 0, count = ResponseData.recentChatMessages.Length; i < count; i++){

@@ -1,9 +1,8 @@
 using UnityEngine;
 using Tools;
 using nCore;
-using nState.PropTrig;
 using nState;
-using nState.State;
+using static nState.State;
 using Server.Generated.Payload;
 using Server;
 using Server.Generated.Commands.Auth;
@@ -544,7 +543,7 @@ namespace nModule.nConnection {
         // A failed login resets the auth type and stops in Block.
         state.type.val = AuthType.NONE;
         mSM.TryJump(Transition.loginError);
-      });
+      }, null);
     }
 
     private void BlockState () {

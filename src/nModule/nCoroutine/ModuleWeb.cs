@@ -1,5 +1,5 @@
 using nState;
-using nModule.nCore;
+using nCore;
 using System;
 using UnityEngine;
 

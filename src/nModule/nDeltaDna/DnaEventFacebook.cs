@@ -1,5 +1,5 @@
 using DeltaDNA;
-using nModule.nStats.StatsFacebook;
+using static nModule.nStats.StatsFacebook;
 namespace nModule.nDeltaDna
 {
     /// <summary>

@@ -1,9 +1,8 @@
 using System;
 using DeltaDNA;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nStats;
 using UnityEngine;
-using Server.Generated.Payload;
 using Server.Generated.Payload.LuckyStarz;
 
 namespace nModule.nDeltaDna

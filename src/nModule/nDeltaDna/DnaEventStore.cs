@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DeltaDNA;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nStore;
 using UnityEngine;
 using UnityEngine.Purchasing;

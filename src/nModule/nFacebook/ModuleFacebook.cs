@@ -8,8 +8,6 @@ using nCore;
 using nModule.nBackend;
 using nModule.nCont;
 using nState;
-using nState.Model.Statistic;
-using Server.Generated.Model.Statistic.Facebook;
 
 namespace nModule.nFacebook
 {
@@ -244,7 +242,7 @@ namespace nModule.nFacebook
 
 		/// <summary>
 		/// Each entry must be a string-keyed dictionary, or the cast throws. A missing id or name
-		/// becomes an empty string, and invitablePerson is stored inverted as direct.
+		/// becomes an empty string, and invitablePerson is stored inverted as isInvited.
 		/// </summary>
 		PlayerPerson ParsePerson(object personToParse, bool invitablePerson)
 		{
@@ -255,9 +253,9 @@ namespace nModule.nFacebook
 
 			return new PlayerPerson(id: id
 				                    , name: name
-				                    , photo: photo
-				                    , direct: !invitablePerson
-				                    , kind: PlayerPerson.Type.Facebook
+				                    , photoUrl: photo
+				                    , isInvited: !invitablePerson
+				                    , personType: PlayerPerson.Type.Facebook
 			                       );
 		}
 

@@ -1,11 +1,7 @@
 using nCore;
 using nState;
-using nState.Action;
-using nState.PropTrig;
 using System.Collections.Generic;
 using UnityEngine;
-using nGui;
-using nGui.CamRay;
 using System.Collections;
 
 namespace nModule.nSound

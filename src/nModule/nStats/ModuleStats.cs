@@ -1,5 +1,5 @@
 using nModule.nBackend;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using nModule.nCont;
 using nState;
 using Server.Generated.Payload.LuckyStarz;

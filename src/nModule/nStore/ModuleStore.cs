@@ -4,13 +4,10 @@ using System.Linq;
 using System.Collections;
 using nState;
 using nCore;
-using nResource;
-using nUtilities;
 using UnityEngine;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using UnityEngine.Purchasing;
 using nModule.nBackend;
-using Game;
 
 namespace nModule.nStore
 {
@@ -114,7 +111,7 @@ namespace nModule.nStore
             {
                 // Emulation is refused when either analytics or backend points at PROD, so fake
                 // tokens never reach production.
-                if (STATE.deltaDna.env != DeltaDnaEnv.PROD && STATE.backend.endpoint.val != BackendEndpoint.PROD)
+                if (STATE.deltaDna.env != nDeltaDna.ModuleDeltaDna.Environment.PROD && STATE.backend.endpoint.val != State.Endpoint.prod)
                 {
                     Debug.Log("Buying EMULATION (no Store) - " + item.data.sku);
 
@@ -423,7 +420,7 @@ namespace nModule.nStore
             GamePlatform platform = Utilz.GetPlatform();
             Debug.Log("[STORE] ProcessPurchase: " + GetProductDescription(p));
 
-            if (platform == GamePlatform.Android)
+            if (platform == GamePlatform.ANDROID)
             {
                 // Android receipt is JSON nested three deep: receipt, then Payload, then json
                 // holding purchaseToken, which becomes the key the server reply is matched by.

@@ -1,4 +1,3 @@
-using nModule.Game;
 using nModule.nBackend;
 using UnityEngine;
 using UnityEngine.Events;

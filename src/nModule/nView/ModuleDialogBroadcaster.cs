@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 using nModule.nBackend;
 
 namespace nModule.nView {

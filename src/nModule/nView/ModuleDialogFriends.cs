@@ -1,7 +1,4 @@
 using nState;
-using nState.Event;
-using nState.State.Content;
-using nState.State.View.Panel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,8 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using nModule.nCont;
-using nState.State.View.Dialog;
-using Utilz = nLib.Utilz;
+using static nState.State.View.Dialog;
 
 namespace nModule.nView
 {

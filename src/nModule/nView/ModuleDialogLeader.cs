@@ -4,12 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using nState;
-using nState.State.Backend;
-using nState.State.View.Dialog;
-using nState.State.View.Panel;
+using static nState.State.Backend;
+using static nState.State.View.Dialog;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
-using Utilz = nLib.Utilz;
+using static nModule.nBackend.Payload;
 
 namespace nModule.nView
 {
@@ -452,13 +450,13 @@ namespace nModule.nView
                 fastLeagueSelect = false;
             } else {
                 if (coSelectLeagueBtn != null) {
-                    nState.STATE.coroutinator.mono.StopCoroutine(coSelectLeagueBtn);
+                    STATE.coroutinator.mono.StopCoroutine(coSelectLeagueBtn);
                     coSelectLeagueBtn = null;
                 }
 
                 // Started on the shared coroutinator so it keeps running when this object is
                 // disabled.
-                coSelectLeagueBtn = nState.STATE.coroutinator.mono.StartCoroutine(CR_SelectLeagueBtn(leagueSelectTime));
+                coSelectLeagueBtn = STATE.coroutinator.mono.StartCoroutine(CR_SelectLeagueBtn(leagueSelectTime));
             }
         }
 

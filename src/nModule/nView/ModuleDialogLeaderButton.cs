@@ -1,6 +1,6 @@
 using System;
 using nState;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using UnityEngine;
 using UnityEngine.UI;
 

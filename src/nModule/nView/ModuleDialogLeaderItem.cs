@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 
 namespace nModule.nView
 {

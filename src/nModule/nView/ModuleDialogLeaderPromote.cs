@@ -1,5 +1,5 @@
 using nState;
-using nState.State.View.Dialog;
+using static nState.State.View.Dialog;
 using UnityEngine;
 using UnityEngine.UI;
 

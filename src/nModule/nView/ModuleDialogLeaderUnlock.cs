@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace nModule.nView
 {
-    using nState.State.View.Dialog;
+    using static nState.State.View.Dialog;
     /// <summary>
     /// Popup shown when the backend reports that leagues are unlocked; every exit goes through the
     /// popup hide tween.

@@ -1,4 +1,4 @@
-using nState.State.View.Dialog;
+using static nState.State.View.Dialog;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,12 +1,11 @@
 using DG.Tweening;
 using nModule.nBackend;
 using nModule.nView.nPopups;
-using nState.State.View.Dialog;
+using static nState.State.View.Dialog;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static Game;
 
 namespace nModule.nView
 {

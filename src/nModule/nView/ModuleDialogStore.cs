@@ -1,9 +1,8 @@
 namespace nModule.nView
 {
   using DG.Tweening;
-  using nBackend.Payload;
-  using nState.State;
-  using nState.State.View.Dialog;
+  using StoreError = nState.State.StoreError;
+  using static nState.State.View.Dialog;
   using System.Collections;
   using System.Collections.Generic;
   using UnityEngine;
@@ -118,7 +117,7 @@ namespace nModule.nView
           ShowStoreDiamonds();
         }
       }
-      else if (STATE.store.error.val != StoreError.Empty)
+      else if (STATE.store.error.val != StoreError.none)
       {
         ShowError(STATE.store.error.val);
       }
@@ -184,7 +183,7 @@ namespace nModule.nView
     {
       info.SetActive(true);
       // The message depends only on the platform. Every error value gives the same text.
-      var txtId = Utilz.GetPlatform() == Platform.Android ? "txtUnavailableGooglePlay" : "txtUnavailableAppStore";
+      var txtId = Utilz.GetPlatform() == GamePlatform.ANDROID ? "txtUnavailableGooglePlay" : "txtUnavailableAppStore";
       infoText.text = STATE.localization.actionGetText(txtId);
       switch (error)
       {

@@ -1,7 +1,6 @@
-using nModule.Game;
 using nModule.nBackend;
 using nModule.nStats;
-using nState.Payload;
+using nState;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;

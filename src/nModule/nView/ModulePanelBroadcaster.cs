@@ -5,7 +5,6 @@ namespace nModule.nView
 	using System.Collections.Generic;
 	using DG.Tweening;
 	using nBackend;
-	using nBackend.Payload;
 	using UnityEngine;
 	using UnityEngine.UI;
 

@@ -1,11 +1,9 @@
-using nState.Payload;
 using nState;
-using nState.State;
-using nState.State.View.Panel;
-using nModule.Game;
+using static nState.State;
+using static nState.State.View.Panel;
 using System.Collections.Generic;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

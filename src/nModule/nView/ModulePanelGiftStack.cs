@@ -1,11 +1,9 @@
 using nModule.nBackend;
 using nState;
-using nState.State.View.Panel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ModePetitLogin;
 using nModule.nView;
 
 /// <summary>

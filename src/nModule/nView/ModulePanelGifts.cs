@@ -1,10 +1,7 @@
 using DG.Tweening;
-using nm;
 using nModule.nBackend;
-using nModule.nBackend.Payload;
-using nModule.nState;
+using static nModule.nBackend.Payload;
 using System.Collections.Generic;
-using nModule.nBackend.Response;
 using nState;
 using UnityEngine;
 using UnityEngine.UI;

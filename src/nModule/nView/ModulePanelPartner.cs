@@ -2,10 +2,9 @@ using nState;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilz = nModule.nBackend.Utilz;
 using Random = UnityEngine.Random;
 
 namespace nModule.nView

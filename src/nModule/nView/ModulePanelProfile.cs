@@ -2,14 +2,13 @@ using DG.Tweening;
 using nModule.nBackend;
 using nModule.nView.nPopups;
 using nState;
-using nState.State;
-using nState.State.View.Dialog;
+using static nState.State;
+using static nState.State.View.Dialog;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilz = nModule.nBackend.Utilz;
 using Random = UnityEngine.Random;
 using SocketRequestRoomLogoutAsk = nModule.nBackend.SocketRequestRoomLogoutAsk;
 
@@ -176,7 +175,7 @@ namespace nModule.nView
                 btnTutorial.gameObject.SetActive(false);
 
                 // Show (Stand Up/Sit Down) btns if in Room Baccarat only
-                if (Game.STATE.VIEW.showRoom.val == ShowRoom.Baccarat) {
+                if (Game.STATE.VIEW.showRoom.val == Room.Dealer) {
                     // This reads RoomBaccarat without a null check. That assumes the room exists
                     // whenever the baccarat show room is active.
                     btnStandUp.gameObject.SetActive(Game.Stats.RoomBaccarat.IsPlayerSitDown);

@@ -1,4 +1,3 @@
-using nModule.Game;
 using nModule.nBackend;
 using nModule.nStats;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using nModule.nBackend.Payload;
+using static nModule.nBackend.Payload;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

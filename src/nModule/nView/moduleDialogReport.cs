@@ -29,8 +29,8 @@ namespace nModule.nView {
         SendReport (true);
       });
       
-      // The dealer report exists only in the Chinese show room; the room is read once in Awake.
-      if (STATE.VIEW.showRoom.val == Server.Generated.Payload.ShowRoom.Chinese) {
+      // The dealer report exists only in the dealer room; the room is read once in Awake.
+      if (STATE.VIEW.showRoom.val == nState.State.Room.Dealer) {
         btnReportDealer.onClick.AddListener (() => {
           SendReport (false);
         });

@@ -20,7 +20,7 @@ namespace nModule.nView.nPopups
 		const string QUEUE_STACK = "stack";
 
 		#region generic popups
-			public static View ShowExitToLobby(Action onApply, Action onCancel, Action onClose)
+			public static View ShowExitToLobby(Action onApply, Action onCancel = null, Action onClose = null)
 			{
 				// The view is already shown before its fields are set; each property raises a
 				// change notification, so the bindings update the visible dialog.

@@ -1,7 +1,7 @@
 using BelteNor.Tools;
 using Server.Generated.Commands.LuckyStarz;
 using Server.Generated.Payload.LuckyStarz;
-using Server.ServerApi;
+using static Server.ServerApi;
 using UnityEngine;
 
 namespace nModule.nView.nPopups

@@ -1,4 +1,4 @@
-using PinkCore.Binding;
+using BelteNor.Binding;
 using System;
 
 namespace nModule.nView.nPopups

@@ -1,5 +1,4 @@
-using PinkCore;
-using PinkCore.Binding;
+using BelteNor.Binding;
 using System;
 
 namespace nModule.nView.nPopups

@@ -1,6 +1,5 @@
-using PinkCore;
-using PinkCore.Binding;
-using PinkCore.Tools;
+using BelteNor.Binding;
+using BelteNor.Tools;
 using System;
 using System.Linq;
 using UnityEngine;

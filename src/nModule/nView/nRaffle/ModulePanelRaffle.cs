@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game;
 using nModule.nView.nPopups;
 using nState;
 using BelteNor.Tools;

@@ -2,7 +2,7 @@ using System;
 using nModule.nView.nPopups;
 using Server.Generated.Commands.LuckyStarz;
 using Server.Generated.Payload.LuckyStarz;
-using Server.ServerApi;
+using static Server.ServerApi;
 
 namespace nModule.nView.nRaffle
 {

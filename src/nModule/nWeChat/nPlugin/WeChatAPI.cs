@@ -1,7 +1,6 @@
 using System;
 using nModule;
 using UnityEngine;
-using nModule.nCodeGenerator;
 
 namespace nModule.nWeChat.nPlugin
 {

@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using nModule.nBackend.Payload;
-using nState.State;
-using nState.State.View.Dialog;
+using static nModule.nBackend.Payload;
+using static nState.State;
+using static nState.State.View.Dialog;
 using nModule.nView.nPopups;
 using UnityEngine;
 using UnityEngine.UI;

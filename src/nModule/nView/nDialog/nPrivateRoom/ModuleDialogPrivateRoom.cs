@@ -1,13 +1,12 @@
 using DG.Tweening;
 using nModule.nBackend;
 using nState;
-using nState.State.View.Dialog;
+using static nState.State.View.Dialog;
 using nModule.nView.nPopups;
 using System.Collections;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using static Game;
 
 namespace nModule.nView.nDialog.nPrivateRoom
 {
@@ -245,7 +244,7 @@ namespace nModule.nView.nDialog.nPrivateRoom
             // dialog.
             tweenPopup.Hide();
 
-            if (Game.STATE.store.error.val != StoreError.None)
+            if (Game.STATE.store.error.val != State.StoreError.none)
                 PopupApi.ShowStoreUnavailable();
             else
                 Game.STATE.store.module.BuyPrivateRoom();
