@@ -11,14 +11,11 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13,
-		LinuxEditor = 16,
 		WebGLPlayer = 17
 	}
 
@@ -33,10 +30,7 @@ namespace UnityEngine
 	{
 		Chinese = 6,
 		English = 10,
-		Russian = 30,
-		ChineseSimplified = 40,
-		ChineseTraditional = 41,
-		Unknown = 42
+		Russian = 30
 	}
 
 	public static class Application
@@ -47,16 +41,8 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceivedThreaded;
 
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isMobilePlatform => false;
 		public static bool isQuitting { get; internal set; }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get; set; } = "1.0.0";
-		public static string identifier => "game.client";
-		public static string productName => "game-client";
-		public static string companyName => "";
-		public static string unityVersion => "standin";
 
 		public static RuntimePlatform platform
 		{
@@ -100,8 +86,6 @@ namespace UnityEngine
 		}
 
 		public static string dataPath => AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string temporaryCachePath => Path.GetTempPath();
 
 		public static void OpenURL(string url)
 		{
@@ -116,10 +100,24 @@ namespace UnityEngine
 			Console.Out.Flush();
 		}
 
+		/// <summary>
+		/// A handler that throws is skipped, as the engine does, so logging never fails.
+		/// </summary>
 		internal static void RaiseLog(string text, string stack, LogType type)
 		{
-			logMessageReceived?.Invoke(text, stack, type);
-			logMessageReceivedThreaded?.Invoke(text, stack, type);
+			foreach (var handlers in new[] { logMessageReceived, logMessageReceivedThreaded })
+			{
+				foreach (var handler in handlers?.GetInvocationList() ?? new Delegate[0])
+				{
+					try
+					{
+						((LogCallback)handler)(text, stack, type);
+					}
+					catch (Exception)
+					{
+					}
+				}
+			}
 		}
 	}
 
@@ -142,7 +140,7 @@ namespace UnityEngine
 						var raw = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath));
 						foreach (KeyValuePair<string, object> kv in raw ?? new Dictionary<string, object>())
 						{
-							values[kv.Key] = kv.Value is long l ? (object)(int)l : kv.Value is double d ? (object)(float)d : kv.Value;
+							values[kv.Key] = kv.Value is long l ? (object)(int)l : kv.Value;
 						}
 					}
 				}
@@ -152,22 +150,14 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 
 		private static void Set(string key, object value)
 		{
 			Values[key] = value;
-			Save();
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
 			Save();
 		}
 
@@ -189,46 +179,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation
-	{
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-		Landscape = 3
-	}
-
-	public struct Resolution
-	{
-		public int width;
-		public int height;
-		public int refreshRate;
-	}
-
 	public static class Screen
 	{
 		public static int width { get; set; } = 1920;
 		public static int height { get; set; } = 1080;
 		public static float dpi { get; set; } = 96f;
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static Rect safeArea => new Rect(0f, 0f, width, height);
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
-		}
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class SystemInfo
@@ -263,11 +218,26 @@ namespace UnityEngine
 		}
 
 		public static string deviceModel => "PC";
-		public static string deviceName => Environment.MachineName;
 		public static string operatingSystem => Environment.OSVersion.ToString();
-		public static int systemMemorySize => (int)(GC.GetTotalMemory(false) >> 20) + 4096;
-		public static int processorCount => Environment.ProcessorCount;
-		public static string graphicsDeviceName => "none";
+		/// <summary>Megabytes of RAM (MemTotal of /proc/meminfo; 0 where there is none).</summary>
+		public static int systemMemorySize
+		{
+			get
+			{
+				if (File.Exists("/proc/meminfo"))
+				{
+					foreach (string line in File.ReadLines("/proc/meminfo"))
+					{
+						string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+						if (parts.Length >= 2 && parts[0] == "MemTotal:")
+						{
+							return (int)(long.Parse(parts[1]) / 1024);
+						}
+					}
+				}
+				return 0;
+			}
+		}
 	}
 
 	public enum TouchPhase
@@ -281,20 +251,15 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	/// <summary>No touch screen or mouse: the host drives the UI through its components.</summary>
 	public static class Input
 	{
 		public static int touchCount => 0;
-		public static bool touchSupported => false;
-		public static Vector3 mousePosition => Vector3.zero;
-		public static bool multiTouchEnabled { get; set; }
 
 		public static Touch GetTouch(int index)
 		{
@@ -302,47 +267,18 @@ namespace UnityEngine
 		}
 
 		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
-		public static float GetAxis(string axis) => 0f;
-	}
-
-	public enum KeyCode
-	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32
 	}
 
 	public enum TouchScreenKeyboardType
 	{
-		Default,
-		ASCIICapable,
-		NumbersAndPunctuation,
-		URL,
-		NumberPad,
-		PhonePad,
-		NamePhonePad,
-		EmailAddress,
-		NintendoNetworkAccount,
-		Social,
-		Search
+		Default = 0,
+		NamePhonePad = 6
 	}
 
 	/// <summary>A desktop build has no on-screen keyboard: Open gives one that is at once cancelled.</summary>
 	public class TouchScreenKeyboard
 	{
-		public static bool isSupported => false;
-		public static bool visible => false;
-		public static bool hideInput { get; set; }
 		public string text { get; set; }
-		public bool active { get; set; }
 		public bool done => true;
 		public bool wasCanceled => true;
 
@@ -356,11 +292,13 @@ namespace UnityEngine
 	{
 		public static void Vibrate()
 		{
+			Console.Out.WriteLine("Vibrate");
+			Console.Out.Flush();
 		}
 	}
 
 	/// <summary>Loads assets from a folder: Resources.Folder, else env GAME_RESOURCES_DIR, else "Resources" beside the program.
-	/// A TextAsset from NAME.json/.txt/.bytes, a Texture2D/Sprite from NAME.png/.jpg, a ScriptableObject from NAME.json (JsonUtility).</summary>
+	/// A ScriptableObject from NAME.json (its fields as JsonUtility reads them), a TextAsset from NAME.json/.txt/.bytes.</summary>
 	public static class Resources
 	{
 		private static string folder;
@@ -384,32 +322,10 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
-		public static Object Load(string path, Type type)
+		private static Object Load(string path, Type type)
 		{
 			string baseName = Path.Combine(Folder, path);
 			string name = Path.GetFileName(path);
-			if (typeof(Texture2D).IsAssignableFrom(type) || type == typeof(Sprite))
-			{
-				foreach (string ext in new[] { ".png", ".jpg", ".jpeg" })
-				{
-					if (File.Exists(baseName + ext))
-					{
-						var tex = new Texture2D(2, 2) { name = name };
-						tex.LoadImage(File.ReadAllBytes(baseName + ext));
-						if (type == typeof(Sprite))
-						{
-							return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-						}
-						return tex;
-					}
-				}
-				return null;
-			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
 			{
 				if (!File.Exists(baseName + ".json"))
@@ -432,27 +348,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			var list = new List<T>();
-			string dir = Path.Combine(Folder, path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					if (Load(Path.Combine(path, Path.GetFileNameWithoutExtension(file)), typeof(T)) is T t)
-					{
-						list.Add(t);
-					}
-				}
-			}
-			return list.ToArray();
-		}
-
-		public static void UnloadUnusedAssets()
-		{
 		}
 	}
 
@@ -505,7 +400,7 @@ namespace UnityEngine
 			return (T)FromJson(json, typeof(T));
 		}
 
-		public static object FromJson(string json, Type type)
+		private static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json))
 			{
@@ -514,17 +409,17 @@ namespace UnityEngine
 			return JsonConvert.DeserializeObject(json, type, settings);
 		}
 
-		public static void FromJsonOverwrite(string json, object target)
+		internal static void FromJsonOverwrite(string json, object target)
 		{
 			JsonConvert.PopulateObject(json, target, settings);
 		}
 	}
 
+	/// <summary>No Java VM on a desktop build: calls do nothing and answer the default (false, null, 0).</summary>
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			throw new Exception("AndroidJavaObject: no Java VM on this platform (" + className + ")");
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -536,44 +431,8 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T Get<T>(string fieldName)
-		{
-			return default(T);
-		}
-
-		public T GetStatic<T>(string fieldName)
-		{
-			return default(T);
-		}
-
-		public void CallStatic(string methodName, params object[] args)
-		{
-		}
-
-		public T CallStatic<T>(string methodName, params object[] args)
-		{
-			return default(T);
-		}
-
 		public void Dispose()
 		{
-		}
-	}
-
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(className)
-		{
-		}
-	}
-
-	public class AndroidJavaProxy
-	{
-		public readonly string javaInterface;
-
-		public AndroidJavaProxy(string javaInterface)
-		{
-			this.javaInterface = javaInterface;
 		}
 	}
 }
@@ -583,13 +442,5 @@ namespace UnityEngine.Profiling
 	public static class Profiler
 	{
 		public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
-		public static long GetTotalReservedMemoryLong() => System.Diagnostics.Process.GetCurrentProcess().WorkingSet64;
-		public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
-		public static void BeginSample(string name)
-		{
-		}
-		public static void EndSample()
-		{
-		}
 	}
 }

@@ -12,11 +12,6 @@ namespace UnityEngine
 		private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		private static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-		internal static Transform TransformOf(Object o)
-		{
-			return (o as GameObject)?.transform ?? (o as Component)?.transform;
-		}
-
 		internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (!Object.Alive(original))
@@ -46,7 +41,6 @@ namespace UnityEngine
 			if (parent == null || worldPositionStays)
 			{
 				rt.position = src.transform.position;
-				rt.rotation = src.transform.rotation;
 			}
 			if (src.activeSelf)
 			{
@@ -59,15 +53,10 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name);
 			go.active = parent != null && src.activeSelf;
-			go.layer = src.layer;
 			go.tag = src.tag;
 			map[src] = go;
 			map[src.transform] = go.transform;
-			go.transform.CopyLocal(src.transform);
-			if (src.transform is RectTransform srt && go.transform is RectTransform drt)
-			{
-				drt.CopyRect(srt);
-			}
+			go.transform.CopyFrom(src.transform);
 			foreach (Component c in src.components)
 			{
 				if (!Object.Alive(c))

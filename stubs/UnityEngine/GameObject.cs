@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver
-	}
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
@@ -41,10 +35,7 @@ namespace UnityEngine
 
 		public Transform transform { get; private set; }
 		public GameObject gameObject => this;
-		public int layer { get; set; }
 		public string tag { get; set; }
-		public bool isStatic { get; set; }
-		public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 		public bool activeSelf => active;
 		public bool activeInHierarchy => !destroyed && active && (transform.parent == null ? !asset : transform.parent.gameObject.activeInHierarchy);
 
@@ -57,11 +48,6 @@ namespace UnityEngine
 			bool before = activeInHierarchy;
 			active = value;
 			Loop.ActivationChanged(this, before);
-		}
-
-		public bool CompareTag(string t)
-		{
-			return tag == t;
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -77,7 +63,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type need in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (Type need in rc.types)
 				{
 					if (need != null && !need.IsAbstract && GetComponent(need) == null)
 					{
@@ -106,7 +92,7 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
 			{
@@ -120,24 +106,6 @@ namespace UnityEngine
 				return transform;
 			}
 			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in AllComponents())
-			{
-				if (c.GetType().Name == type || c.GetType().FullName == type)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
 		}
 
 		internal IEnumerable<Component> AllComponents()
@@ -155,30 +123,11 @@ namespace UnityEngine
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
-			GetComponents(list);
-			return list.ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
 			foreach (Component c in AllComponents())
 			{
 				if (c is T tc)
 				{
-					results.Add(tc);
-				}
-			}
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			var list = new List<Component>();
-			foreach (Component c in AllComponents())
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					list.Add(c);
+					list.Add(tc);
 				}
 			}
 			return list.ToArray();
@@ -186,40 +135,16 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			foreach (Component c in GetComponentsInChildren(type, includeInactive))
-			{
-				return c;
-			}
-			return null;
+			Component[] all = GetComponentsInChildren(typeof(T), includeInactive);
+			return all.Length > 0 ? (T)(object)all[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
-			var list = new List<T>();
-			GetComponentsInChildren(includeInactive, list);
-			return list.ToArray();
+			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren(false, results);
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive))
-			{
-				results.Add((T)(object)c);
-			}
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		internal Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			var list = new List<Component>();
 			Collect(this, type, includeInactive, list);
@@ -245,147 +170,23 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>On this object or the nearest parent that has one (active objects unless includeInactive).</summary>
 		public T GetComponentInParent<T>(bool includeInactive = false)
 		{
-			return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInParent(Type type, bool includeInactive = false)
-		{
-			foreach (Component c in GetComponentsInParent(type, includeInactive))
-			{
-				return c;
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var list = new List<T>();
-			foreach (Component c in GetComponentsInParent(typeof(T), includeInactive))
-			{
-				list.Add((T)(object)c);
-			}
-			return list.ToArray();
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			var list = new List<Component>();
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy)
+				if (includeInactive || t.gameObject.activeInHierarchy)
 				{
-					continue;
-				}
-				foreach (Component c in t.gameObject.AllComponents())
-				{
-					if (type.IsInstanceOfType(c))
+					foreach (Component c in t.gameObject.AllComponents())
 					{
-						list.Add(c);
-					}
-				}
-			}
-			return list.ToArray();
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool found = false;
-			foreach (Component c in AllComponents())
-			{
-				if (c is MonoBehaviour mb)
-				{
-					found |= Loop.Send(mb, methodName, value, true);
-				}
-			}
-			if (!found && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool found = false;
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(true))
-			{
-				found |= Loop.Send(mb, methodName, parameter, true);
-			}
-			if (!found && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject root in Loop.Roots())
-			{
-				if (!root.activeInHierarchy)
-				{
-					continue;
-				}
-				if (name.Contains("/"))
-				{
-					string path = name.TrimStart('/');
-					int slash = path.IndexOf('/');
-					if (slash > 0 && root.name == path.Substring(0, slash))
-					{
-						Transform t = root.transform.Find(path.Substring(slash + 1));
-						if (t != null && t.gameObject.activeInHierarchy)
+						if (c is T tc)
 						{
-							return t.gameObject;
+							return tc;
 						}
 					}
-					continue;
-				}
-				foreach (Transform t in root.GetComponentsInChildren<Transform>())
-				{
-					if (t.name == name)
-					{
-						return t.gameObject;
-					}
 				}
 			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (GameObject root in Loop.Roots())
-			{
-				foreach (Transform t in root.GetComponentsInChildren<Transform>())
-				{
-					if (t.gameObject.tag == tag)
-					{
-						list.Add(t.gameObject);
-					}
-				}
-			}
-			return list.ToArray();
+			return default(T);
 		}
 
 		internal override void DestroyNow()
@@ -394,27 +195,26 @@ namespace UnityEngine
 			{
 				return;
 			}
-			bool wasActive = activeInHierarchy;
 			foreach (Transform child in transform.children.ToArray())
 			{
 				child.gameObject.DestroyNow();
 			}
 			for (int i = components.Count - 1; i >= 0; i--)
 			{
-				Component c = components[i];
-				if (Alive(c))
+				if (Alive(components[i]))
 				{
-					Loop.Removing(c, wasActive);
+					Loop.Removing(components[i]);
 				}
 			}
-			transform.SetParent(null, false);
-			Loop.RemoveRoot(this);
 			foreach (Component c in components)
 			{
 				c.destroyed = true;
 			}
 			transform.destroyed = true;
 			destroyed = true;
+			// Marked first, so leaving the parent wakes nothing.
+			transform.SetParent(null, false);
+			Loop.RemoveRoot(this);
 		}
 	}
 
@@ -436,33 +236,11 @@ namespace UnityEngine
 			set { if (owner != null) owner.name = value; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
-		public bool CompareTag(string t) => owner.CompareTag(t);
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public Component GetComponent(Type type) => owner.GetComponent(type);
-		public Component GetComponent(string type) => owner.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 		public T[] GetComponents<T>() => owner.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => owner.GetComponents(results);
-		public Component[] GetComponents(Type type) => owner.GetComponents(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => owner.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(List<T> results) => owner.GetComponentsInChildren(results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => owner.GetComponentsInChildren(includeInactive, results);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => owner.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>(bool includeInactive = false) => owner.GetComponentInParent<T>(includeInactive);
-		public Component GetComponentInParent(Type type, bool includeInactive = false) => owner.GetComponentInParent(type, includeInactive);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.BroadcastMessage(methodName, parameter, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, null, options);
 
 		internal override void DestroyNow()
 		{
@@ -472,7 +250,7 @@ namespace UnityEngine
 			}
 			if (owner != null && !owner.destroyed)
 			{
-				Loop.Removing(this, owner.activeInHierarchy);
+				Loop.Removing(this);
 				owner.components.Remove(this);
 			}
 			destroyed = true;
@@ -502,29 +280,13 @@ namespace UnityEngine
 		{
 			isEnabled = value;
 		}
-
-		public bool isActiveAndEnabled => isEnabled && gameObject != null && gameObject.activeInHierarchy && Loop.IsAwake(this);
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Loop.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			var m = Loop.FindMethod(GetType(), methodName);
-			if (m == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
-			return Loop.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
+			return Loop.StartCoroutine(this, routine);
 		}
 
 		public void StopCoroutine(Coroutine routine)
@@ -537,16 +299,12 @@ namespace UnityEngine
 			Loop.StopCoroutines(this, c => c.root == routine);
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			Loop.StopCoroutines(this, c => c.methodName == methodName);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Loop.StopCoroutines(this, c => true);
 		}
 
+		/// <summary>Calls the named method (any visibility) after time seconds of game time.</summary>
 		public void Invoke(string methodName, float time)
 		{
 			Loop.AddInvoke(this, methodName, time, -1f);
@@ -565,21 +323,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Loop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Loop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Loop.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

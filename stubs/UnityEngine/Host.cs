@@ -32,50 +32,91 @@ namespace UnityEngine
 			{
 				return;
 			}
-			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
-				foreach (FieldInfo f in t.GetFields(flags))
+				FillFields(c, t, c.transform, depth);
+			}
+		}
+
+		/// <summary>
+		/// The serialized fields of target declared on type t; children go under owner. As the
+		/// serializer gives them: a null array or list is empty, a null [Serializable] class a new
+		/// one (its own fields filled the same way).
+		/// </summary>
+		private static void FillFields(object target, Type t, Transform owner, int depth)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (FieldInfo f in t.GetFields(flags))
+			{
+				if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+					continue;
+				}
+				Type ft = f.FieldType;
+				object value = f.GetValue(target);
+				if (!typeof(Object).IsAssignableFrom(ft))
+				{
+					if (value != null || ft.IsValueType || ft == typeof(string) || ft.IsAbstract || typeof(Delegate).IsAssignableFrom(ft))
 					{
 						continue;
 					}
-					Type ft = f.FieldType;
-					if (!typeof(Object).IsAssignableFrom(ft) || f.GetValue(c) is Object current && current != null)
+					if (ft.IsArray)
 					{
-						continue;
+						f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 					}
-					if (ft == typeof(GameObject))
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
 					{
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(c.transform, false);
-						f.SetValue(c, go);
+						f.SetValue(target, Activator.CreateInstance(ft));
 					}
-					else if (ft == typeof(Transform) || ft == typeof(RectTransform))
+					else if (ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(c.transform, false);
-						f.SetValue(c, go.transform);
-					}
-					else if (typeof(Component).IsAssignableFrom(ft))
-					{
-						if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour))
+						object created = Activator.CreateInstance(ft);
+						f.SetValue(target, created);
+						for (Type nt = ft; nt != null && nt != typeof(object); nt = nt.BaseType)
 						{
-							continue;
+							FillFields(created, nt, owner, depth);
 						}
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(c.transform, false);
-						Component added = go.AddComponent(ft);
-						f.SetValue(c, added);
-						Fill(added, depth - 1);
 					}
-					else if (!ft.IsAbstract && ft != typeof(Object) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					continue;
+				}
+				if (value is Object current && current != null)
+				{
+					continue;
+				}
+				if (ft == typeof(GameObject))
+				{
+					var go = new GameObject(f.Name);
+					go.transform.SetParent(owner, false);
+					f.SetValue(target, go);
+				}
+				else if (ft == typeof(Transform) || ft == typeof(RectTransform))
+				{
+					var go = new GameObject(f.Name);
+					go.transform.SetParent(owner, false);
+					f.SetValue(target, go.transform);
+				}
+				else if (typeof(Component).IsAssignableFrom(ft))
+				{
+					if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour))
 					{
-						var asset = (Object)Activator.CreateInstance(ft, true);
-						asset.name = f.Name;
-						f.SetValue(c, asset);
+						continue;
 					}
+					var go = new GameObject(f.Name);
+					go.transform.SetParent(owner, false);
+					Component added = go.AddComponent(ft);
+					// A button, toggle or field made in the editor comes with its Image.
+					if (added is UI.Selectable && go.GetComponent<UI.Graphic>() == null)
+					{
+						go.AddComponent<UI.Image>();
+					}
+					f.SetValue(target, added);
+					Fill(added, depth - 1);
+				}
+				else if (!ft.IsAbstract && ft != typeof(Object) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				{
+					var asset = (Object)Activator.CreateInstance(ft, true);
+					asset.name = f.Name;
+					f.SetValue(target, asset);
 				}
 			}
 		}

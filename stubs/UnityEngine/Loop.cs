@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal float until;
@@ -34,10 +33,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
@@ -87,47 +82,21 @@ namespace UnityEngine
 		public override bool keepWaiting => predicate();
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public abstract class AsyncOperation : YieldInstruction
 	{
-		public virtual bool isDone { get; internal set; }
-		public virtual float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		internal Action<AsyncOperation> completedHandlers;
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (isDone)
-				{
-					value(this);
-				}
-				else
-				{
-					completedHandlers += value;
-				}
-			}
-			remove { completedHandlers -= value; }
-		}
+		public abstract bool isDone { get; }
 	}
 
+	/// <summary>Read from the real clock at the start of each frame (deltaTime at most 1/3 s, as Unity's default).</summary>
 	public static class Time
 	{
 		internal static readonly Stopwatch clock = Stopwatch.StartNew();
+		internal static int frameCount;
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float timeSinceLevelLoad => time;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => time;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-		public static double timeAsDouble => time;
 	}
 
 	/// <summary>The engine's frame loop and bookkeeping (internal; driven through Host).</summary>
@@ -140,7 +109,7 @@ namespace UnityEngine
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		private static readonly List<Object> destroyQueue = new List<Object>();
 		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 		// Until the first frame objects are being "loaded": Awake/OnEnable wait for the frame, as in a scene load.
 		internal static bool loading = true;
 		private static double lastReal;
@@ -197,11 +166,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsAwake(Behaviour b)
-		{
-			return !(b is MonoBehaviour) || b.awoken;
-		}
-
 		/// <summary>The behaviour's object is (now) active in the hierarchy: Awake, then OnEnable if enabled.</summary>
 		internal static void Activate(MonoBehaviour mb)
 		{
@@ -220,12 +184,12 @@ namespace UnityEngine
 			if (!mb.awoken)
 			{
 				mb.awoken = true;
-				Send(mb, "Awake", null, false);
+				Send(mb, "Awake", null);
 			}
 			if (Object.Alive(mb) && mb.enabled && !mb.enableCalled && mb.gameObject.activeInHierarchy)
 			{
 				mb.enableCalled = true;
-				Send(mb, "OnEnable", null, false);
+				Send(mb, "OnEnable", null);
 				if (!mb.started && !mb.startQueued)
 				{
 					mb.startQueued = true;
@@ -239,7 +203,7 @@ namespace UnityEngine
 			if (mb.enableCalled)
 			{
 				mb.enableCalled = false;
-				Send(mb, "OnDisable", null, false);
+				Send(mb, "OnDisable", null);
 			}
 			if (stopCoroutines)
 			{
@@ -300,7 +264,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Removing(Component c, bool wasActive)
+		internal static void Removing(Component c)
 		{
 			if (!(c is MonoBehaviour mb))
 			{
@@ -310,7 +274,7 @@ namespace UnityEngine
 			CancelInvoke(mb, null);
 			if (mb.awoken)
 			{
-				Send(mb, "OnDestroy", null, false);
+				Send(mb, "OnDestroy", null);
 			}
 			behaviours.Remove(mb);
 			pendingAwake.Remove(mb);
@@ -323,37 +287,29 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The nearest declaration (any visibility) of a method with that name and parameter count.</summary>
+		private static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
-			string key = type.FullName + ":" + name;
+			var key = Tuple.Create(type, name, parameters);
 			if (methods.TryGetValue(key, out MethodInfo found))
 			{
 				return found;
 			}
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
 			{
-				foreach (MethodInfo m in t.GetMethods(flags))
-				{
-					if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
-					{
-						found = m;
-						break;
-					}
-				}
-				if (found != null)
-				{
-					break;
-				}
+				found = Array.Find(t.GetMethods(flags), m => m.Name == name && m.GetParameters().Length == parameters && !m.IsGenericMethodDefinition);
 			}
 			methods[key] = found;
 			return found;
 		}
 
-		/// <summary>Calls the named method on the behaviour if it has one; exceptions are logged as Unity does.</summary>
-		internal static bool Send(MonoBehaviour mb, string name, object arg, bool passArg)
+		/// <summary>Calls the named method with arg (or without arguments when arg is null) if the behaviour has one;
+		/// exceptions are logged as Unity does; a method that returns IEnumerator runs as a coroutine.</summary>
+		internal static bool Send(MonoBehaviour mb, string name, object arg)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), name);
+			MethodInfo m = arg != null ? FindMethod(mb.GetType(), name, 1) : null;
+			m = m ?? FindMethod(mb.GetType(), name, 0);
 			if (m == null)
 			{
 				return false;
@@ -364,7 +320,7 @@ namespace UnityEngine
 				object result = m.Invoke(mb, args);
 				if (result is IEnumerator routine && Object.Alive(mb))
 				{
-					StartCoroutine(mb, routine, null);
+					StartCoroutine(mb, routine);
 				}
 			}
 			catch (TargetInvocationException e)
@@ -380,14 +336,14 @@ namespace UnityEngine
 			{
 				if (Object.Alive(mb) && mb.gameObject.activeInHierarchy && !mb.gameObject.asset)
 				{
-					Send(mb, name, arg, true);
+					Send(mb, name, arg);
 				}
 			}
 		}
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -398,7 +354,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			var co = new Coroutine { owner = owner, root = routine };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Advance(co);
@@ -523,11 +479,6 @@ namespace UnityEngine
 			invokes.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Exists(e => e.target == (object)mb && (method == null || e.method == method));
-		}
-
 		private static void RunInvokes()
 		{
 			foreach (InvokeEntry e in invokes.ToArray())
@@ -550,7 +501,7 @@ namespace UnityEngine
 				}
 				else if (Object.Alive(e.target))
 				{
-					if (!Send(e.target, e.method, null, false))
+					if (!Send(e.target, e.method, null))
 					{
 						Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
 					}
@@ -576,7 +527,7 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = real;
 			Time.unscaledTime = (float)now;
-			Time.deltaTime = Math.Min(real, Time.maximumDeltaTime) * Time.timeScale;
+			Time.deltaTime = Math.Min(real, 1f / 3f);
 			Time.time += Time.deltaTime;
 
 			if (loading)
@@ -593,7 +544,7 @@ namespace UnityEngine
 			{
 				if (Object.Alive(mb) && mb.started && mb.enableCalled)
 				{
-					Send(mb, "Update", null, false);
+					Send(mb, "Update", null);
 				}
 			}
 			RunStarts();
@@ -602,7 +553,7 @@ namespace UnityEngine
 			{
 				if (Object.Alive(mb) && mb.started && mb.enableCalled)
 				{
-					Send(mb, "LateUpdate", null, false);
+					Send(mb, "LateUpdate", null);
 				}
 			}
 			RunInvokes();
@@ -631,7 +582,7 @@ namespace UnityEngine
 				if (Object.Alive(mb) && !mb.started && mb.enableCalled)
 				{
 					mb.started = true;
-					Send(mb, "Start", null, false);
+					Send(mb, "Start", null);
 				}
 			}
 		}

@@ -91,43 +91,6 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original, parent, worldPositionStays);
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			var copy = (T)Cloner.Clone(original, parent, false);
-			Transform t = Cloner.TransformOf(copy);
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Clone(original, parent, worldPositionStays);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiate<Object>(original, position, rotation, null);
-		}
-
 		/// <summary>Marks the object for destruction at the end of the frame (or after t seconds).</summary>
 		public static void Destroy(Object obj, float t = 0f)
 		{
@@ -163,57 +126,44 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			while (go != null && go.transform.parent != null)
+			{
+				go = go.transform.parent.gameObject;
+			}
 			if (go != null)
 			{
-				go.transform.root.gameObject.dontDestroy = true;
+				go.dontDestroy = true;
 			}
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
+			T[] all = FindObjectsOfType<T>();
+			return all.Length > 0 ? all[0] : null;
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in FindObjectsOfType(type))
-			{
-				return o;
-			}
-			return null;
-		}
-
+		/// <summary>The components (or GameObjects) of that type on active objects.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var list = new List<T>();
-			foreach (Object o in FindObjectsOfType(typeof(T)))
-			{
-				list.Add((T)o);
-			}
-			return list.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var list = new List<Object>();
 			foreach (GameObject root in Loop.Roots())
 			{
 				if (!root.activeInHierarchy)
 				{
 					continue;
 				}
-				if (type.IsAssignableFrom(typeof(GameObject)))
+				foreach (Transform t in root.GetComponentsInChildren<Transform>())
 				{
-					foreach (Transform t in root.GetComponentsInChildren<Transform>())
+					if (t.gameObject is T go)
 					{
-						list.Add(t.gameObject);
+						list.Add(go);
 					}
-				}
-				else
-				{
-					foreach (Component c in root.GetComponentsInChildren(type))
+					foreach (Component c in t.gameObject.AllComponents())
 					{
-						list.Add(c);
+						if (c is T tc)
+						{
+							list.Add(tc);
+						}
 					}
 				}
 			}

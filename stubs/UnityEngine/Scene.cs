@@ -5,12 +5,7 @@ namespace UnityEngine.SceneManagement
 {
 	public struct Scene
 	{
-		public string name => "Main";
-		public bool isLoaded => true;
-		public int buildIndex => 0;
-		public bool IsValid() => true;
-		public int rootCount => GetRootGameObjects().Length;
-
+		/// <summary>The root objects in the scene's order, without those kept by DontDestroyOnLoad.</summary>
 		public GameObject[] GetRootGameObjects()
 		{
 			var list = new List<GameObject>();
@@ -28,6 +23,5 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() => new Scene();
-		public static int sceneCount => 1;
 	}
 }

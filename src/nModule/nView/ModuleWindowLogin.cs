@@ -5,14 +5,13 @@ using UnityEngine.UI;
 namespace nModule.nView
 {
 	/// <summary>
-	/// Login screen: one part per login phase (loading, sign-in buttons, retry). The buttons only
-	/// fire the WINDOW.login click triggers; ModuleConnection does the rest.
+	/// Login screen: per login phase it shows the loading mark (LOADING), the sign-in buttons
+	/// (LOGIN) or the retry button (CONNECTING_RETRY). The buttons only fire the WINDOW.login click
+	/// triggers; ModuleConnection does the rest.
 	/// </summary>
 	public class ModuleWindowLogin : ModuleVisible<State.View.Window.Login>
 	{
-		public GameObject partLoading;
-		public GameObject partLogin;
-		public GameObject partRetry;
+		public GameObject loading;
 
 		public Button btnGuest;
 		public Button btnFacebook;
@@ -35,9 +34,12 @@ namespace nModule.nView
 
 		private void ShowPhase(State.LoginPhase phase)
 		{
-			partLoading.SetActive(phase == State.LoginPhase.LOADING);
-			partLogin.SetActive(phase == State.LoginPhase.LOGIN);
-			partRetry.SetActive(phase == State.LoginPhase.CONNECTING_RETRY);
+			var login = phase == State.LoginPhase.LOGIN;
+			loading.SetActive(phase == State.LoginPhase.LOADING);
+			btnGuest.gameObject.SetActive(login);
+			btnFacebook.gameObject.SetActive(login);
+			btnWeChat.gameObject.SetActive(login);
+			btnRetry.gameObject.SetActive(phase == State.LoginPhase.CONNECTING_RETRY);
 		}
 	}
 }

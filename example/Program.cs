@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+
+namespace Example
+{
+	/// <summary>
+	/// Runs the scene's frame loop and reads the player's commands from standard input:
+	/// click NAME, type NAME TEXT, show, quit. NAME is an object's name or the end of its path
+	/// (e.g. ModuleWindowLogin/btnGuest).
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var settings = Settings.From(args);
+			var scene = Scene.Build(settings);
+
+			var commands = new ConcurrentQueue<string>();
+			var reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.ReadLine()) != null)
+				{
+					commands.Enqueue(line);
+				}
+			}) { IsBackground = true };
+			reader.Start();
+
+			while (true)
+			{
+				string line;
+				while (commands.TryDequeue(out line))
+				{
+					if (!scene.Command(line))
+					{
+						Host.ApplicationQuit();
+						return 0;
+					}
+				}
+				Host.Frame();
+				Thread.Sleep(15);
+			}
+		}
+	}
+}

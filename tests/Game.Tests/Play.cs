@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// One run of the game as a player has it: the server stand-in in-process on a free port, a
+	/// fresh device (empty data folder), and the example's scene on the engine stand-in.
+	/// </summary>
+	public sealed class Play : IDisposable
+	{
+		public readonly GameServer.Server server = new GameServer.Server();
+		public readonly Scene scene;
+		public readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+		public nState.State STATE { get { return scene.STATE; } }
+
+		public Play(Action<GameServer.Server> setup = null)
+		{
+			server.Log = line => { };
+			if (Environment.GetEnvironmentVariable("PLAY_LOG") != null) Console.SetOut(new StreamWriter(Environment.GetEnvironmentVariable("PLAY_LOG")) { AutoFlush = true });
+			setup?.Invoke(server);
+			var port = FreePort();
+			server.Start(port);
+			Directory.CreateDirectory(dataDir);
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+			Host.Reset();
+			scene = Scene.Build(new Settings { port = port, dataDir = Settings.FindData() });
+		}
+
+		/// <summary>
+		/// Runs frames until done holds; fails after the given seconds.
+		/// </summary>
+		public void Until(Func<bool> done, string what, double seconds = 15)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out waiting for " + what);
+				Host.Frame();
+				Thread.Sleep(5);
+			}
+		}
+
+		public void Frames(double seconds)
+		{
+			var watch = Stopwatch.StartNew();
+			while (watch.Elapsed.TotalSeconds < seconds)
+			{
+				Host.Frame();
+				Thread.Sleep(5);
+			}
+		}
+
+		public void Click(string name)
+		{
+			Assert.True(UnityEngine.UI.Finger.Click(scene.Find(name)), "nothing took a click on " + name);
+		}
+
+		public void Type(string name, string text)
+		{
+			Assert.True(UnityEngine.UI.Finger.Type(scene.Find(name), text), "no input field " + name);
+		}
+
+		/// <summary>
+		/// From a first launch: accepts the terms and logs in as a guest, up to the lobby.
+		/// </summary>
+		public void GuestToLobby()
+		{
+			Until(() => scene.Find("ModuleWindowTerms/btnAccept") != null, "the terms window");
+			Click("ModuleWindowTerms/btnAccept");
+			Until(() => scene.Find("ModuleWindowLogin/btnGuest") != null, "the login window");
+			Click("ModuleWindowLogin/btnGuest");
+			Until(() => STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby");
+		}
+
+		static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		public void Dispose()
+		{
+			Host.ApplicationQuit();
+			Host.Reset();
+			server.Stop();
+			try { Directory.Delete(dataDir, true); } catch (IOException) { }
+		}
+	}
+}
