@@ -28,11 +28,12 @@ namespace Example
 		}
 
 		/// <summary>
-		/// src/Resources, looked up from the program's folder, then the working folder, upwards.
+		/// src/Resources, looked up upwards from the program's folder, the working folder, then the
+		/// folder this file was built from.
 		/// </summary>
-		public static string FindData()
+		public static string FindData([System.Runtime.CompilerServices.CallerFilePath] string source = "")
 		{
-			foreach (var start in new[] { AppDomain.CurrentDomain.BaseDirectory, Environment.CurrentDirectory })
+			foreach (var start in new[] { AppDomain.CurrentDomain.BaseDirectory, Environment.CurrentDirectory, Path.GetDirectoryName(source) })
 			{
 				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				{

@@ -19,7 +19,8 @@ namespace Game.Tests
 	public sealed class Play : IDisposable
 	{
 		public readonly GameServer.Server server = new GameServer.Server();
-		public readonly Scene scene;
+		public Scene scene;
+		readonly int port;
 		public readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
 		public nState.State STATE { get { return scene.STATE; } }
@@ -29,12 +30,26 @@ namespace Game.Tests
 			server.Log = line => { };
 			if (Environment.GetEnvironmentVariable("PLAY_LOG") != null) Console.SetOut(new StreamWriter(Environment.GetEnvironmentVariable("PLAY_LOG")) { AutoFlush = true });
 			setup?.Invoke(server);
-			var port = FreePort();
+			port = FreePort();
 			server.Start(port);
 			Directory.CreateDirectory(dataDir);
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+			Start();
+		}
+
+		void Start()
+		{
 			Host.Reset();
 			scene = Scene.Build(new Settings { port = port, dataDir = Settings.FindData() });
+		}
+
+		/// <summary>
+		/// The player closes the app and opens it again on the same device.
+		/// </summary>
+		public void Restart()
+		{
+			Host.ApplicationQuit();
+			Start();
 		}
 
 		/// <summary>
