@@ -7,7 +7,7 @@ namespace Example
 {
 	/// <summary>
 	/// Runs the scene's frame loop and reads the player's commands from standard input:
-	/// click NAME, type NAME TEXT, show, quit (or the end of input). NAME is an object's name or the end of its path
+	/// click NAME, type NAME TEXT, show, hold FINGERS, pause, resume, quit (or the end of input). NAME is an object's name or the end of its path
 	/// (e.g. ModuleWindowLogin/btnGuest).
 	/// </summary>
 	public static class Program

@@ -870,7 +870,7 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 			{
 				if (keyboard.text != STATE.CONT.profile.person.Name)
 				{
-					name = keyboard.text;
+					var name = keyboard.text;
 					if (IsNameValid(name))
 					{
 						lastNickname = name;

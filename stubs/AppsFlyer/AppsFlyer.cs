@@ -1,4 +1,4 @@
-// Stand-in for the AppsFlyer attribution SDK (global static class AppsFlyer): each call is printed to the log, nothing is sent.
+// Stand-in for the AppsFlyer attribution SDK (global static class AppsFlyer): each call is printed to the log, nothing is sent; init hands the conversion data to the callback object.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -6,6 +6,27 @@ using UnityEngine;
 public static class AppsFlyer
 {
 	public static string CustomerUserID { get; private set; }
+
+	/// <summary>
+	/// The conversion data init reports (JSON with the SDK's keys): an organic install unless a test sets another.
+	/// </summary>
+	public static string StandInConversionData = "{\"af_status\":\"Organic\",\"af_message\":\"organic install\"}";
+
+	/// <summary>
+	/// Starts tracking; the conversion data goes to didReceiveConversionData of the object named callbackObject.
+	/// </summary>
+	public static void init(string devKey, string callbackObject)
+	{
+		Debug.Log("AppsFlyer init " + callbackObject);
+		foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			var callback = behaviour.GetType().GetMethod("didReceiveConversionData");
+			if (behaviour.gameObject.name == callbackObject && callback != null)
+			{
+				callback.Invoke(behaviour, new object[] { StandInConversionData });
+			}
+		}
+	}
 
 	public static void setCustomerUserID(string id)
 	{

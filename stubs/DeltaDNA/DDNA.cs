@@ -35,7 +35,6 @@ namespace DeltaDNA
 		}
 
 		public LoggingLevel Level { get; private set; } = LoggingLevel.WARNING;
-		public string ClientVersion { get; set; }
 		public string EnvironmentKey { get; private set; }
 		public string CollectURL { get; private set; }
 		public string EngageURL { get; private set; }

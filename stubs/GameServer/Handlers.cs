@@ -101,6 +101,7 @@ namespace GameServer
 				case "Player.updateProfileAsk": UpdateProfile(p); break;
 				case "Player.dealerStatusAsk": DealerStatus(p); break;
 				case "Player.dealerSubscriptionAsk": DealerSubscription(p); break;
+				case "Player.facebookFriendsAsk": FacebookFriends(); break;
 				case "Player.balanceUpdateViewed": p.PendingUpdates.RemoveAll(u => u.UpdateId == S("updateId")); break;
 				case "Store.listItemAsk": StoreList(p); break;
 				case "Store.purchaseAsk": Purchase(p); break;
@@ -131,6 +132,18 @@ namespace GameServer
 					Reply("error", new { text = "Unknown command " + cmd, code = 9999 });
 					break;
 			}
+		}
+
+		/// <summary>The purses of the asked Facebook ids that are players here: {facebookFriends: {fbId: purse}}.</summary>
+		void FacebookFriends()
+		{
+			var friends = new JObject();
+			foreach (var id in (req["facebookIds"] as JArray ?? new JArray()).Select(x => (string)x))
+			{
+				var friend = M.Players.FirstOrDefault(x => x.FacebookId == id);
+				if (friend != null)	friends[id] = JObject.FromObject(M.Purse(friend));
+			}
+			Reply("Player.facebookFriendsList", new JObject { ["facebookFriends"] = friends });
 		}
 
 		// ---------------------------------------------------------------- auth
@@ -228,7 +241,7 @@ namespace GameServer
 				profileId = p.Id,
 				weChatToken = p.WeChatToken ?? "",
 				profileCreatedAt = p.CreatedAt,
-				noAnalytic = true,
+				noAnalytic = M.NoAnalytic,
 				finishTutorial = p.TutorialFinished,
 				ver = "",
 				authType = p.AuthType,
@@ -278,9 +291,9 @@ namespace GameServer
 				Reply("Player.updateProfileError", new { nicknameEditAfter = (int)p.NicknameEditAfter, text = "Empty nickname", code = 3 });
 				return;
 			}
-			if (name.Length < 3 || name.Length > 15 || !name.All(char.IsLetterOrDigit))
+			if (name.Length < 3 || name.Length > 15 || !name.All(c => char.IsLetterOrDigit(c) || c == '_'))
 			{
-				Reply("Player.updateProfileError", new { nicknameEditAfter = (int)p.NicknameEditAfter, text = "Nickname must be 3-15 letters or digits", code = 3 });
+				Reply("Player.updateProfileError", new { nicknameEditAfter = (int)p.NicknameEditAfter, text = "Nickname must be 3-15 letters, digits or _", code = 3 });
 				return;
 			}
 			if (p.NicknameEditAfter > Model.Now)
@@ -467,8 +480,8 @@ namespace GameServer
 			}
 			M.UsedPurchaseTokens.Add(token);
 			if (item == M.WelcomeOffer)	p.WelcomeOfferBought = true;
-			p.Chips += item.Chips;
-			p.Diamonds += item.Diamonds;
+			p.Chips += item.ChipsTotal;
+			p.Diamonds += item.DiamondsTotal;
 			Reply("Store.purchaseOk", new { itemId = item.ItemId, purchaseToken = token, purse = M.Purse(p) });
 			string size = item.Diamonds >= 1000 || item.Chips >= 250000 ? "huge" : item.Diamonds >= 500 || item.Chips >= 50000 ? "middle" : null;
 			if (size == null)	return;
@@ -619,7 +632,7 @@ namespace GameServer
 
 		object[] Top(League l, int count)
 		{
-			return M.LeagueMembers(l).Take(count).Select((x, i) => M.Entry(x, i + 1)).ToArray();
+			return M.LeagueMembers(l).Take(count).Select((x, i) => M.Entry(x, i)).ToArray();
 		}
 
 		void MyPosition(Player p)
@@ -628,7 +641,7 @@ namespace GameServer
 			if (count <= 0)	count = 50;
 			var mine = M.FindLeague(p.LeagueId);
 			object me = null;
-			if (mine != null)	me = M.Entry(p, M.LeagueMembers(mine).IndexOf(p) + 1);
+			if (mine != null)	me = M.Entry(p, M.LeagueMembers(mine).IndexOf(p));
 			Reply("LeaderBoard.getMyPositionOk", new
 			{
 				leagues = M.Leagues.Select(M.LeagueJson).ToArray(),
@@ -895,6 +908,15 @@ namespace GameServer
 			foreach (var room in M.Rooms.Where(x => x.Kind == RoomKind.Raffle))
 				foreach (var p in room.Players)
 					To(p, "Raffle.updated", new { raffle = M.RaffleJson(r, p) });
+		}
+
+		public void RemoveRaffle(Raffle r)
+		{
+			if (r == null)	return;
+			M.Raffles.Remove(r);
+			foreach (var room in M.Rooms.Where(x => x.Kind == RoomKind.Raffle))
+				foreach (var p in room.Players)
+					To(p, "Raffle.removed", new { raffleId = r.Id });
 		}
 
 		void SetContact(Player p)

@@ -26,6 +26,8 @@ namespace GameServer
 		public string Nickname;
 		public string DeviceId;
 		public string FacebookToken;
+		/// <summary>The player's Facebook user id, when a test gives it (Player.facebookFriendsAsk looks friends up by it).</summary>
+		public string FacebookId;
 		public string WeChatToken;
 		public string AuthType = "guest";
 		public long CreatedAt;
@@ -128,6 +130,7 @@ namespace GameServer
 	public class StoreEntry
 	{
 		public string ItemId;
+		/// <summary>The client takes a product's store id for its item id (purchases, failures), so the two are the same.</summary>
 		public string Sku;
 		public string Name;
 		public long Chips;
@@ -136,6 +139,9 @@ namespace GameServer
 		public int BonusPercent;
 		public bool BestValue;
 		public bool MostPopular;
+		/// <summary>What a purchase gives: the base amount plus its bonus percent.</summary>
+		public long ChipsTotal { get { return Chips + Chips * BonusPercent / 100; } }
+		public long DiamondsTotal { get { return Diamonds + Diamonds * BonusPercent / 100; } }
 	}
 
 	public class GiftEntry
@@ -164,6 +170,8 @@ namespace GameServer
 		public long BonusChips = 1000;
 		public int BonusRepeatSeconds = 3600;
 		public int TutorialPrizeDiamonds = 50;
+		/// <summary>Auth.authOk's noAnalytic: true excludes the player from the client's analytics.</summary>
+		public bool NoAnalytic;
 		public int RenameCooldownSeconds = 86400;
 		public double ChatMinIntervalSeconds = 1.0;
 		public int ChatStrikesToSilence = 3;
@@ -199,6 +207,8 @@ namespace GameServer
 		public Model()
 		{
 			long now = Now;
+			// steel: the first league, reached with the first bet; before it a player has no league
+			Leagues.Add(new League { Id = "steel", Name = "Steel", MinScore = 1, MaxScore = 9999, MinBet = SteelMinBet, MaxBet = SteelMaxBet });
 			Leagues.Add(new League { Id = "gold", Name = "Gold", MinScore = 10000, MaxScore = 999999, MinBet = 100, MaxBet = 10000 });
 			Leagues.Add(new League { Id = "platinum", Name = "Platinum", MinScore = 1000000, MaxScore = 9999999, MinBet = 500, MaxBet = 50000 });
 			Leagues.Add(new League { Id = "diamond", Name = "Diamond", MinScore = 10000000, MaxScore = -1, MinBet = 1000, MaxBet = 200000 });
@@ -224,8 +234,8 @@ namespace GameServer
 			AddStore("diamonds1", "Small diamonds", 0, 100, 0, false, false);
 			AddStore("diamonds2", "Medium diamonds", 0, 550, 10, false, true);
 			AddStore("diamonds3", "Big diamonds", 0, 1200, 20, true, false);
-			WelcomeOffer = new StoreEntry { ItemId = "welcome1", Sku = "com.example.baccarat.welcome1", Name = "Welcome offer", Chips = 100000, Diamonds = 200, TypeId = "bundle", BonusPercent = 100, BestValue = true };
-			PKeyItem = new StoreEntry { ItemId = "pkey1", Sku = "com.example.baccarat.pkey1", Name = "Private room key" };
+			WelcomeOffer = new StoreEntry { ItemId = "welcome1", Sku = "welcome1", Name = "Welcome offer", Chips = 100000, Diamonds = 200, TypeId = "bundle", BonusPercent = 100, BestValue = true };
+			PKeyItem = new StoreEntry { ItemId = "pkey1", Sku = "pkey1", Name = "Private room key" };
 
 			Gifts.Add(new GiftEntry { Id = "rose", Diamonds = 1 });
 			Gifts.Add(new GiftEntry { Id = "kiss", Diamonds = 5 });
@@ -244,7 +254,8 @@ namespace GameServer
 		void AddDealer(string id, string name, string lang, string about)
 		{
 			var d = new Dealer { Id = id, Name = name, Lang = lang };
-			foreach (var l in new[] { "en", "cn", "tw", "th", "ru" })	d.Description[l] = about;
+			// Each language's text is told apart by its code (the English one is the plain text).
+			foreach (var l in new[] { "en", "cn", "tw", "th", "ru" })	d.Description[l] = l == "en" ? about : "[" + l + "] " + about;
 			Dealers.Add(d);
 		}
 
@@ -266,7 +277,7 @@ namespace GameServer
 
 		void AddStore(string id, string name, long chips, long diamonds, int bonus, bool best, bool popular)
 		{
-			StoreItems.Add(new StoreEntry { ItemId = id, Sku = "com.example.baccarat." + id, Name = name, Chips = chips, Diamonds = diamonds, BonusPercent = bonus, BestValue = best, MostPopular = popular });
+			StoreItems.Add(new StoreEntry { ItemId = id, Sku = id, Name = name, Chips = chips, Diamonds = diamonds, BonusPercent = bonus, BestValue = best, MostPopular = popular });
 		}
 
 		// ---------------------------------------------------------------- lookups
@@ -499,7 +510,7 @@ namespace GameServer
 				data = new
 				{
 					sku = e.Sku, name = e.Name, description = e.Name, type_id = e.TypeId,
-					diamonds_total = (int)e.Diamonds, chips_total = (int)e.Chips,
+					diamonds_total = (int)e.DiamondsTotal, chips_total = (int)e.ChipsTotal,
 					bonus_percent = e.BonusPercent, best_value = e.BestValue, most_popular = e.MostPopular,
 				},
 			};

@@ -56,6 +56,8 @@ namespace GameServer
 		public int Port { get; private set; }
 		/// <summary>Each received and sent cmd, one line each, goes here (stdout by default).</summary>
 		public Action<string> Log = Console.WriteLine;
+		/// <summary>While set, the server sends nothing (no replies, pongs or pushes), as a stalled link would (tests).</summary>
+		public bool Silent;
 
 		internal Handlers Handlers;
 		internal Dealing Dealing;
@@ -103,6 +105,21 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Sends several messages to a player in one frame: a JSON array of message strings (protocol §1).</summary>
+		public bool PushBatch(string playerId, params (string cmd, object payload)[] messages)
+		{
+			lock (Model)
+			{
+				var p = Model.FindPlayer(playerId);
+				if (p == null || p.Conn == null)	return false;
+				var batch = new JArray();
+				foreach (var m in messages)	batch.Add(Message(m.cmd, m.payload, null).ToString(Formatting.None));
+				Log("-> " + p.Id + " batch of " + messages.Length);
+				if (!Silent)	p.Conn.SendText(batch.ToString(Formatting.None));
+				return true;
+			}
+		}
+
 		/// <summary>Runs an action on the model under its lock (for tests that change the model).</summary>
 		public void Update(Action<Model> change)
 		{
@@ -119,6 +136,12 @@ namespace GameServer
 		public void DrawRaffle(string raffleId)
 		{
 			lock (Model)	Handlers.DrawRaffle(Model.FindRaffle(raffleId));
+		}
+
+		/// <summary>Takes a raffle off sale: removes it and tells the Lucky Starz room.</summary>
+		public void RemoveRaffle(string raffleId)
+		{
+			lock (Model)	Handlers.RemoveRaffle(Model.FindRaffle(raffleId));
 		}
 
 		void Tick()
@@ -139,6 +162,19 @@ namespace GameServer
 
 		internal void Send(Connection c, string cmd, object payload, string requestId)
 		{
+			var o = Message(cmd, payload, requestId);
+			string who = c.Player != null ? c.Player.Id : c.ID.Substring(0, 6);
+			if (Silent)
+			{
+				Log("-> (silent) " + who + " " + cmd);
+				return;
+			}
+			Log("-> " + who + " " + cmd);
+			c.SendText(o.ToString(Formatting.None));
+		}
+
+		static JObject Message(string cmd, object payload, string requestId)
+		{
 			var o = new JObject();
 			o["cmd"] = cmd;
 			if (!string.IsNullOrEmpty(requestId))	o["requestId"] = requestId;
@@ -147,9 +183,7 @@ namespace GameServer
 				var body = payload as JObject ?? JObject.FromObject(payload);
 				foreach (var prop in body.Properties())	o[prop.Name] = prop.Value;
 			}
-			string who = c.Player != null ? c.Player.Id : c.ID.Substring(0, 6);
-			Log("-> " + who + " " + cmd);
-			c.SendText(o.ToString(Formatting.None));
+			return o;
 		}
 
 		internal void Received(Connection c, string text)

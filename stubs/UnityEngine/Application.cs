@@ -256,14 +256,18 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	/// <summary>No touch screen or mouse: the host drives the UI through its components.</summary>
+	/// <summary>No mouse; the host drives the UI through its components, and may hold fingers still on the screen (Finger.Hold).</summary>
 	public static class Input
 	{
-		public static int touchCount => 0;
+		public static int touchCount { get; internal set; }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= touchCount)
+			{
+				throw new ArgumentException("Index out of bounds.");
+			}
+			return new Touch { phase = TouchPhase.Stationary };
 		}
 
 		public static bool GetMouseButton(int button) => false;
@@ -275,16 +279,37 @@ namespace UnityEngine
 		NamePhonePad = 6
 	}
 
-	/// <summary>A desktop build has no on-screen keyboard: Open gives one that is at once cancelled.</summary>
+	/// <summary>
+	/// The on-screen keyboard as an object the finger can reach: Open puts a "TouchScreenKeyboard" at
+	/// the scene root with an InputField holding the text; typing into it (ending the edit) makes the
+	/// keyboard done with that text, its "btnCancel" cancels it. Either closes it.
+	/// </summary>
 	public class TouchScreenKeyboard
 	{
 		public string text { get; set; }
-		public bool done => true;
-		public bool wasCanceled => true;
+		public bool done { get; private set; }
+		public bool wasCanceled { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false)
 		{
-			return new TouchScreenKeyboard { text = text };
+			var keyboard = new TouchScreenKeyboard { text = text };
+			var screen = new GameObject("TouchScreenKeyboard");
+			var input = screen.AddComponent<UI.InputField>();
+			input.text = text;
+			input.onEndEdit.AddListener(typed =>
+			{
+				keyboard.text = typed;
+				keyboard.done = true;
+				Object.Destroy(screen);
+			});
+			var cancel = new GameObject("btnCancel").AddComponent<UI.Button>();
+			cancel.transform.SetParent(screen.transform, false);
+			cancel.onClick.AddListener(() =>
+			{
+				keyboard.wasCanceled = true;
+				Object.Destroy(screen);
+			});
+			return keyboard;
 		}
 	}
 

@@ -18,13 +18,20 @@ namespace UnityEngine
 
 		public HttpJob(string url, byte[] body, Dictionary<string, string> headers)
 		{
-			ThreadPool.QueueUserWorkItem(_ => Run(url, body, headers));
+			// Its own thread: a blocking download on the pool would hold back the sockets' callbacks.
+			new Thread(() => Run(url, body, headers)) { IsBackground = true }.Start();
 		}
 
 		private void Run(string url, byte[] body, Dictionary<string, string> headers)
 		{
 			try
 			{
+				var uri = new Uri(url);
+				string mapped;
+				if (Host.WebHosts.TryGetValue(uri.Host, out mapped))
+				{
+					url = uri.Scheme + "://" + mapped + uri.PathAndQuery;
+				}
 				var req = (HttpWebRequest)WebRequest.Create(url);
 				req.Method = body != null ? "POST" : "GET";
 				foreach (KeyValuePair<string, string> h in headers ?? new Dictionary<string, string>())

@@ -40,6 +40,7 @@ namespace Game.Tests
 		void Start()
 		{
 			Host.Reset();
+			ResetPopups();
 			scene = Scene.Build(new Settings { port = port, dataDir = Settings.FindData() });
 		}
 
@@ -96,6 +97,19 @@ namespace Game.Tests
 			Until(() => scene.Find("ModuleWindowLogin/btnGuest") != null, "the login window");
 			Click("ModuleWindowLogin/btnGuest");
 			Until(() => STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby");
+		}
+
+		/// <summary>
+		/// The popups keep their queues and cached views in statics, which every game run in Unity
+		/// starts empty; one test process runs many games, so each starts them empty again.
+		/// </summary>
+		static void ResetPopups()
+		{
+			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			((System.Collections.IDictionary)typeof(nModule.nView.nPopups.ModulePopups).GetField("mQueue", flags).GetValue(null)).Clear();
+			((System.Collections.IDictionary)typeof(nModule.nView.nPopups.Queue).GetField("mCache", flags).GetValue(null)).Clear();
+			var stack = typeof(nModule.nView.nPopups.QueueStack).GetField("mStack", flags);
+			stack.SetValue(null, System.Activator.CreateInstance(stack.FieldType));
 		}
 
 		static int FreePort()

@@ -14,6 +14,7 @@ namespace nModule.nAppsFlyer
 		/// Logs every event sent (AppsFlyerEvents' trace).
 		/// </summary>
 		public bool trace;
+		public string devKey = string.Empty;
 
 		protected override void OnRegister()
 		{
@@ -21,6 +22,7 @@ namespace nModule.nAppsFlyer
 
 			state.events = new AppsFlyerEvents(STATE, trace);
 			state.actionSetUserID = AppsFlyer.setCustomerUserID;
+			AppsFlyer.init(devKey, name);
 
 			// Active, so the SDK's callback messages reach it.
 			Ready(true);

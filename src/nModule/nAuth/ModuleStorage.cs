@@ -19,9 +19,8 @@ namespace nModule.nAuth
             BindState(STATE.storage);
             gameObject.SetActive(true);
 
-            // CLEAR_PREFS is tested for presence, not value, so a stored 0 still wipes everything;
-            // the key itself is deleted by DeleteAll and rewritten by InitClearPrefs.
-            var clearPrefs = (PlayerPrefs.HasKey("CLEAR_PREFS")) || (clearNextSession);
+            // A stored CLEAR_PREFS of 1 wipes everything; the key itself is deleted by DeleteAll.
+            var clearPrefs = (PlayerPrefs.GetInt("CLEAR_PREFS", 0) == 1) || (clearNextSession);
             if (clearPrefs)
             {
                 Debug.Log("<color=blue>Storage data CLEARED</color>");

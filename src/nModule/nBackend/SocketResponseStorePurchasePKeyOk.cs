@@ -14,17 +14,18 @@ namespace nModule.nBackend {
 		}
 
 		/// <summary>
-		/// Private room access is extended before the store completes the purchase.
+		/// The store completes the purchase while the old key time still tells a prolongation from a
+		/// first key; then private room access is extended.
 		/// </summary>
 		public override void Process(string json) {
 			base.Process(json);
 
 			Debug.Log("Bought private room - valid till: " + Utilz.UnixTimeStampToDateTime(ResponseData.PKeyValidTill));
 			
-			Game.STATE.CONT.profile.module.UpdatePrivateRoom(ResponseData.PKeyValidTill);
-			
 			// finish purchasing process in store
 			Game.STATE.store.module.PurchaseResponseOk(this.ResponseData.itemId, this.ResponseData.purchaseToken);
+			
+			Game.STATE.CONT.profile.module.UpdatePrivateRoom(ResponseData.PKeyValidTill);
 		}
 	}
 }

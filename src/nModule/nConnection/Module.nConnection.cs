@@ -124,12 +124,6 @@ namespace nModule.nConnection {
       STATE.VIEW.WINDOW.login.clickRetry.Watch(() => {
         mSM.TryJump(Transition.connect);
       });
-      STATE.VIEW.DIALOG.profile.clickLogin.Watch(() => {
-        STATE.VIEW.DIALOG.loginLogout.showLogin.Trigger();
-      });
-      STATE.VIEW.DIALOG.profile.clickLogout.Watch(() => {
-        STATE.VIEW.DIALOG.loginLogout.showLogout.Trigger();
-      });
       STATE.VIEW.DIALOG.loginLogout.clickLoginFB.Watch(LoginFacebookFromGame);
       STATE.VIEW.DIALOG.loginLogout.clickLoginWC.Watch(LoginWeChatFromGame);
       STATE.VIEW.DIALOG.loginLogout.clickLogout.Watch(LogOutFromGame);
@@ -265,6 +259,7 @@ namespace nModule.nConnection {
 
     private void ConnectState () {
       Debug.Log("ModuleConnection.ConnectState");
+      STATE.deltaDna.Session.LoginStart();
       STATE.VIEW.WINDOW.login.phase.val = LoginPhase.LOADING;
       STATE.VIEW.showLogin.Trigger();
       STATE.backend.connect.Trigger();
@@ -388,6 +383,7 @@ namespace nModule.nConnection {
 
     private void AuthOkState () {
       Debug.Log("ModuleConnection.AuthOkState");
+      STATE.deltaDna.Session.LoginEnd();
       // Stats are cleared and logged in again because the profile may have changed since the login
       // made in Start.
       Game.Stats.CleanUp(); 

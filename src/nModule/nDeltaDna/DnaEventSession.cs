@@ -20,7 +20,7 @@ namespace nModule.nDeltaDna
             GameEvent gameEvent = new GameEvent("sessionAppError")
                 .AddParam("errorMessage", msg)
                 .AddParam("errorCode", code)
-                .AddNotEmptyString("currentWindow", Game.STATE.VIEW.scene.ToString());
+                .AddNotEmptyString("currentWindow", Game.STATE.VIEW.scene.val.ToString());
             Send(gameEvent);
         }
 

@@ -55,7 +55,25 @@ namespace nModule.nDeltaDna
 			var environmentKey = environment == Environment.PROD ? environmentKeyProd : environmentKeyDev;
 			DDNA.Instance.StartSDK(environmentKey, collectUrl, engageUrl);
 
-			state.Session.AppStart();
+			state.Session.AppInit();
+			if (STATE.storage.isFirstSession)
+			{
+				state.Session.AppFirstInit();
+			}
+
+			// The app has started once every module is loaded.
+			STATE._meta.isReady.WatchUntil(ready =>
+			{
+				if (ready)
+				{
+					state.Session.AppStart();
+					if (STATE.storage.isFirstSession)
+					{
+						state.Session.AppFirstStart();
+					}
+				}
+				return ready;
+			});
 
 			Ready(true);
 		}
@@ -69,6 +87,10 @@ namespace nModule.nDeltaDna
 			}
 
 			state.Session.AppEnd();
+			if (STATE.storage.isFirstSession)
+			{
+				state.Session.AppFirstEnd();
+			}
 			DDNA.Instance.StopSDK();
 		}
 	}

@@ -190,6 +190,8 @@ namespace nModule.nFacebook
 						if(Game.Stats.Facebook.GuiPanel != null && Game.Stats.Facebook.GuiPanel.Friends == null)
 						{
 							Game.Stats.Facebook.GuiPanel.SetFriends(ParseFriends((List<object>)friendList["data"], false));
+							// The server answers with the friends' purses (Player.facebookFriendsList).
+							new SocketRequestPlayerFacebookFriendsAsk(Game.Stats.Facebook.GuiPanel.GetFriendsIds()).Send();
 						}
 					}
 				}

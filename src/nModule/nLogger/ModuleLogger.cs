@@ -73,6 +73,9 @@ namespace nModule.nLogger {
                                 Utilz.Truncate(condition, 250),
                                 Utilz.Truncate(stackTrace, 250))
                             ;
+                        if (Game.STATE.storage.isFirstSession) {
+                            Game.STATE.deltaDna.Session.AppFirstError();
+                        }
                     }
                 });
 

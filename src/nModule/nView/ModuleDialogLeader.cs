@@ -115,15 +115,9 @@ namespace nModule.nView
                         Leaderboard.League league = leaderboard.leagues[i];
                         LeaderBoardLeague info = league.info;
 
-                        // A new watch is added for each league every time the player data fills,
-                        // and they all stack up.
-                        league.filled.Watch((bool filled1) =>
-                        {
-                            if (filled1)
-                            {
-                                ShowLeague(selected);
-                            }
-                        });
+                        // One watch per league, however often the player data fills.
+                        league.filled.StopWatch(LeagueFilled);
+                        league.filled.Watch(LeagueFilled);
 
                         // Runs inside the loop, but ShowLeague returns at once once that league is
                         // visible, so repeats do little. A player with no league sees "steel" and
@@ -166,6 +160,20 @@ namespace nModule.nView
             // The photo loader runs for the whole time the dialog is open and polls qLoad every
             // frame.
             coLoad = StartCoroutine(LoadPhotos());
+
+            // Position data that came while the dialog was closed is shown now.
+            if (leaderboard.you.filled.val)
+            {
+                leaderboard.you.filled.SetByForce(true);
+            }
+        }
+
+        void LeagueFilled(bool filled)
+        {
+            if (filled)
+            {
+                ShowLeague(selected);
+            }
         }
 
         void OnDisable()

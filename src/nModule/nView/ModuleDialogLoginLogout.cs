@@ -44,7 +44,13 @@ namespace nModule.nView {
                 HideView();
                 state.clickLoginWC.Trigger();
             });
-            btnLogout.onClick.AddListener(() => { state.clickLogout.Trigger(); });
+            btnLogout.onClick.AddListener(() => {
+                // Like the login buttons, the popup (and the settings under it) closes before the
+                // trigger, so the login window is left alone on screen.
+                HideView();
+                STATE.VIEW.DIALOG.settings.visible.val = false;
+                state.clickLogout.Trigger();
+            });
             btnCancel.onClick.AddListener(() => tweenPopup.Hide());
         }
 

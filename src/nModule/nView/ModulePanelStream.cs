@@ -48,6 +48,7 @@ namespace nModule.nView
             }
 
             StreamStop();
+            STATE.sound.muteMusic.val = false;
         }
 
         private void StreamStart()
@@ -147,6 +148,7 @@ namespace nModule.nView
                 loadingAnim.SetActive(true);
                 isLoading = true;
                 loadingAnim.SetActive(true);
+                STATE.sound.muteMusic.val = false;
             }
         }
 
@@ -156,6 +158,8 @@ namespace nModule.nView
             {
                 loadingAnim.SetActive(false);
                 isLoading = false;
+                // The live stream carries the dealer's sound: the music fades out while it plays.
+                STATE.sound.muteMusic.val = true;
             }
         }
 

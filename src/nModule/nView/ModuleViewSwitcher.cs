@@ -63,20 +63,25 @@ namespace nModule.nView
 		}
 
 		/// <summary>
-		/// The scene is set before any window changes, so views enabled here already read the new
-		/// scene. Other windows are hidden before the new one shows.
+		/// The active room and the scene are set before any window changes, so scene watchers and
+		/// views enabled here already read the new values. Other windows are hidden before the new
+		/// one shows.
 		/// </summary>
 		private void Show(State.Scene scene, State.View.VISIBLE window)
 		{
+			// Read by the rules button: an empty value means no room is open.
+			State.View.Window.Room.roomActive = scene != State.Scene.room ? String.Empty
+				: state.showRoom.val == State.Room.Raffle ? "raffle" : "baccarat";
+
 			if (state.scene.val != scene)
 			{
 				state.scenePrevious.val = state.scene.val;
 				state.scene.val = scene;
 			}
 
-			// Read by the rules button: an empty value means no room is open.
-			State.View.Window.Room.roomActive = scene != State.Scene.room ? String.Empty
-				: state.showRoom.val == State.Room.Raffle ? "raffle" : "baccarat";
+			// The profile bar shows in the lobby and in rooms only. It is hidden first and shown
+			// again after the window, so its OnEnable reads the new scene (exit and stand-up buttons).
+			state.PANEL.profile.visible.val = false;
 
 			State.View.VISIBLE[] windows =
 			{
@@ -91,15 +96,14 @@ namespace nModule.nView
 				}
 			}
 
-			// The profile bar sits in the lobby and in every room; its OnEnable reads the scene.
-			if (scene == State.Scene.lobby || scene == State.Scene.room)
-			{
-				state.PANEL.profile.visible.val = true;
-			}
-
 			if (window != null)
 			{
 				window.visible.val = true;
+			}
+
+			if (scene == State.Scene.lobby || scene == State.Scene.room)
+			{
+				state.PANEL.profile.visible.val = true;
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events (engine UI events): UnityAction delegates and UnityEvent with script-added listeners only.
+// Stand-in for UnityEngine.Events (engine UI events): UnityAction delegates and UnityEvent with script-added and inspector-saved (persistent) listeners.
 using System;
 using System.Collections.Generic;
 
@@ -45,6 +45,45 @@ namespace UnityEngine.Events
 			return Listeners.ToArray();
 		}
 
+		// Listeners set in the inspector are serialized: a copied object keeps them, aimed at the copy's objects.
+		[SerializeField]
+		List<PersistentCall> persistentCalls;
+
+		[Serializable]
+		class PersistentCall
+		{
+			public Object target;
+			public string method;
+			public string argument;
+		}
+
+		/// <summary>
+		/// Stand-in only: what the inspector saves for a listener, a method of a scene object, with
+		/// an optional string argument.
+		/// </summary>
+		public void AddPersistentListener(Object target, string method, string argument = null)
+		{
+			(persistentCalls ?? (persistentCalls = new List<PersistentCall>())).Add(new PersistentCall { target = target, method = method, argument = argument });
+		}
+
+		/// <summary>
+		/// A call saved without an argument of its own is dynamic when the event has one: it gets the
+		/// event's value.
+		/// </summary>
+		protected void InvokePersistent(Type dynamicType = null, object dynamicArg = null)
+		{
+			if (persistentCalls == null)
+			{
+				return;
+			}
+			foreach (var call in persistentCalls.ToArray())
+			{
+				var dynamic = call.argument == null && dynamicType != null;
+				call.target.GetType().GetMethod(call.method, call.argument != null ? new[] { typeof(string) } : dynamic ? new[] { dynamicType } : Type.EmptyTypes)
+					.Invoke(call.target, call.argument != null ? new object[] { call.argument } : dynamic ? new[] { dynamicArg } : null);
+			}
+		}
+
 		public void RemoveAllListeners()
 		{
 			Listeners.Clear();
@@ -64,6 +103,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (var d in Snapshot())
 			{
 				((UnityAction)d)();
@@ -79,6 +119,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(typeof(T0), arg0);
 			foreach (var d in Snapshot())
 			{
 				((UnityAction<T0>)d)(arg0);

@@ -19,6 +19,26 @@ namespace UnityEngine.Purchasing
 
 		private static string nextReceipt;
 		private static int transactions;
+		private static int failingInitializations;
+
+		/// <summary>
+		/// The next count initialisations answer PurchasingUnavailable, as on a device without its
+		/// app store; a test's own call, like PayNextPurchase.
+		/// </summary>
+		public static void FailNextInitializations(int count)
+		{
+			failingInitializations = count;
+		}
+
+		internal static bool TakeInitializationFailure()
+		{
+			if (failingInitializations == 0)
+			{
+				return false;
+			}
+			failingInitializations--;
+			return true;
+		}
 
 		/// <summary>
 		/// The next purchase pays, and its product carries this receipt (the text a store would
@@ -86,6 +106,12 @@ namespace UnityEngine.Purchasing
 
 		public void Initialize()
 		{
+			if (StandInBilling.TakeInitializationFailure())
+			{
+				Debug.Log("Billing: purchasing unavailable");
+				listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+				return;
+			}
 			if (products.all.Length == 0)
 			{
 				Debug.Log("Billing: no products to initialise");

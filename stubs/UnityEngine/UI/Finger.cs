@@ -9,6 +9,8 @@
 // Finger.Type(go, text): focuses the InputField on go, replaces its text (onValueChanged, limited
 //   by characterLimit and contentType) and ends the edit (onEndEdit). Returns false when go has no
 //   active, interactable InputField.
+// Finger.Hold(count): count fingers now rest still on the screen (Input.touchCount), until Hold(0)
+//   lifts them.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -59,6 +61,11 @@ namespace UnityEngine.UI
 			{
 				Debug.LogException(e);
 			}
+		}
+
+		public static void Hold(int count)
+		{
+			Input.touchCount = count;
 		}
 
 		public static bool Type(GameObject go, string text)

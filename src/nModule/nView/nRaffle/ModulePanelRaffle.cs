@@ -133,11 +133,12 @@ namespace nModule.nView.nRaffle
         {
             if (raffle != null)
             {
+                // The raffle leaves the list before the next selection is made, so the first item
+                // selected is never the removed one.
+                var wasSelected = raffle.IsSelected;
+                mProductList.RemoveItem(raffle);
 
-                // The selected raffle is removed only after the next selection and page reset are
-                // made. Selecting first could pick this same raffle again, since it is still in
-                // the list.
-                if (raffle.IsSelected)
+                if (wasSelected)
                 {
                     // if selected show Info
                     PopupApi.ShowRaffleRemoved();
@@ -148,8 +149,6 @@ namespace nModule.nView.nRaffle
                     // Set first page to be visible (simulate click on first item in the list)
                     SetFirstPage();
                 }
-
-                mProductList.RemoveItem(raffle);
             }
         }
 

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The lobby's features: daily bonus, leaderboard and league notices, news, tutorial.
+	/// </summary>
+	public class LobbyFeatureTests
+	{
+		/// <summary>
+		/// The server's log of received (&lt;-) and sent (-&gt;) cmds.
+		/// </summary>
+		readonly ConcurrentQueue<string> wire = new ConcurrentQueue<string>();
+
+		Play Start(Action<GameServer.Server> setup = null)
+		{
+			return new Play(s =>
+			{
+				s.Log = wire.Enqueue;
+				setup?.Invoke(s);
+			});
+		}
+
+		int Count(string direction, string cmd)
+		{
+			return wire.Count(line => line.StartsWith(direction + " ") && line.EndsWith(" " + cmd));
+		}
+
+		static T Get<T>(Play play, string name) where T : Component
+		{
+			var go = play.scene.Find(name);
+			return go == null ? null : go.GetComponent<T>();
+		}
+
+		[Fact]
+		public void DailyBonusCollectsOnceThenCountsDownAndAsksAgain()
+		{
+			using (var play = Start(s => s.Update(m => m.BonusRepeatSeconds = 3)))
+			{
+				play.GuestToLobby();
+				var collect = play.scene.Find("ModuleWindowLobby").GetComponentInChildren<nModule.nView.ModuleWindowLobby>().btnBonusCollect.gameObject;
+				play.Until(() => play.STATE.bonus.status.val != null && collect.activeInHierarchy, "the collect button");
+				var chips = play.STATE.CONT.profile.person.Purse.chips;
+				var fancy = false;
+				play.STATE.VIEW.PANEL.profile.updatePurseFancy.Watch(() => fancy = true);
+
+				play.Click("ModuleWindowLobby/btnBonusCollect");
+				play.Until(() => fancy, "the collect tween reaching the purse");
+				Assert.Equal(chips + 1000, play.STATE.CONT.profile.person.Purse.chips);
+				Assert.False(collect.GetComponent<Button>().interactable);
+				play.Until(() => !collect.activeSelf, "the countdown in place of the button");
+				Assert.StartsWith("In ", Get<Text>(play, "ModuleWindowLobby/txtCollectTimer").text);
+
+				// a collect before the next bonus is refused and pays nothing
+				play.STATE.bonus.collect.Trigger();
+				play.Until(() => Count("->", "Bonus.applyError") == 1, "Bonus.applyError");
+				play.Frames(0.2);
+				Assert.Equal(chips + 1000, play.STATE.CONT.profile.person.Purse.chips);
+
+				// the countdown's end asks for the status again, and the bonus is back
+				var asked = Count("<-", "Bonus.statusAsk");
+				play.Until(() => Count("<-", "Bonus.statusAsk") > asked, "Bonus.statusAsk at the countdown's end", 8);
+				play.Until(() => collect.GetComponent<Button>().interactable, "the collect button again");
+			}
+		}
+
+		/// <summary>
+		/// Another player on the server, with a score (bet chips) and a league.
+		/// </summary>
+		static void Rival(GameServer.Model m, string nickname, long score, string league)
+		{
+			var p = m.CreatePlayer("device-" + nickname, "guest");
+			p.Nickname = nickname;
+			p.BetTotalChips = score;
+			p.LeagueId = league;
+		}
+
+		/// <summary>
+		/// Me, logged in, with a score in a league.
+		/// </summary>
+		void Me(Play play, long score, string league)
+		{
+			play.Until(() => Count("->", "LeaderBoard.getMyPositionOk") > 0 && !play.STATE.backend.leaderboard.you.pending, "the lobby's leaderboard position");
+			var id = play.STATE.CONT.profile.person.Id;
+			play.server.Update(m =>
+			{
+				var me = m.FindPlayer(id);
+				me.BetTotalChips = score;
+				me.LeagueId = league;
+			});
+		}
+
+		[Fact]
+		public void LeaderboardShowsMyRowInMyLeagueAndTheScoreNeededForAnother()
+		{
+			using (var play = Start(s => s.Update(m =>
+			{
+				Rival(m, "Alice", 50000, "gold");
+				Rival(m, "Bob", 2000000, "platinum");
+			})))
+			{
+				play.GuestToLobby();
+				Me(play, 20000, "gold");
+				play.Click("ModuleWindowLobby/btnLeader");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "my row");
+				Assert.Equal("2.", Get<Text>(play, "ModuleDialogLeader/player/txtPlayerRank").text);
+				Assert.Equal("Alice", Get<Text>(play, "containerList/row0/txtPlayerName").text);
+				Assert.Equal(play.STATE.CONT.profile.person.Name, Get<Text>(play, "containerList/row1/txtPlayerName").text);
+				Assert.Equal("Your league", Get<Text>(play, "tab_gold/txtRange").text);
+				Assert.Equal("Passed", Get<Text>(play, "tab_steel/txtRange").text);
+
+				play.Click("tab_platinum/btn");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/needMore") != null, "the score needed for platinum");
+				Assert.Equal("980000", Get<Text>(play, "ModuleDialogLeader/txtNeedMore").text);
+				Assert.Equal("Bob", Get<Text>(play, "containerList/row0/txtPlayerName").text);
+				Assert.Equal(1, Count("<-", "LeaderBoard.getLeagueTopAsk"));
+			}
+		}
+
+		[Fact]
+		public void LeagueUnlockAndPromotionPopupsLeadToTheLeaderboard()
+		{
+			using (var play = Start())
+			{
+				play.GuestToLobby();
+				var id = play.STATE.CONT.profile.person.Id;
+				Me(play, 20000, "gold");
+				play.server.Push(id, "LeaderBoard.unlocked", new { leagueId = "gold" });
+				play.Until(() => play.scene.Find("ModuleDialogLeaderUnlock/btnCheck") != null, "the unlock popup");
+				play.Click("ModuleDialogLeaderUnlock/btnCheck");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "the leaderboard at my row");
+				play.Click("ModuleDialogLeader/btnClose");
+				play.Until(() => !play.STATE.VIEW.DIALOG.leader.visible.val, "the leaderboard closed");
+
+				Me(play, 2000000, "platinum");
+				play.server.Push(id, "LeaderBoard.leagueUnlocked", new { leagueId = "platinum" });
+				play.Until(() => play.scene.Find("ModuleDialogLeaderPromote/btnCheck") != null, "the promotion popup");
+				Assert.Equal("PLATINUM League", Get<Text>(play, "ModuleDialogLeaderPromote/txtLeagueName").text);
+				play.Click("ModuleDialogLeaderPromote/btnCheck");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "the leaderboard at my new row");
+				Assert.Equal("Your league", Get<Text>(play, "tab_platinum/txtRange").text);
+				Assert.Null(play.scene.Find("ModuleDialogLeaderPromote/btnCheck"));
+			}
+		}
+
+		[Fact]
+		public void NewsOpensOnceAfterTheTutorialAndRemembersWhatWasRead()
+		{
+			using (var play = Start())
+			{
+				// a device where the tutorial was skipped before
+				PlayerPrefs.SetInt("Baccarat_TUTORIAL", 1);
+				play.GuestToLobby();
+				play.Until(() => play.STATE.VIEW.DIALOG.news.visible.val, "the news carousel on its own");
+				Assert.Equal(1, Count("<-", "Announcement.listAsk"));
+				play.Until(() => play.STATE.storage.news.val.Length > 0, "the first page read");
+				var first = play.STATE.storage.news.val;
+				Assert.Equal("1", Get<Text>(play, "txtNewsCountBadge/txtNewsCount").text);
+				play.Frames(0.5);
+				Assert.Contains(Get<Text>(play, "ModuleDialogNews/txtRibbon").text, new[] { "Welcome to the tables", "Lucky Starz raffles are open" });
+
+				play.Click("ModuleDialogNews/btnRight");
+				play.Until(() => play.STATE.storage.news.val.Length > first.Length, "the second page read");
+				Assert.Equal(new[] { "news1", "news2" }, play.STATE.storage.news.val.Split(',').OrderBy(id => id));
+				Assert.Null(play.scene.Find("ModuleWindowLobby/txtNewsCountBadge"));
+				Assert.Equal(play.STATE.storage.news.val, PlayerPrefs.GetString("Baccarat_NEWS"));
+				play.Click("ModuleDialogNews/btnClose");
+				play.Until(() => !play.STATE.VIEW.DIALOG.news.visible.val, "the carousel closed");
+			}
+		}
+
+		[Fact]
+		public void NewsOnAFirstRunWaitsForTheButtonAndNoNewsShowsItsPopup()
+		{
+			using (var play = Start(s => s.Update(m => m.Announcements.Clear())))
+			{
+				play.GuestToLobby();
+				play.Until(() => Count("->", "Announcement.list") == 1, "the news list");
+				play.Frames(0.5);
+				Assert.False(play.STATE.VIEW.DIALOG.news.visible.val);
+				play.Click("ModuleWindowLobby/btnNews");
+				play.Until(() => play.scene.Show().Contains("No news"), "the no-news popup");
+				Assert.False(play.STATE.VIEW.DIALOG.news.visible.val);
+			}
+		}
+	}
+}
