@@ -665,6 +665,11 @@ namespace Example
 			{
 				part.SetActive(false);
 			}
+			foreach (var arrow in m.transArrows)
+			{
+				arrow.localScale = new Vector3(0f, 0f, 1f);
+				arrow.gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>
@@ -755,14 +760,25 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The profile dialog: its page snap and the stats' two pages (general, baccarat) with one
-		/// indicator each.
+		/// The profile dialog: its page snap, the stats' two pages (general, baccarat) with one
+		/// indicator each, the Facebook login button saved hidden.
 		/// </summary>
 		static void ProfileDialog(ModuleDialogProfile m)
 		{
 			Pages(m.snap, 1);
 			Pages(m.stats.snap, 2);
 			m.stats.currentPageIndicators = Parts<Image>(m.stats.transform, "page", 2);
+			// Shown by the code on iOS only.
+			m.btnFBLogin.gameObject.SetActive(false);
+			// The friends tab: its list is the scroll's content, a friend row and the hint that
+			// fills the rest of the view are templates.
+			var friends = m.friends;
+			friends.scroll.content = (RectTransform)friends.content;
+			friends.scroll.viewport = (RectTransform)friends.scroll.transform;
+			friends.scroll.viewport.sizeDelta = new Vector2(600, 400);
+			friends.content.SetParent(friends.scroll.transform, false);
+			friends.itemPrefab = Template<ProfileFriendsItem>(new Vector2(600, 100));
+			friends.itemHintPrefab = Template<LayoutElement>(new Vector2(600, 100));
 		}
 
 		/// <summary>

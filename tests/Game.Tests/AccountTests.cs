@@ -19,11 +19,11 @@ namespace Game.Tests
 		{
 			public readonly Play play;
 
-			public FbPlay(string user, Action<GameServer.Server> setup = null)
+			public FbPlay(string user)
 			{
 				FB.LogOut();
-				FB.StandInUser = user == null ? null : new StandInFacebookUser("fb" + user.Length, user, "token-" + user);
-				play = new Play(setup);
+				FB.StandInUser = user == null ? null : new StandInFacebookUser("fb-" + user, user, "token-" + user);
+				play = new Play();
 			}
 
 			public void Dispose()
@@ -75,8 +75,8 @@ namespace Game.Tests
 				play.Until(() => play.scene.Find("ModuleWindowLogin/btnGuest") != null, "the login window");
 				Assert.Equal(State.Scene.login, play.STATE.VIEW.scene.val);
 				Assert.Equal("", play.STATE.storage.sessionID.val);
-				Assert.Null(play.scene.Find("ModuleDialogSettings"));
 				Assert.Null(play.scene.Find("ModuleDialogLoginLogout"));
+				play.Until(() => play.scene.Find("ModuleDialogSettings") == null, "the settings to close");
 			}
 		}
 
@@ -188,6 +188,28 @@ namespace Game.Tests
 				play.Click("ModuleDialogProfile/btnCopyID");
 				Assert.Equal("", UniPasteBoard.GetClipBoardString());
 				play.Until(() => !dialog.tweenPopupCopyID.IsVisible, "the toast to hide", dialog.copyIdTime + dialog.tweenPopupCopyID.duration + 2);
+			}
+		}
+
+		// job 19, a Facebook player: the friends tab lists the Facebook friends
+		[Fact]
+		public void FacebookPlayersProfileListsTheirFriends()
+		{
+			using (var fb = new FbPlay("Dee Fb"))
+			{
+				FB.StandInUser.Friends.Add(new StandInFacebookPerson("f1", "Eve"));
+				FB.StandInUser.Friends.Add(new StandInFacebookPerson("f2", "Finn"));
+				var play = fb.play;
+				ToLoginWindow(play);
+				play.Click("ModuleWindowLogin/btnFacebook");
+				play.Until(() => play.STATE.VIEW.scene.val == State.Scene.lobby, "the lobby");
+				OpenOwnProfile(play);
+				play.Click("ModuleDialogProfile/btnFriends");
+				Func<nModule.nView.ProfileFriendsItem[]> shown = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<nModule.nView.ProfileFriendsItem>(), f => f.gameObject.activeInHierarchy);
+				play.Until(() => shown().Length == 2, "the friends");
+				var names = Array.ConvertAll(shown(), f => f.txtName.text);
+				Assert.Equal(new[] { "Eve", "Finn" }, names);
+				Assert.Null(play.scene.Find("ModuleDialogProfile/btnLogin"));
 			}
 		}
 

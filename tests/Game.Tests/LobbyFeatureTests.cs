@@ -188,5 +188,135 @@ namespace Game.Tests
 				Assert.False(play.STATE.VIEW.DIALOG.news.visible.val);
 			}
 		}
+
+		// ---------------------------------------------------------------- tutorial
+
+		static ModuleDialogTutorial Tutorial(Play play)
+		{
+			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()
+				.Select(root => root.GetComponentInChildren<ModuleDialogTutorial>(true)).First(t => t != null);
+		}
+
+		static string Ribbon(Play play)
+		{
+			var tutorial = Tutorial(play);
+			return tutorial.txtRibbonRight.gameObject.activeInHierarchy && tutorial.txtRibbonRight.color.a > 0 ? tutorial.txtRibbonRight.text : tutorial.txtRibbonLeft.text;
+		}
+
+		/// <summary>
+		/// Waits for the step's text and its tap to continue, then taps.
+		/// </summary>
+		static void Next(Play play, string text, double seconds = 15)
+		{
+			var tutorial = Tutorial(play);
+			play.Until(() => Ribbon(play) == text && tutorial.btnNext.interactable, "the step \"" + text + "\"", seconds);
+			play.Click("ModuleDialogTutorial/btnNext");
+		}
+
+		static void Tap(Play play, Button button, string what, double seconds = 15)
+		{
+			play.Until(() => button.gameObject.activeInHierarchy && button.interactable, what, seconds);
+			Assert.True(Finger.Click(button.gameObject), "nothing took a click on " + what);
+		}
+
+		static void Chat(Play play, string text)
+		{
+			var input = Tutorial(play).inpChat;
+			play.Until(() => input.gameObject.activeInHierarchy && input.interactable, "the tutorial chat");
+			Assert.True(Finger.Type(input.gameObject, text), "no tutorial chat");
+		}
+
+		const string Welcome = "Welcome! I am your dealer. Let me show you around.";
+		const string Table = "This is my table. You can bet on Player, Banker or Tie. Tap Player to place a bet.";
+
+		[Fact]
+		public void TutorialStartsOnAFirstRunLeadsToItsRoomAndSkipKeepsItInProgress()
+		{
+			using (var play = Start())
+			{
+				play.GuestToLobby();
+				var tutorial = Tutorial(play);
+				play.Until(() => play.STATE.VIEW.DIALOG.tutorial.visible.val, "the tutorial on a first run");
+				play.Until(() => tutorial.txtRoomLabelReward.text == "+50", "the prize from Tutorial.getPrize");
+				Next(play, Welcome);
+				Next(play, "Here you play baccarat with live dealers. Tap the room to join my table.");
+				// the room button takes taps once the arrow pointing at it has grown
+				play.Until(() => tutorial.transArrows[0].gameObject.activeInHierarchy && tutorial.transArrows[0].localScale.x >= 0.999f, "the arrow at the tutorial room");
+				play.Frames(0.1);
+				Tap(play, tutorial.btnTutorialRoom, "the tutorial room button");
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.room, "the tutorial room");
+				Assert.Equal(nState.State.Room.Tutorial, play.STATE.VIEW.showRoom.val);
+				play.Until(() => Ribbon(play) == Table, "the table step");
+
+				Tap(play, tutorial.btnSkip, "skip");
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby again");
+				Assert.Equal(1, play.STATE.storage.tutorial.val);
+				Assert.False(play.STATE.VIEW.DIALOG.tutorial.visible.val);
+				Assert.Equal(1, Count("<-", "Room.logoutAsk"));
+				play.Until(() => play.STATE.VIEW.DIALOG.welcomeOffer.visible.val, "the welcome offer");
+			}
+		}
+
+		[Fact]
+		public void TutorialRoomRunsBetGiftChatAndRewardThenReplaysFromTheMenu()
+		{
+			using (var play = Start())
+			{
+				play.GuestToLobby();
+				var tutorial = Tutorial(play);
+				Tap(play, tutorial.btnSkip, "skip on the first step");
+				play.Until(() => !play.STATE.VIEW.DIALOG.tutorial.visible.val && play.scene.Find("RoomTutorial/btnEnter") != null, "the lobby's tutorial tile");
+				play.Click("RoomTutorial/btnEnter");
+
+				Next(play, Table);
+				Tap(play, tutorial.btnBaccaratPlayer, "the Player bet");
+				Next(play, "You won! A Player bet pays 1:1. You can also send gifts to the dealer.", 30);
+				Tap(play, tutorial.btnGiftSend, "the gift");
+				Next(play, "Thank you for the gift!");
+				Next(play, "You can also chat with the dealer and other players.");
+
+				// an empty message shows the hint and comes back to the chat
+				Chat(play, "  ");
+				Next(play, "Your message is empty. Type something and send it.");
+				Chat(play, "hello");
+				Assert.Equal(" <b>" + play.STATE.CONT.profile.person.Name + ": </b> hello", tutorial.txtChatInput.text);
+				var diamonds = play.STATE.CONT.profile.person.Purse.diamonds;
+				Next(play, "You are doing great! Here is your reward.");
+				Tap(play, tutorial.btnRewardCollect, "the reward");
+				play.Until(() => play.STATE.CONT.profile.person.Purse.diamonds == diamonds + 50, "the reward in the purse");
+				Assert.Equal(2, play.STATE.storage.tutorial.val);
+
+				// the name check: a wrong name is refused, a good one is sent once
+				play.Until(() => play.scene.Find("ViewButton2/Area/btnApply") != null, "the name check");
+				play.Click("ViewButton2/Area/btnApply");
+				play.Type("TouchScreenKeyboard", "bad name!");
+				play.Until(() => play.scene.Find("ViewButton1/Area/txtMessage") != null, "the wrong name popup");
+				Assert.Contains("space,!", Get<Text>(play, "ViewButton1/Area/txtMessage").text);
+				play.Click("ViewButton1/Area/btnApply");
+				play.Until(() => play.scene.Find("ViewButton2/Area/btnApply") != null, "the name check again");
+				play.Click("ViewButton2/Area/btnApply");
+				play.Type("TouchScreenKeyboard", "Player_1");
+				play.Until(() => Get<Text>(play, "ViewButton2/Area/txtMessage")?.text.Contains("Player_1") == true, "the new name asked");
+				play.Click("ViewButton2/Area/btnCancel");
+				play.Until(() => play.STATE.CONT.profile.person.Name == "Player_1", "the new name");
+				Assert.Equal(1, Count("<-", "Player.updateProfileAsk"));
+
+				Tap(play, tutorial.btnPopupFinalClose, "the final popup");
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby again");
+				Assert.Equal(1, Count("<-", "Tutorial.finishTutorialAsk"));
+				play.Until(() => play.STATE.VIEW.DIALOG.welcomeOffer.visible.val, "the welcome offer");
+				Assert.Null(play.scene.Find("RoomTutorial/btnEnter"));
+
+				// the replay from the profile menu starts in the tutorial room
+				play.STATE.VIEW.DIALOG.welcomeOffer.visible.val = false;
+				play.Click("ModulePanelProfile/btnMenuShow");
+				play.Click("ModulePanelProfile/btnTutorial");
+				play.Until(() => Ribbon(play) == Table, "the replay's table step");
+				Assert.Equal(nState.State.Room.Tutorial, play.STATE.VIEW.showRoom.val);
+				Tap(play, tutorial.btnSkip, "skip the replay");
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby after the replay");
+				Assert.Equal(2, play.STATE.storage.tutorial.val);
+			}
+		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Game.Tests
 		void Start()
 		{
 			Host.Reset();
-			ResetPopups();
+			ResetStatics();
 			scene = Scene.Build(new Settings { port = port, dataDir = Settings.FindData() });
 		}
 
@@ -100,12 +100,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The popups keep their queues and cached views in statics, which every game run in Unity
-		/// starts empty; one test process runs many games, so each starts them empty again.
+		/// The popups keep their queues and cached views in statics, and ServerApi its pending
+		/// requests and event handlers; every game run in Unity starts them empty. One test process
+		/// runs many games, so each starts them empty again.
 		/// </summary>
-		static void ResetPopups()
+		static void ResetStatics()
 		{
 			var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			((System.Collections.IDictionary)typeof(Server.ServerApi).GetField("mRequests", flags).GetValue(null)).Clear();
+			((System.Collections.IDictionary)typeof(Server.ServerApi).GetField("mEvents", flags).GetValue(null)).Clear();
 			((System.Collections.IDictionary)typeof(nModule.nView.nPopups.ModulePopups).GetField("mQueue", flags).GetValue(null)).Clear();
 			((System.Collections.IDictionary)typeof(nModule.nView.nPopups.Queue).GetField("mCache", flags).GetValue(null)).Clear();
 			var stack = typeof(nModule.nView.nPopups.QueueStack).GetField("mStack", flags);

@@ -138,6 +138,8 @@ namespace nModule.nBackend {
             ws.OnError -= OnError;
             ws.OnMessage -= OnMessage;
 
+            // The old link is closed quietly: its handlers are gone.
+            ws.CloseAsync();
             ws = null;
 
             state.phase.val = nState.State.SocketPhase.DISCONNECTED;

@@ -45,10 +45,8 @@ namespace nModule.nView {
                 state.clickLoginWC.Trigger();
             });
             btnLogout.onClick.AddListener(() => {
-                // Like the login buttons, the popup (and the settings under it) closes before the
-                // trigger, so the login window is left alone on screen.
+                // Like the login buttons, the popup closes before the trigger.
                 HideView();
-                STATE.VIEW.DIALOG.settings.visible.val = false;
                 state.clickLogout.Trigger();
             });
             btnCancel.onClick.AddListener(() => tweenPopup.Hide());

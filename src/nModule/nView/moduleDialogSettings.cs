@@ -52,6 +52,9 @@ namespace nModule.nView {
       state.clickLogout.Watch (() => {
         STATE.VIEW.DIALOG.loginLogout.showLogout.Trigger ();
       });
+
+      // A confirmed logout closes the settings too, leaving the login window alone on screen.
+      STATE.VIEW.DIALOG.loginLogout.clickLogout.Watch (tweenPopup.Hide);
     }
 
     private void Awake () {
