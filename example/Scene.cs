@@ -574,7 +574,8 @@ namespace Example
 
 		/// <summary>
 		/// The baccarat table: six card slots and the faces, one message object per round message,
-		/// and 15 cells on the history board (the count the stats are asked for).
+		/// 15 cells on the history board (the count the stats are asked for), and the win
+		/// animations' tap areas.
 		/// </summary>
 		static void Baccarat(ModulePanelBaccarat m)
 		{
@@ -589,6 +590,11 @@ namespace Example
 				return new MessageItemModel { Item = item, Type = type };
 			}).ToArray();
 			m.panelBeatPlate.items = Children<BeatPlateItem>(m.panelBeatPlate.transform, "cell", 15);
+			// The win animations are tapped away.
+			foreach (var anim in new[] { m.animWinYou, m.animHugeWin })
+			{
+				new GameObject("btnTap", typeof(Image), typeof(Button)).transform.SetParent(anim.transform, false);
+			}
 		}
 
 		/// <summary>

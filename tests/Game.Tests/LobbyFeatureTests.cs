@@ -40,7 +40,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyBonusCollectsOnceThenCountsDownAndAsksAgain()
 		{
-			using (var play = Start(s => s.Update(m => m.BonusRepeatSeconds = 3)))
+			using (var play = Start(s => s.Update(m => m.BonusRepeatSeconds = 5)))
 			{
 				play.GuestToLobby();
 				var collect = play.scene.Find("ModuleWindowLobby").GetComponentInChildren<nModule.nView.ModuleWindowLobby>().btnBonusCollect.gameObject;
@@ -64,8 +64,26 @@ namespace Game.Tests
 
 				// the countdown's end asks for the status again, and the bonus is back
 				var asked = Count("<-", "Bonus.statusAsk");
-				play.Until(() => Count("<-", "Bonus.statusAsk") > asked, "Bonus.statusAsk at the countdown's end", 8);
+				play.Until(() => Count("<-", "Bonus.statusAsk") > asked, "Bonus.statusAsk at the countdown's end", 10);
 				play.Until(() => collect.GetComponent<Button>().interactable, "the collect button again");
+			}
+		}
+
+		[Fact]
+		public void BonusCountdownShowsHoursAndMinutesOrMinutesAndSeconds()
+		{
+			using (var play = Start(s => s.Update(m => m.BonusRepeatSeconds = 3930)))
+			{
+				play.GuestToLobby();
+				var timer = play.scene.Find("ModuleWindowLobby").GetComponentInChildren<nModule.nView.ModuleWindowLobby>().txtCollectTimer;
+				play.Until(() => play.STATE.bonus.status.val != null, "the bonus status");
+				play.STATE.bonus.collect.Trigger();
+				play.Until(() => timer.text == "In 1h 5m", "the countdown in hours and minutes");
+
+				var id = play.STATE.CONT.profile.person.Id;
+				play.server.Update(m => m.FindPlayer(id).BonusNextAt = GameServer.Model.Now + 330);
+				play.STATE.bonus.collect.Trigger();
+				play.Until(() => timer.text == "In 5m 30s" || timer.text == "In 5m 29s", "the countdown in minutes and seconds");
 			}
 		}
 
@@ -85,7 +103,7 @@ namespace Game.Tests
 		/// </summary>
 		void Me(Play play, long score, string league)
 		{
-			play.Until(() => Count("->", "LeaderBoard.getMyPositionOk") > 0 && !play.STATE.backend.leaderboard.you.pending, "the lobby's leaderboard position");
+			play.Until(() => Count("->", "LeaderBoard.getMyPositionOk") > 0 && !play.STATE.backend.leaderboard.you.pending && play.STATE.CONT.profile.person.Id != "", "the lobby's leaderboard position");
 			var id = play.STATE.CONT.profile.person.Id;
 			play.server.Update(m =>
 			{
@@ -123,14 +141,44 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeaderboardPutsTheDiamondTopOnThePodiumAndShowsEmptyLeagues()
+		{
+			using (var play = Start(s => s.Update(m =>
+			{
+				Rival(m, "Ann", 30000000, "diamond");
+				Rival(m, "Ben", 20000000, "diamond");
+				Rival(m, "Cat", 10000000, "diamond");
+			})))
+			{
+				play.GuestToLobby();
+				Me(play, 20000, "gold");
+				play.Click("ModuleWindowLobby/btnLeader");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "my row");
+
+				play.Click("tab_diamond/btn");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/itemDiamond3") != null, "the diamond podium");
+				Assert.Equal("Ann", Get<Text>(play, "itemDiamond1/txtPlayerName").text);
+				Assert.Equal("Ben", Get<Text>(play, "itemDiamond2/txtPlayerName").text);
+				Assert.Equal("Cat", Get<Text>(play, "itemDiamond3/txtPlayerName").text);
+				Assert.Null(play.scene.Find("containerList/row0"));
+				Assert.Equal("9980000", Get<Text>(play, "ModuleDialogLeader/txtNeedMore").text);
+
+				play.Click("tab_platinum/btn");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/listEmptyPlatinum") != null, "the empty platinum league");
+				Assert.Null(play.scene.Find("ModuleDialogLeader/itemDiamond1"));
+				Assert.Null(play.scene.Find("ModuleDialogLeader/needMore"));
+			}
+		}
+
+		[Fact]
 		public void LeagueUnlockAndPromotionPopupsLeadToTheLeaderboard()
 		{
 			using (var play = Start())
 			{
 				play.GuestToLobby();
-				var id = play.STATE.CONT.profile.person.Id;
 				Me(play, 20000, "gold");
-				play.server.Push(id, "LeaderBoard.unlocked", new { leagueId = "gold" });
+				var id = play.STATE.CONT.profile.person.Id;
+				Assert.True(play.server.Push(id, "LeaderBoard.unlocked", new { leagueId = "gold" }));
 				play.Until(() => play.scene.Find("ModuleDialogLeaderUnlock/btnCheck") != null, "the unlock popup");
 				play.Click("ModuleDialogLeaderUnlock/btnCheck");
 				play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "the leaderboard at my row");
@@ -138,7 +186,7 @@ namespace Game.Tests
 				play.Until(() => !play.STATE.VIEW.DIALOG.leader.visible.val, "the leaderboard closed");
 
 				Me(play, 2000000, "platinum");
-				play.server.Push(id, "LeaderBoard.leagueUnlocked", new { leagueId = "platinum" });
+				Assert.True(play.server.Push(id, "LeaderBoard.leagueUnlocked", new { leagueId = "platinum" }));
 				play.Until(() => play.scene.Find("ModuleDialogLeaderPromote/btnCheck") != null, "the promotion popup");
 				Assert.Equal("PLATINUM League", Get<Text>(play, "ModuleDialogLeaderPromote/txtLeagueName").text);
 				play.Click("ModuleDialogLeaderPromote/btnCheck");
@@ -228,6 +276,21 @@ namespace Game.Tests
 
 		const string Welcome = "Welcome! I am your dealer. Let me show you around.";
 		const string Table = "This is my table. You can bet on Player, Banker or Tie. Tap Player to place a bet.";
+
+		[Fact]
+		public void TutorialNameCheckWantsThreeToFifteenLettersDigitsOrUnderscores()
+		{
+			using (var play = Start())
+			{
+				play.Until(() => play.scene.Find("ModuleWindowTerms/btnAccept") != null, "the modules loaded");
+				var tutorial = Tutorial(play);
+				Assert.False(tutorial.IsNameValid("a#"));
+				Assert.False(tutorial.IsNameValid("Sixteen_letters_"));
+				Assert.False(tutorial.IsNameValid("my name"));
+				Assert.True(tutorial.IsNameValid("Player_1"));
+				Assert.True(tutorial.IsNameValid("Игрок"));
+			}
+		}
 
 		[Fact]
 		public void TutorialStartsOnAFirstRunLeadsToItsRoomAndSkipKeepsItInProgress()

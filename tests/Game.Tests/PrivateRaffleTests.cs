@@ -304,11 +304,9 @@ namespace Game.Tests
 				});
 				partner.Bets = true;
 				play.Until(() => ChatLines(play).Any(l => l.Contains("Guest2 bet on")), "the partner's bet line");
-				var bets = ChatLines(play).Length;
-				play.Until(() => partner.Got("Baccarat.roundBetResults") != null, "the results");
-				Assert.True((int)partner.Got("Baccarat.roundBetResults")["betResults"][0]["win"] > 0);
-				play.Until(() => ChatLines(play).Length > bets, "the partner's win line");
-				Assert.Contains(ChatLines(play), l => l.Contains("1,000") || l.Contains("1K") || l.Contains("1000"));
+				Assert.Contains("<b>500</b>", ChatLines(play));
+				play.Until(() => ChatLines(play).Any(l => l.Contains("Guest2 won on")), "the partner's win line");
+				Assert.Contains("<b>1,000</b>", ChatLines(play));
 
 				// The owner's key runs out: the server closes the room.
 				play.server.Update(m => m.FindPlayer(partner.Id).PKeyValidTill = 0);
@@ -417,7 +415,7 @@ namespace Game.Tests
 
 				Assert.Equal(text, PopupMessage(play));
 				play.Click(Popup + "btnApply");
-				play.Until(() => play.scene.Find(BuyPopup + "btnBuyItem0") != null || play.scene.Find(BuyPopup + "btnClose") != null, "the buy popup again");
+				play.Until(() => play.scene.Find(BuyPopup + "btnClose") != null, "the buy popup again");
 			}
 		}
 
@@ -453,6 +451,30 @@ namespace Game.Tests
 
 				Assert.Equal("Thank you! We will contact you soon.", PopupMessage(play));
 				play.server.Update(m => Assert.Equal("{ email = me@mail.example, phoneNumber = 12345, name = Guest1 }", m.FindRaffle("raffle1").Contacts["P1"].ToString()));
+			}
+		}
+
+		[Fact]
+		public void AContactErrorShowsAPopupAndOpensTheFormAgain()
+		{
+			using (var play = new Play())
+			{
+				ToLuckyStarz(play);
+				// A win for a raffle the server has not drawn: it refuses the contacts.
+				play.server.Update(m => play.server.Push("P1", "Raffle.resultWin", new { raffleId = "raffle2", raffleDescription = m.RaffleDescription(m.FindRaffle("raffle2")), contactInfo = new { email = "", phoneNumber = "", name = "Guest1" } }));
+				const string Won = "ModulePopups/stack/ViewButton1Tall/Area/";
+				const string Form = "ModulePopups/general/ViewButton1Input/Area/";
+				play.Until(() => play.scene.Find(Won + "btnApply") != null, "the win popup");
+				play.Click(Won + "btnApply");
+				play.Until(() => play.scene.Find(Form + "inpEmail") != null, "the contact form");
+				play.Type(Form + "inpEmail", "me@mail.example");
+				play.Click(Form + "btnApply");
+
+				Assert.Equal("Something went wrong. Please try again.", PopupMessage(play));
+				play.Click(Popup + "btnApply");
+				play.Until(() => play.scene.Find(Form + "inpEmail") != null, "the form again");
+				Assert.Equal("", play.scene.Find(Form + "inpEmail").GetComponent<InputField>().text);
+				Assert.Equal("Guest1", play.scene.Find(Form + "inpName").GetComponent<InputField>().text);
 			}
 		}
 

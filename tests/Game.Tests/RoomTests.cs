@@ -242,6 +242,7 @@ namespace Game.Tests
 
 				play.Until(() => play.scene.Find(Table + "txtPlayer") != null && Text(play, Table + "txtPlayer") != string.Empty, "the win text", 20);
 				Assert.Equal("200", Text(play, Table + "txtPlayer"));
+				Assert.NotNull(play.scene.Find(Table + "animWinYou"));
 				Assert.Equal(before + 100, Chips(play));
 				Assert.Equal("9", Text(play, Table + "panelGameResult/_playerPointsTxt"));
 				var cards = play.scene.Find(Table + "panelCardsContent").GetComponent<PanelCardsContent>().cards;
@@ -251,6 +252,22 @@ namespace Game.Tests
 				{
 					Assert.Equal(before + 100, play.server.Model.FindPlayer(PlayerId(play)).Chips);
 				}
+			}
+		}
+
+		[Fact]
+		public void ABetTheServerRefusesTakesBackTheServersPurseAndBet()
+		{
+			using (var play = ReturningGuest())
+			{
+				ToBetting(play);
+				// The purse was spent elsewhere since the client last heard of it.
+				play.server.Update(m => m.FindPlayer(PlayerId(play)).Chips = 50);
+				play.Click(Table + "btnPlayer");
+				Assert.Equal(100, nModule.Game.Stats.RoomBaccarat.CurrentBetState.playerWin);
+
+				play.Until(() => Chips(play) == 50, "the server's purse", 10);
+				Assert.Equal(0, nModule.Game.Stats.RoomBaccarat.CurrentBetState.playerWin);
 			}
 		}
 
@@ -328,7 +345,7 @@ namespace Game.Tests
 		[Fact]
 		public void StandingUpHidesTheTableAndSittingDownWaitsForTheNextRound()
 		{
-			using (var play = ReturningGuest())
+			using (var play = ReturningGuest(s => s.Timing.EndToNextStart = 0.5))
 			{
 				ToBetting(play);
 				play.Click("ModulePanelProfile/btnStandUp");
@@ -341,14 +358,21 @@ namespace Game.Tests
 				Assert.False(Button(play, Table + "btnPlayer").interactable);
 				Assert.NotNull(play.scene.Find(Table + "panelMessages/WAIT_FOR_NEXT_ROUND"));
 				Assert.NotNull(play.scene.Find("ModulePanelProfile/btnStandUp"));
+
+				var round = nModule.Game.Stats.RoomBaccarat.LastRoundId.Id;
+				play.Until(() => Button(play, Table + "btnPlayer").interactable, "the next round's betting", 15);
+				Assert.NotEqual(round, nModule.Game.Stats.RoomBaccarat.LastRoundId.Id);
 			}
 		}
 
 		[Fact]
-		public void ExitGoesBackToTheLobbyOnlyAfterYes()
+		public void ExitGoesBackToTheLobbyOnlyAfterYesWhereTheListWasLeft()
 		{
 			using (var play = ReturningGuest())
 			{
+				// The list scrolled a little before the tile is tapped.
+				var content = (RectTransform)play.scene.Find("ModuleWindowLobby/pool/content").transform;
+				content.anchoredPosition = new Vector2(-250, 0);
 				Enter(play, "Anna", () => play.STATE.VIEW.WINDOW.room);
 				play.Click("ModulePanelProfile/btnExit");
 				play.Until(() => play.scene.Find("ViewButton2/Area/btnCancel") != null, "the confirm popup");
@@ -362,6 +386,7 @@ namespace Game.Tests
 				play.Until(() => play.STATE.VIEW.WINDOW.lobby.visible.val, "the lobby");
 				Assert.Equal(State.Scene.lobby, play.STATE.VIEW.scene.val);
 				Assert.False(play.STATE.VIEW.WINDOW.room.visible.val);
+				Assert.Equal(-250, content.anchoredPosition.x);
 				lock (play.server.Model)
 				{
 					Assert.Null(play.server.Model.FindPlayer(PlayerId(play)).Room);

@@ -45,6 +45,8 @@ namespace nModule.nBackend {
 			Game.STATE.deltaDna.Room.BetFail();
 			Game.Stats.RoomBaccarat.ResetLastBetAsk();
 			Game.STATE.CONT.profile.module.UpdatePurse( ResponseData.playerPurse, false );
+			// The bet is counted from the server's purse, not from the one kept at round start.
+			Game.Stats.RoomBaccarat.UpdateLocalPurse( ResponseData.playerPurse );
 			Game.Stats.RoomBaccarat.UpdateBetState( ResponseData.bet );
 		}
 	}

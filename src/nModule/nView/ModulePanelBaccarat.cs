@@ -349,18 +349,20 @@ namespace nModule.nView
         {
             var chips = STATE.CONT.profile.league.MaxBet * 8;
             var amount = Game.Stats.RoomBaccarat.LastWinAmount;
+            // The animations are still hidden here, so their buttons are looked up among inactive
+            // children.
 
             if (amount >= chips * 0.7f)
             {
                 STATE.sound.playBreak.SetByForce("Huge_win");
-                animHugeWin.GetComponentInChildren<Button>().interactable = true;
+                animHugeWin.GetComponentInChildren<Button>(true).interactable = true;
                 StartCoroutine(CR_CountWinAmount(txtAnimHugeWin, amount, 10, 0.05f));
                 animHugeWin.SetActive(true);
             }
             else
             {
                 STATE.sound.playBreak.SetByForce("you_win");
-                animWinYou.GetComponentInChildren<Button>().interactable = true;
+                animWinYou.GetComponentInChildren<Button>(true).interactable = true;
                 StartCoroutine(CR_CountWinAmount(txtAnimWinYou, amount, 10, 0.05f));
                 animWinYou.SetActive(true);
             }
