@@ -590,10 +590,21 @@ namespace Example
 				return new MessageItemModel { Item = item, Type = type };
 			}).ToArray();
 			m.panelBeatPlate.items = Children<BeatPlateItem>(m.panelBeatPlate.transform, "cell", 15);
-			// The win animations are tapped away.
+			// The winner animations end with their clip (4 s, the time the table waits on them);
+			// the you-win animations are tapped away.
+			foreach (var anim in new[] { m.animWinPlayer, m.animWinBanker, m.animWinTie })
+			{
+				anim.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "win", length = 4f } } };
+				anim.AddComponent<AnimDeactivate>().autoDisable = true;
+				anim.SetActive(false);
+			}
 			foreach (var anim in new[] { m.animWinYou, m.animHugeWin })
 			{
-				new GameObject("btnTap", typeof(Image), typeof(Button)).transform.SetParent(anim.transform, false);
+				var deactivate = anim.AddComponent<AnimDeactivate>();
+				deactivate.obj = anim;
+				var tap = new GameObject("btnTap", typeof(Image)).AddComponent<Button>();
+				tap.transform.SetParent(anim.transform, false);
+				tap.onClick.AddPersistentListener(deactivate, "Deactivate");
 			}
 		}
 

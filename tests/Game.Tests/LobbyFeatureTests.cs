@@ -171,6 +171,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeaderboardShowsSteelToAPlayerWithNoLeague()
+		{
+			using (var play = Start())
+			{
+				play.GuestToLobby();
+				Me(play, 0, "");
+				play.Click("ModuleWindowLobby/btnLeader");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/listEmpty") != null, "the empty steel league");
+				Assert.Equal(1, Count("<-", "LeaderBoard.getLeagueTopAsk"));
+				Assert.Equal("From 1", Get<Text>(play, "tab_steel/txtRange").text);
+				Assert.Null(play.scene.Find("ModuleDialogLeader/player"));
+			}
+		}
+
+		[Fact]
 		public void LeagueUnlockAndPromotionPopupsLeadToTheLeaderboard()
 		{
 			using (var play = Start())

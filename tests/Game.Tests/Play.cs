@@ -96,7 +96,8 @@ namespace Game.Tests
 			Click("ModuleWindowTerms/btnAccept");
 			Until(() => scene.Find("ModuleWindowLogin/btnGuest") != null, "the login window");
 			Click("ModuleWindowLogin/btnGuest");
-			Until(() => STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby");
+			// The lobby shows at authOk; the player's state arrives just after it.
+			Until(() => STATE.VIEW.scene.val == nState.State.Scene.lobby && !string.IsNullOrEmpty(STATE.CONT.profile.person.Name), "the lobby");
 		}
 
 		/// <summary>

@@ -120,7 +120,9 @@ namespace Game.Tests
 				// The raffle room first, then active rooms by language (English first in an English
 				// UI) and start time, the autodealer, and inactive rooms last.
 				Assert.Equal(new[] { "RoomKate", "RoomBella", "RoomAnna", "RoomLin", "RoomAuto", "RoomMei" }, Tiles(play));
-				Assert.False(play.scene.Find("ModuleWindowLobby/animLoading") != null);
+				Assert.Null(play.scene.Find("ModuleWindowLobby/animLoading"));
+				Assert.False(Button(play, "RoomMei/btnEnter").interactable);
+				Assert.True(Button(play, "RoomAnna/btnEnter").interactable);
 
 				play.Click("ModuleWindowLobby/togTw");
 				play.Frames(0.05);
@@ -242,7 +244,9 @@ namespace Game.Tests
 
 				play.Until(() => play.scene.Find(Table + "txtPlayer") != null && Text(play, Table + "txtPlayer") != string.Empty, "the win text", 20);
 				Assert.Equal("200", Text(play, Table + "txtPlayer"));
-				Assert.NotNull(play.scene.Find(Table + "animWinYou"));
+				play.Click(Table + "animWinYou/btnTap");
+				Assert.Null(play.scene.Find(Table + "animWinYou"));
+				play.Until(() => play.scene.Find(Table + "animWinPlayer") == null, "the winner animation to end", 3);
 				Assert.Equal(before + 100, Chips(play));
 				Assert.Equal("9", Text(play, Table + "panelGameResult/_playerPointsTxt"));
 				var cards = play.scene.Find(Table + "panelCardsContent").GetComponent<PanelCardsContent>().cards;
