@@ -316,6 +316,7 @@ namespace Game.Tests
 				var tutorial = Tutorial(play);
 				play.Until(() => play.STATE.VIEW.DIALOG.tutorial.visible.val, "the tutorial on a first run");
 				play.Until(() => tutorial.txtRoomLabelReward.text == "+50", "the prize from Tutorial.getPrize");
+				play.Until(() => play.scene.Find("RoomTutorial/txtTutorialPrize")?.GetComponent<UnityEngine.UI.Text>().text == "+50", "the prize on the lobby's tutorial tile");
 				Next(play, Welcome);
 				Next(play, "Here you play baccarat with live dealers. Tap the room to join my table.");
 				// the room button takes taps once the arrow pointing at it has grown

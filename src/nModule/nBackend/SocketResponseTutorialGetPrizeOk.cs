@@ -24,6 +24,8 @@ namespace nModule.nBackend {
 				
 				// set blue diamonds amount
 				Game.STATE.VIEW.DIALOG.tutorial.diamonds.val = ResponseData.diamonds; 
+				// the lobby's tutorial tile shows the prize
+				Game.STATE.VIEW.WINDOW.lobby.updateRooms.Trigger();
 			}
 		}
 	}
