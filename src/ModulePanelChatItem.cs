@@ -151,10 +151,7 @@ public class ModulePanelChatItem : MonoBehaviour
                     else if(data.bet.chipsBanker > 0)
 					{
 						sb.Append("<color=#F04D4DFF> " + txt("BtnRoomBaccaratеBanker") + " </color></b>");
-						// A winning banker bet shows bankerWin × 1.9 from the current round state,
-						// not the bet's own amount. For example, 1000 → 1900.
-						var sum = data.bet.isWin ? (long)(Stats.RoomBaccarat.CurrentBetState.bankerWin * 1.9) : data.bet.chipsBanker;
-						txtIcon.text = "<b>" + sum.SetCommas() + "</b>";
+						txtIcon.text = "<b>" + data.bet.chipsBanker.SetCommas() + "</b>";
                     }
                     else
 					{

@@ -403,6 +403,17 @@ namespace Game.Tests
 			using (var play = new Play(s => s.Log = lines.Enqueue))
 			{
 				play.GuestToLobby();
+				// The autodealer has no dealer to report, whichever room the dialog first opened in.
+				EnterRoom(play, "RoomAuto");
+				play.Click("ModulePanelProfile/btnMenuShow");
+				play.Click("ModulePanelProfile/btnReport");
+				play.Until(() => play.scene.Find("ModuleDialogReport/btnReportChat") != null, "the report dialog");
+				Assert.Null(play.scene.Find("ModuleDialogReport/btnReportDealer"));
+				play.Click("ModuleDialogReport/btnClose");
+				play.Click("ModulePanelProfile/btnExit");
+				play.Until(() => play.scene.Find("ViewButton2/Area/btnApply") != null, "the exit popup");
+				play.Click("ViewButton2/Area/btnApply");
+				play.Until(() => play.STATE.VIEW.scene.val == State.Scene.lobby, "the lobby");
 				EnterRoom(play, "RoomAnna");
 				play.Click("ModulePanelProfile/btnMenuShow");
 				play.Click("ModulePanelProfile/btnReport");

@@ -186,6 +186,8 @@ namespace Game.Tests
 					play.Until(() => log.Has("DDNA event ruleEnter "), "the rules enter event");
 					play.Click("ModuleDialogRules/btnClose");
 					play.Until(() => log.Has("DDNA event ruleExit {"), "the rules exit event");
+					play.Click("ModuleWindowLobby/togTh");
+					Assert.True(log.Has("DDNA event languageFiltered {\"filterName\":\"thai\"}"));
 				}
 				var expected = new[] { "sessionAppInit", "sessionAppFirstInit", "sessionAppStart", "sessionAppFirstStart", "sessionLoginStart", "userSignupGuest", "sessionLoginEnd", "sessionLobbyStart", "sessionAppEnd", "sessionAppFirstEnd" };
 				foreach (var name in expected)
@@ -431,8 +433,10 @@ namespace Game.Tests
 					play.Until(() => log.Has("FB AppRequest: {\"request\":"), "the app request");
 					Assert.True(log.Has("\"to\":[\"fb400\",\"fb600\"]}"));
 
+					play.Frames(1);
 					play.Click("ModuleDialogFriends/btnClose");
 					play.Until(() => log.Has("DDNA event facebookFriendPanelHide"), "the panel closed");
+					Assert.False(log.Has("\"totalSeconds\":0}"));
 					Assert.True(log.Has("AppsFlyer trackRichEvent af_invite_friend {af_client_version: 1.0.0, backendUserId: " + play.STATE.connection.profileId + ", af_invited_friends: 2"));
 				}
 			}

@@ -205,12 +205,16 @@ namespace Game.Tests
 		{
 			using (var play = new Play())
 			{
+				// Anna's next shift starts tomorrow at 20:00, twelve hours after this one ends.
+				var shift = DateTime.Today.AddDays(1).AddHours(20).ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+				play.server.Update(m => m.FindRoom("R1").EndTime = (long)shift.TotalSeconds - 12 * 3600);
 				EnterRoom(play);
 				play.Until(() => Text(play, "ModulePanelBroadcaster/txtName") == "Anna", "the dealer's panel");
 				play.Click("ModulePanelBroadcaster/btnAvatar");
 				play.Until(() => Text(play, "ModuleDialogBroadcaster/txtTitle") == "ANNA'S Profile", "the dealer's dialog");
 				play.Until(() => Text(play, "ModuleDialogBroadcaster/txtFollow") == "+Follow", "the follow button");
 				Assert.Equal("EN", Text(play, "ModuleDialogBroadcaster/txtLang"));
+				Assert.EndsWith(" at 8 PM", Text(play, "ModuleDialogBroadcaster/txtNextShift"));
 
 				var me = play.STATE.connection.profileId;
 				Func<bool> following = () =>

@@ -22,7 +22,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The other player: a second client on its own socket, speaking the protocol (guest login,
-		/// then requests) and keeping what the server sends it. With Bets it bets 500 on the player
+		/// then requests) and keeping what the server sends it. With Bets it bets 500 on the banker
 		/// side in every round.
 		/// </summary>
 		sealed class Partner : IDisposable
@@ -43,7 +43,7 @@ namespace Game.Tests
 						lock (received) received.Add(m);
 						if (Bets && (string)m["cmd"] == "Baccarat.betStop")
 						{
-							Send(new { cmd = "Baccarat.betAsk", roundId = (string)m["roundId"], bet = new { playerWin = 500 } });
+							Send(new { cmd = "Baccarat.betAsk", roundId = (string)m["roundId"], bet = new { bankerWin = 500 } });
 						}
 					}
 				};
@@ -240,9 +240,11 @@ namespace Game.Tests
 		[Fact]
 		public void TippingThePartnerMovesChipsAndTellsBoth()
 		{
-			using (var play = FastPlay())
+			using (var play = new Play(s => s.Timing.EndToNextStart = 1))
 			using (var partner = InPartnersRoom(play))
 			{
+				const string Table = "ModuleWindowRoom.private/ModulePanelBaccarat.private/";
+				play.Until(() => play.scene.Find(Table + "btnPlayer").GetComponent<Button>().interactable, "the betting", 30);
 				OpenTip(play);
 				Assert.Equal("Guest2", TextOf(play, "dialogTip/txtTipName"));
 				play.Type("dialogTip/inpTipAmount", "abc");
@@ -258,6 +260,12 @@ namespace Game.Tests
 				play.Until(() => ChatLines(play).Any(l => l.Contains("to Guest2")), "the tip line");
 				Assert.Contains(ChatLines(play), l => l.Contains("500"));
 				play.server.Update(m => Assert.Equal(99500, m.FindPlayer("P1").Chips));
+				// Both headers follow the server's purse, and a bet of this round counts from it.
+				Assert.Equal("99.5K", TextOf(play, "ModulePanelProfile/txtChips"));
+				play.Click(Table + "btnPlayer");
+				Assert.Equal("99.4K", TextOf(play, "ModulePanelProfile/txtChips"));
+				partner.Send(new { cmd = "Tip.sendAsk", toPlayerId = "P1", chips = 1500 });
+				play.Until(() => TextOf(play, "ModulePanelProfile/txtChips") == "101K", "the received tip in the header");
 			}
 		}
 
@@ -297,16 +305,16 @@ namespace Game.Tests
 				Assert.Equal("100K", TextOf(play, "ModulePanelPartner/details/txtChips"));
 				Assert.Equal("gold", play.scene.Find("ModulePanelPartner/details/rawLeague").GetComponent<RawImage>().texture.name);
 
-				// The player's hand draws a natural 9 against the banker's 5, so the partner's bet wins.
+				// The banker's hand draws a natural 9 against the player's 5, so the partner's bet wins.
 				play.server.Update(m =>
 				{
-					foreach (var card in new[] { "9S", "2H", "KS", "3H" }) m.ForcedCards.Enqueue(card);
+					foreach (var card in new[] { "2H", "9S", "3H", "KS" }) m.ForcedCards.Enqueue(card);
 				});
 				partner.Bets = true;
 				play.Until(() => ChatLines(play).Any(l => l.Contains("Guest2 bet on")), "the partner's bet line");
 				Assert.Contains("<b>500</b>", ChatLines(play));
 				play.Until(() => ChatLines(play).Any(l => l.Contains("Guest2 won on")), "the partner's win line");
-				Assert.Contains("<b>1,000</b>", ChatLines(play));
+				Assert.Contains("<b>950</b>", ChatLines(play));
 
 				// The owner's key runs out: the server closes the room.
 				play.server.Update(m => m.FindPlayer(partner.Id).PKeyValidTill = 0);

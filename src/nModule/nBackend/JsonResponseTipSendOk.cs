@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace nModule.nBackend {
 	/// <summary>
-	/// Tip success reply; the purse is sent but not applied here.
+	/// Tip success reply; the sender's purse after the tip.
 	/// </summary>
 	public class JsonResponseTipSendOk : JsonResponse {
 

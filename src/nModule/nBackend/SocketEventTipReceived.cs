@@ -32,7 +32,8 @@ namespace nModule.nBackend
 
 			Game.STATE.deltaDna.RoomPrivate.TipReceived(ResponseData.chips, ResponseData.from.id);
 
-			Game.STATE.CONT.profile.person.LastPurse = ResponseData.purse;
+			Game.STATE.CONT.profile.module.UpdatePurse(ResponseData.purse, false);
+			Game.STATE.VIEW.PANEL.profile.updatePurseFancy.Trigger();
 			Game.Stats.RoomBaccarat.UpdateLocalPurse(ResponseData.purse);
 		}
 	}

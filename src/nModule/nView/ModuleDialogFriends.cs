@@ -106,6 +106,7 @@ namespace nModule.nView
                 Game.Stats.Facebook.RemoveOnFacebookFriendListReadyListener(RefreshFriendList);
                 if (Game.Stats.Facebook.GuiPanel != null)
                 {
+                    Game.Stats.Facebook.GuiPanel.BeforePanelHide();
                     STATE.deltaDna.Facebook.FriendPanelHide();
                     STATE.appsFlyer.events.SendFbInviteFriend();
 

@@ -385,10 +385,10 @@ namespace nModule.nView
             {
                 STATE.sound.play.SetByForce("btn");
                 UpdateRooms();
-				// Thai is not tested here, so a Thai filter is logged as "taiwan".
 				var lang = togAll.isOn ? "all" : 
 				 togEn.isOn ? "english" :
-				 togCn.isOn ? "chinese" : "taiwan";
+				 togCn.isOn ? "chinese" :
+				 togTh.isOn ? "thai" : "taiwan";
                 STATE.deltaDna.Session.LanguageFiltered(lang);
             }
         }

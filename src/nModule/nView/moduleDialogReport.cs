@@ -28,18 +28,14 @@ namespace nModule.nView {
       btnReportChat.onClick.AddListener (() => {
         SendReport (true);
       });
-      
-      // The dealer report exists only in the dealer room; the room is read once in Awake.
-      if (STATE.VIEW.showRoom.val == nState.State.Room.Dealer) {
-        btnReportDealer.onClick.AddListener (() => {
-          SendReport (false);
-        });
-      } else {
-        btnReportDealer.gameObject.SetActive (false);
-      }
+      btnReportDealer.onClick.AddListener (() => {
+        SendReport (false);
+      });
     }
 
     private void OnEnable () {
+      // The dealer report exists only in the dealer room; the room is read at each opening.
+      btnReportDealer.gameObject.SetActive (STATE.VIEW.showRoom.val == nState.State.Room.Dealer);
       tweenPopup.Show ();
       // Closes the profile menu so it does not stay open under this dialog.
       STATE.VIEW.PANEL.profile.menuVisible.val = false;

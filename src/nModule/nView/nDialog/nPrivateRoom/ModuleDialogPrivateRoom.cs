@@ -273,11 +273,8 @@ namespace nModule.nView.nDialog.nPrivateRoom
             if (int.TryParse(inpTipAmount.text, out amount) && amount > 0)
             {
                 new SocketRequestTipSendAsk(state.playerID, amount, state.playerNickname).Send();
+                // immediately close dialog; the balance changes with the purse of Tip.sendOk
                 tweenPopup.Hide();
-
-                // immediately close dialog and change balance
-                if (STATE.CONT.profile.person.LastPurse != null)
-                    STATE.CONT.profile.person.LastPurse.chips -= amount;
             }
         }
 
