@@ -37,7 +37,17 @@ namespace Example
 				{
 					if (!scene.Command(line))
 					{
+						var backend = scene.STATE.backend;
+						var connected = backend.phase.val == nState.State.SocketPhase.CONNECTED;
+						backend.closeReason = null;
 						Host.ApplicationQuit();
+						// The socket closes on its own thread while no frame runs (as in Unity after a
+						// quit): its close handler sets closeReason; two seconds at most.
+						var closing = System.Diagnostics.Stopwatch.StartNew();
+						while (connected && backend.closeReason == null && closing.Elapsed.TotalSeconds < 2)
+						{
+							Thread.Sleep(15);
+						}
 						return 0;
 					}
 				}

@@ -89,6 +89,7 @@ namespace Example
 					part.transform.SetParent(m.container.transform, false);
 				}
 				typeof(DebugInfo).GetField("enabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(m.stats, false);
+				Nest(m.stats.area, m.stats.txtParticles, m.stats.txtFPS, m.stats.txtMemory, m.stats.txtMaterials);
 			});
 			Proxy<ModuleLocalization>(root.transform, 1, m => m.texts = Texts());
 			Proxy<ModuleBackend>(root.transform, 1, m =>
@@ -123,6 +124,7 @@ namespace Example
 				Group(m.togAll, m.togEn, m.togCn, m.togTw, m.togTh);
 				BonusCollect(m.tweenDBCollect);
 				Badge(m.txtNewsCount);
+				Nest(m.bonusTimer, m.txtCollectTimer);
 			});
 			Proxy<ModuleDialogBlock>(ui, 3);
 			Room(ui, "", p =>
@@ -156,8 +158,9 @@ namespace Example
 			{
 				Proxy<ModulePanelRaffle>(p, 0, Raffle);
 				Proxy<ModulePanelChat>(p, 0, Chat, "raffle");
+				Proxy<ModulePanelStream>(p, 0, null, "raffle");
 			});
-			Proxy<ModulePanelProfile>(ui, 3);
+			Proxy<ModulePanelProfile>(ui, 3, m => m.leagues = Blanks(LeagueIds));
 			Proxy<ModuleDialogBroadcaster>(ui, 3, DealerDialog);
 			Proxy<ModuleDialogFriends>(ui, 3, m =>
 			{
@@ -178,7 +181,7 @@ namespace Example
 			Proxy<ModuleDialogLeaderPromote>(ui, 3, m => m.icons = LeagueIcons(m.transform));
 			Proxy<ModuleDialogLeaderUnlock>(ui, 3);
 			Proxy<ModuleDialogLoginLogout>(ui, 3, m => Nest(m.areaLogin, m.btnLoginFB, m.btnLoginWC, m.areaLogout, m.btnLogout, m.btnCancel));
-			Proxy<ModuleDialogNoRes>(ui, 3);
+			Proxy<ModuleDialogNoRes>(ui, 3, m => m.btnClose = new[] { Child<Button>(m.transform, "btnClose"), Child<Button>(m.transform, "btnBgClose") });
 			Proxy<ModuleDialogProfile>(ui, 3, ProfileDialog);
 			Proxy<ModuleDialogReport>(ui, 3);
 			Proxy<ModuleDialogRules>(ui, 3);
@@ -268,8 +271,8 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The welcome offer holds one item slot per offer pack the server lists (one), and its close
-		/// button hides the popup (an inspector-wired click).
+		/// The welcome offer holds one item slot per offer pack the server lists (one), and a close
+		/// button.
 		/// </summary>
 		static void WelcomeOffer(ModuleDialogWelcomeOffer m)
 		{
@@ -278,10 +281,18 @@ namespace Example
 			Host.Fill(item);
 			m.items = new[] { item };
 			m.buyButtons = new[] { item.btnBuy };
+			CloseButton(m.transform, m.tweenPopup);
+		}
+
+		/// <summary>
+		/// A close button that hides the dialog's popup (an inspector-wired click).
+		/// </summary>
+		static void CloseButton(Transform dialog, TweenPopup popup)
+		{
 			var close = new GameObject("btnClose").AddComponent<Button>();
 			close.gameObject.AddComponent<Image>();
-			close.transform.SetParent(m.transform, false);
-			close.onClick.AddPersistentListener(m.tweenPopup, "Hide");
+			close.transform.SetParent(dialog, false);
+			close.onClick.AddPersistentListener(popup, "Hide");
 		}
 
 		/// <summary>
@@ -375,6 +386,14 @@ namespace Example
 				{
 					Bind(view, "IsTermsActive", ((Component)controls["txtConditions"]).gameObject, true);
 				}
+				if (type == typeof(ViewRaffleTicketBuy))
+				{
+					// each pack's count and price sit on its buy button
+					for (var i = 0; i < 3; i++)
+					{
+						Nest(((Component)controls["btnBuyItem" + i]).gameObject, (Component)controls["txtItemCount" + i], (Component)controls["txtItemPrice" + i]);
+					}
+				}
 				if (type == typeof(ViewTicketInfo))
 				{
 					Child<ViewTicketInfoItem>(area, "ticket").TicketNumber = Child<Text>(area.Find("ticket"), "txtNumber");
@@ -449,6 +468,7 @@ namespace Example
 				if (type == typeof(Sprite)) Bind(view, property.Name, Child<Image>(view.transform, "img" + property.Name));
 				if (type == typeof(bool)) Bind(view, property.Name, Child<CanvasGroup>(view.transform, "yours").gameObject);
 			}
+			view.transform.Find("txtTicketsYours").SetParent(view.transform.Find("yours"), false);
 			foreach (var state in Enum.GetNames(typeof(RaffleView.States)))
 			{
 				Bind(view, "State", Child<CanvasGroup>(view.transform, "state" + state).gameObject, false, state);
@@ -519,7 +539,7 @@ namespace Example
 		/// ids the server gives (badge textures named after them).
 		/// </summary>
 		static readonly string[] SmileIds = { "1", "2", "3", "4", "5", "6", "7", "8" };
-		static readonly string[] LeagueIds = { "gold", "platinum", "diamond" };
+		static readonly string[] LeagueIds = { "steel", "gold", "platinum", "diamond" };
 
 		static Texture2D[] Blanks(IEnumerable<string> names)
 		{
@@ -527,14 +547,16 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The chat panel: its line template, the smiley and league textures, and the picker's
-		/// buttons, each wired in the inspector to PutSmileAndSend with its id.
+		/// The chat panel: its line template, the smiley and league textures, the input and smiley
+		/// button in the controls, and the picker's buttons, each wired in the inspector to
+		/// PutSmileAndSend with its id.
 		/// </summary>
 		static void Chat(ModulePanelChat m)
 		{
 			m.prefabItem = Template<ModulePanelChatItem>(new Vector2(600, 40));
 			m.smiles = Blanks(SmileIds.Select(id => "Smile" + id));
 			m.leagues = Blanks(LeagueIds);
+			Nest(m.chatControls, m.inMessage, m.btnSmile);
 			foreach (var id in SmileIds)
 			{
 				var button = new GameObject("smile" + id, typeof(Image)).AddComponent<Button>();
@@ -545,7 +567,7 @@ namespace Example
 
 		/// <summary>
 		/// The gifts panel: its gift toggle template, the snap on the gifts' scroll, and the count
-		/// toggles in their group.
+		/// toggles in their group, x1 on.
 		/// </summary>
 		static void Gifts(ModulePanelGifts m)
 		{
@@ -562,6 +584,8 @@ namespace Example
 			{
 				toggle.group = m.togCount;
 			}
+			// saved with x1 chosen, so the group has no toggle to switch on
+			m.btnCount1.isOn = true;
 		}
 
 		/// <summary>
@@ -573,9 +597,9 @@ namespace Example
 			select rank + suit).ToArray();
 
 		/// <summary>
-		/// The baccarat table: six card slots and the faces, one message object per round message,
-		/// 15 cells on the history board (the count the stats are asked for), and the win
-		/// animations' tap areas.
+		/// The baccarat table: six card slots and the faces, one message object per round message
+		/// (the bet time's holds the timer), 15 cells on the history board (the count the stats are
+		/// asked for), and the win animations' amounts and tap areas.
 		/// </summary>
 		static void Baccarat(ModulePanelBaccarat m)
 		{
@@ -589,6 +613,8 @@ namespace Example
 				item.transform.SetParent(messages.transform, false);
 				return new MessageItemModel { Item = item, Type = type };
 			}).ToArray();
+			Nest(messages._messages.First(x => x.Type == MessageItemModel.Types.BET_TIME).Item, messages._betTimeMessageTxt,
+				m.animWinYou, m.txtAnimWinYou, m.animHugeWin, m.txtAnimHugeWin);
 			m.panelBeatPlate.items = Children<BeatPlateItem>(m.panelBeatPlate.transform, "cell", 15);
 			// The winner animations end with their clip (4 s, the time the table waits on them);
 			// the you-win animations are tapped away.
@@ -656,6 +682,9 @@ namespace Example
 			m.rectNews.vertical = false;
 			m.snapNews.scroll = m.rectNews;
 			m.itemPrefab = Template<ModuleDialogNewsItem>(new Vector2(800, 500));
+			var item = m.itemPrefab.GetComponent<ModuleDialogNewsItem>();
+			Nest(item.details, item.txtDetails);
+			m.txtBtnDetails.transform.SetParent(m.btnDetails.transform, false);
 			m.paginatorTransform = m.paginator.transform;
 			var close = new GameObject("btnClose", typeof(Image)).AddComponent<Button>();
 			close.transform.SetParent(m.transform, false);
@@ -715,6 +744,7 @@ namespace Example
 				Host.Fill(row);
 				return row;
 			}).ToArray();
+			Nest(m.needMore, m.txtNeedMore, m.txtNeedMoreLimits);
 			m.texNoAvatar = new Texture2D(4, 4) { name = "texNoAvatar" };
 			m.texNoAvatarTop = new Texture2D(4, 4) { name = "texNoAvatarTop" };
 		}
@@ -762,7 +792,8 @@ namespace Example
 
 		/// <summary>
 		/// The dealer's dialog: the top-3 rows (name, photo, value), the chip/diamond icons, the
-		/// language flags (sprite names hold the code) and the photo paginator's first point.
+		/// language flags (sprite names hold the code), the photo paginator's first point, and the
+		/// fans' and winners' values, viewers and language in the parts the code shows and hides.
 		/// </summary>
 		static void DealerDialog(ModuleDialogBroadcaster m)
 		{
@@ -774,17 +805,22 @@ namespace Example
 			var paginator = new GameObject("paginator");
 			paginator.transform.SetParent(m.transform, false);
 			m.imgPaginatorPoint.transform.SetParent(paginator.transform, false);
+			Nest(m.infoFans, m.imgTopGift, m.imgLastGift, m.imgTotalDiamonds, m.txtTopGift, m.txtTopGiftCount, m.txtLastGift, m.txtLastGiftCount, m.txtTotalDiamonds, m.txtTotalDiamondsCount,
+				m.infoWinners, m.txtMostChipsWonCount, m.imgMostChipsWon, m.txtHandsDrawCount, m.txtTotalChipsWonCount, m.imgTotalChipsWon,
+				m.views, m.txtViewerCount, m.lang, m.imgLangFlag, m.txtLang);
 		}
 
 		/// <summary>
 		/// The profile dialog: its page snap, the stats' two pages (general, baccarat) with one
-		/// indicator each, the Facebook login button saved hidden.
+		/// indicator each, the Facebook login button saved hidden, a close button.
 		/// </summary>
 		static void ProfileDialog(ModuleDialogProfile m)
 		{
+			CloseButton(m.transform, m.tweenPopup);
 			Pages(m.snap, 1);
 			Pages(m.stats.snap, 2);
 			m.stats.currentPageIndicators = Parts<Image>(m.stats.transform, "page", 2);
+			Nest(m.stats.viewGift, m.stats.viewGiftRaw, m.stats.txtTopGift);
 			// Shown by the code on iOS only.
 			m.btnFBLogin.gameObject.SetActive(false);
 			// The friends tab: its list is the scroll's content, a friend row and the hint that

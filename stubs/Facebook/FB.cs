@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): a plain sign-in stand-in; login answers cancelled unless FB.StandInUser is set, and graph calls answer from that user's data.
+// Like the SDK, it keeps its login on the device (persistentDataPath/facebook-login) between starts until LogOut.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -59,10 +61,26 @@ namespace Facebook.Unity
 			get { return AccessToken.CurrentAccessToken != null; }
 		}
 
+		private static string LoginFile
+		{
+			get { return Path.Combine(Application.persistentDataPath, "facebook-login"); }
+		}
+
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
 			IsInitialized = true;
 			Debug.Log("FB: init");
+			// The login kept on the device: user id, name, token, expiry (Unix seconds), permissions.
+			var kept = File.Exists(LoginFile) ? File.ReadAllLines(LoginFile) : null;
+			if (kept != null && kept.Length >= 5)
+			{
+				AccessToken.CurrentAccessToken = new AccessToken(kept[2], kept[0], DateTimeOffset.FromUnixTimeSeconds(long.Parse(kept[3])).UtcDateTime, kept[4].Split(',').ToList());
+				if (StandInUser == null)
+				{
+					StandInUser = new StandInFacebookUser(kept[0], kept[1], kept[2]);
+				}
+				Debug.Log("FB: kept login " + kept[0] + " (" + kept[1] + ")");
+			}
 			if (onInitComplete != null)
 			{
 				FacebookStandInLoop.Post(() => onInitComplete());
@@ -89,6 +107,7 @@ namespace Facebook.Unity
 			{
 				var token = new AccessToken(user.Token, user.Id, DateTime.UtcNow.AddDays(60), perms);
 				AccessToken.CurrentAccessToken = token;
+				File.WriteAllLines(LoginFile, new[] { user.Id, user.Name, user.Token, ((DateTimeOffset)token.ExpirationTime).ToUnixTimeSeconds().ToString(), string.Join(",", perms) });
 				Debug.Log("FB: logged in " + user.Id + " (" + user.Name + ")");
 				result = StandInResult.Of(new Dictionary<string, object>
 				{
@@ -105,6 +124,7 @@ namespace Facebook.Unity
 		public static void LogOut()
 		{
 			AccessToken.CurrentAccessToken = null;
+			File.Delete(LoginFile);
 			Debug.Log("FB: logged out");
 		}
 

@@ -402,6 +402,7 @@ namespace GameServer
 			var u = new BalanceUpdate { UpdateId = M.NewUpdateId(), ChipsAdded = chips, DiamondsAdded = diamonds };
 			p.PendingUpdates.Add(u);
 			To(p, "Player.balanceUpdated", new { update = new { updateId = u.UpdateId, chipsAdded = chips, diamondsAdded = diamonds } });
+			To(p, "Player.state", M.PlayerState(p));
 		}
 
 		/// <summary>Moves the player to the league of the score; pushes the unlock/promotion and the new bet range.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (engine core): built-in components as state holders (Canvas, CanvasGroup, Camera,
-// Animator, AudioSource, ParticleSystem) and AnimationCurve. (TextAnchor/FontStyle are in UI/TextGenerator.cs.)
+// Animator, AudioSource (logs the clips it starts), ParticleSystem) and AnimationCurve. (TextAnchor/FontStyle are in UI/TextGenerator.cs.)
 using System;
 using System.Collections.Generic;
 
@@ -101,9 +101,11 @@ namespace UnityEngine
 		/// <summary>From Play until the clip's length has passed (for ever when looping).</summary>
 		public bool isPlaying => startedAt >= 0f && (loop || clip == null || Time.time - startedAt < clip.length);
 
+		/// <summary>Plays nothing; logs the clip and the volume it would start at (0: muted).</summary>
 		public void Play()
 		{
 			startedAt = Time.time;
+			Debug.Log("AudioSource: play " + (clip != null ? clip.name : "(no clip)") + (volume > 0f ? " volume " + volume : " muted"));
 		}
 
 		public void Stop()

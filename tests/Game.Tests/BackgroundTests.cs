@@ -360,7 +360,7 @@ namespace Game.Tests
 				OpenConsole(play);
 				play.Click(Console + "togStats");
 				play.Frames(0.5);
-				Assert.Matches("^FPS: [1-9][0-9]*$", Text(play, "ModuleLogger/stats/txtFPS"));
+				Assert.Matches("^FPS: [1-9][0-9]*$", Text(play, "ModuleLogger/stats/area/txtFPS"));
 
 				// On, then off again: nothing is cleared.
 				play.Click(Console + "togClearData");

@@ -89,12 +89,12 @@ namespace Game.Tests
 				play.Until(() => ChatLine(play, "hi all") != null, "Alice's line");
 				Assert.Contains("<b>Alice: </b>hi all", ChatLine(play, "hi all").txt.text);
 
-				play.Type("ModulePanelChat/inMessage", "hello room");
+				play.Type("ModulePanelChat/chatControls/inMessage", "hello room");
 				play.Until(() => ChatLine(play, "hello room") != null, "the player's line");
 				Assert.Equal("<color=#36bafcff><b>Guest2: </b></color>hello room", ChatLine(play, "hello room").txt.text);
-				Assert.Equal("", play.scene.Find("ModulePanelChat/inMessage").GetComponent<InputField>().text);
+				Assert.Equal("", play.scene.Find("ModulePanelChat/chatControls/inMessage").GetComponent<InputField>().text);
 
-				play.Click("ModulePanelChat/btnSmile");
+				play.Click("ModulePanelChat/chatControls/btnSmile");
 				play.Click("ModulePanelChat/chatSmiles/smile3");
 				play.Until(() => ChatLines(play).Any(line => line.rawIcon != null && line.rawIcon.texture != null && line.rawIcon.texture.name == "Smile3"), "the smiley line");
 			}
@@ -109,17 +109,17 @@ namespace Game.Tests
 				var received = Received(play);
 
 				// an empty message is not sent
-				play.Type("ModulePanelChat/inMessage", "");
+				play.Type("ModulePanelChat/chatControls/inMessage", "");
 				play.Frames(0.5);
 				Assert.Equal(0, Count(received, "Chat.sendMessage"));
 
 				// a message over 128 characters is cut
-				play.Type("ModulePanelChat/inMessage", new string('a', 200));
+				play.Type("ModulePanelChat/chatControls/inMessage", new string('a', 200));
 				play.Until(() => ChatLine(play, "aaaa") != null, "the long line");
 				Assert.EndsWith("</color>" + new string('a', 128), ChatLine(play, "aaaa").txt.text);
 
 				// an unknown smiley shows as its text
-				play.Type("ModulePanelChat/inMessage", "[99]");
+				play.Type("ModulePanelChat/chatControls/inMessage", "[99]");
 				play.Until(() => ChatLine(play, "[99]") != null, "the unknown smiley as text");
 			}
 		}
@@ -132,15 +132,15 @@ namespace Game.Tests
 				EnterRoom(play);
 
 				// two messages inside the server's interval: the rate limit
-				play.Type("ModulePanelChat/inMessage", "one");
-				play.Type("ModulePanelChat/inMessage", "two");
+				play.Type("ModulePanelChat/chatControls/inMessage", "one");
+				play.Type("ModulePanelChat/chatControls/inMessage", "two");
 				play.Until(() => ChatLine(play, "You are sending messages too fast.") != null, "the rate limit line");
 				Assert.Null(ChatLine(play, "two"));
 
 				// a silenced room: the key with its seconds fills the localized format
 				play.server.Update(m => m.FindRoom("R1").SilencedUntil = Model.Now + 600);
 				play.Frames(1.1);
-				play.Type("ModulePanelChat/inMessage", "three");
+				play.Type("ModulePanelChat/chatControls/inMessage", "three");
 				play.Until(() => ChatLine(play, "Chat is paused for") != null, "the silence line");
 				var seconds = System.Text.RegularExpressions.Regex.Match(ChatLine(play, "Chat is paused for").txt.text, @"^Chat is paused for (\d+) seconds\.$");
 				Assert.InRange(int.Parse(seconds.Groups[1].Value), 590, 600);
@@ -213,7 +213,7 @@ namespace Game.Tests
 				play.Click("ModulePanelBroadcaster/btnAvatar");
 				play.Until(() => Text(play, "ModuleDialogBroadcaster/txtTitle") == "ANNA'S Profile", "the dealer's dialog");
 				play.Until(() => Text(play, "ModuleDialogBroadcaster/txtFollow") == "+Follow", "the follow button");
-				Assert.Equal("EN", Text(play, "ModuleDialogBroadcaster/txtLang"));
+				Assert.Equal("EN", Text(play, "ModuleDialogBroadcaster/lang/txtLang"));
 				Assert.EndsWith(" at 8 PM", Text(play, "ModuleDialogBroadcaster/txtNextShift"));
 
 				var me = play.STATE.connection.profileId;

@@ -54,7 +54,7 @@ namespace Game.Tests
 				Assert.Equal(chips + 1000, play.STATE.CONT.profile.person.Purse.chips);
 				Assert.False(collect.GetComponent<Button>().interactable);
 				play.Until(() => !collect.activeSelf, "the countdown in place of the button");
-				Assert.StartsWith("In ", Get<Text>(play, "ModuleWindowLobby/txtCollectTimer").text);
+				Assert.StartsWith("In ", Get<Text>(play, "ModuleWindowLobby/bonusTimer/txtCollectTimer").text);
 
 				// a collect before the next bonus is refused and pays nothing
 				play.STATE.bonus.collect.Trigger();
@@ -134,7 +134,7 @@ namespace Game.Tests
 
 				play.Click("tab_platinum/btn");
 				play.Until(() => play.scene.Find("ModuleDialogLeader/needMore") != null, "the score needed for platinum");
-				Assert.Equal("980000", Get<Text>(play, "ModuleDialogLeader/txtNeedMore").text);
+				Assert.Equal("980000", Get<Text>(play, "ModuleDialogLeader/needMore/txtNeedMore").text);
 				Assert.Equal("Bob", Get<Text>(play, "containerList/row0/txtPlayerName").text);
 				Assert.Equal(1, Count("<-", "LeaderBoard.getLeagueTopAsk"));
 			}
@@ -161,7 +161,7 @@ namespace Game.Tests
 				Assert.Equal("Ben", Get<Text>(play, "itemDiamond2/txtPlayerName").text);
 				Assert.Equal("Cat", Get<Text>(play, "itemDiamond3/txtPlayerName").text);
 				Assert.Null(play.scene.Find("containerList/row0"));
-				Assert.Equal("9980000", Get<Text>(play, "ModuleDialogLeader/txtNeedMore").text);
+				Assert.Equal("9980000", Get<Text>(play, "ModuleDialogLeader/needMore/txtNeedMore").text);
 
 				play.Click("tab_platinum/btn");
 				play.Until(() => play.scene.Find("ModuleDialogLeader/listEmptyPlatinum") != null, "the empty platinum league");

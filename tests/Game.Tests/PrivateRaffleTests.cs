@@ -351,11 +351,11 @@ namespace Game.Tests
 
 				OpenBuy(play);
 				Assert.Equal("500/500 left", TextOf(play, BuyPopup + "txtInfo"));
-				Assert.Equal("10", TextOf(play, BuyPopup + "txtItemPrice0"));
-				Assert.Equal("250", TextOf(play, BuyPopup + "txtItemPrice1"));
+				Assert.Equal("10", TextOf(play, BuyPopup + "btnBuyItem0/txtItemPrice0"));
+				Assert.Equal("250", TextOf(play, BuyPopup + "btnBuyItem1/txtItemPrice1"));
 				play.Click(BuyPopup + "btnBuyItem0");
 				Assert.Equal("You bought 1 tokens.", PopupMessage(play));
-				Assert.Equal("1", TextOf(play, Detail + "txtTicketsYours"));
+				Assert.Equal("1", TextOf(play, Detail + "yours/txtTicketsYours"));
 				Assert.Equal("499", TextOf(play, Tile + "txtTicketsToGo"));
 				Assert.Equal(90, play.STATE.CONT.profile.person.Purse.diamonds);
 

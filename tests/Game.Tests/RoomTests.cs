@@ -234,7 +234,7 @@ namespace Game.Tests
 			})))
 			{
 				ToBetting(play);
-				play.Until(() => Text(play, Table + "panelMessages/_betTimeMessageTxt").StartsWith("00:0"), "the countdown");
+				play.Until(() => play.scene.Find(Table + "panelMessages/BET_TIME") != null && Text(play, Table + "panelMessages/BET_TIME/_betTimeMessageTxt").StartsWith("00:0"), "the countdown");
 				var before = Chips(play);
 				play.Click(Table + "btnPlayer");
 
