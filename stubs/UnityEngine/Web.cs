@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's WWW and UnityEngine.Networking.UnityWebRequest: real HTTP through System.Net on a
-// worker thread; the frame loop sees isDone once the whole answer is in.
+// worker thread, one download at a time; the frame loop sees isDone once the whole answer is in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,8 @@ namespace UnityEngine
 {
 	internal sealed class HttpJob
 	{
+		// Mono's HttpWebRequest waits on pool tasks; many at once fill the pool and hold back the socket's sends.
+		private static readonly object oneAtATime = new object();
 		private volatile bool finished;
 		public byte[] data = new byte[0];
 		public string error;
@@ -23,6 +25,15 @@ namespace UnityEngine
 		}
 
 		private void Run(string url, byte[] body, Dictionary<string, string> headers)
+		{
+			lock (oneAtATime)
+			{
+				Fetch(url, body, headers);
+			}
+			finished = true;
+		}
+
+		private void Fetch(string url, byte[] body, Dictionary<string, string> headers)
 		{
 			try
 			{
@@ -80,7 +91,6 @@ namespace UnityEngine
 			{
 				error = e.Message;
 			}
-			finished = true;
 		}
 
 		internal Texture2D Texture()
