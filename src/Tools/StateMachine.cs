@@ -153,9 +153,10 @@ namespace Tools
         }
  
         /// <summary>
-        /// Snapshot pushed on the back stack: the state that was left, and the arguments given to
-        /// the jump that left it. TryJumpBack replays those arguments into that state's Enter. For
-        /// example, TryJump(t, 5) from state A stores (A, [5]), and going back calls A.Enter(5).
+        /// Snapshot pushed on the back stack: the state that was left, and the arguments its Enter
+        /// was given when it was entered (null when its Enter did not run). TryJumpBack replays
+        /// those arguments into that state's Enter. For example, TryJump(t, 5) into state A and
+        /// then out of it stores (A, [5]), and going back calls A.Enter(5).
         /// </summary>
         public class HistoryInfo
         {
@@ -219,6 +220,8 @@ namespace Tools
         private int mHistoryLength = 10;
         private Dictionary<TState, StateInfo> mStates = new Dictionary<TState, StateInfo>();
         private LinkedList<HistoryInfo> mHistory = new LinkedList<HistoryInfo>();
+        // The arguments Current's Enter was given, null when it did not run; saved with it on leaving.
+        private object[] mValues;
  
         public StateMachine() { }
  
@@ -307,7 +310,7 @@ namespace Tools
  
                     if (saveHistory)
                     {
-                        mHistory.AddLast(new HistoryInfo(Current));
+                        mHistory.AddLast(new HistoryInfo(Current) { Values = mValues });
  
                         // For example, with length 10 the 11th push evicts the oldest entry, so at
                         // most 10 steps back are kept.
@@ -316,6 +319,7 @@ namespace Tools
                     }
  
                     Current = newState;
+                    mValues = Current.Enter is Action ? new object[] { } : null;
  
                     if (jumpInfo.Action != null)
                         this.SafeInvoke(jumpInfo.Action);
@@ -335,8 +339,7 @@ namespace Tools
  
         /// <summary>
         /// The value goes to an Action&lt;T&gt; Enter, or is ignored by a plain Action Enter. If
-        /// Enter is neither, the state has still changed and history is written, yet the method
-        /// returns false.
+        /// Enter is neither, it is skipped, but the jump still succeeds.
         /// </summary>
         public bool TryJump<T>(object transition, T value, bool saveHistory = true)
         {
@@ -360,13 +363,14 @@ namespace Tools
  
                     if (saveHistory)
                     {
-                        mHistory.AddLast(new HistoryInfo(Current, value));
+                        mHistory.AddLast(new HistoryInfo(Current) { Values = mValues });
  
                         if (this.HistoryLenght < mHistory.Count)
                             mHistory.RemoveFirst();
                     }
  
                     Current = newState;
+                    mValues = Current.Enter is Action<T> ? new object[] { value } : Current.Enter is Action ? new object[] { } : null;
  
                     if (jumpInfo.Action != null)
                         this.SafeInvoke(jumpInfo.Action);
@@ -381,6 +385,7 @@ namespace Tools
                         this.SafeInvoke(Current.Enter as Action);
                         return true;
                     }
+                    return true;
                 }
             }
  
@@ -409,13 +414,14 @@ namespace Tools
  
                     if (saveHistory)
                     {
-                        mHistory.AddLast(new HistoryInfo(Current, value0, value1));
+                        mHistory.AddLast(new HistoryInfo(Current) { Values = mValues });
  
                         if (this.HistoryLenght < mHistory.Count)
                             mHistory.RemoveFirst();
                     }
  
                     Current = newState;
+                    mValues = Current.Enter is Action<T0, T1> ? new object[] { value0, value1 } : Current.Enter is Action ? new object[] { } : null;
  
                     if (jumpInfo.Action != null)
                         this.SafeInvoke(jumpInfo.Action);
@@ -430,6 +436,7 @@ namespace Tools
                         this.SafeInvoke(Current.Enter as Action);
                         return true;
                     }
+                    return true;
                 }
             }
  
@@ -457,6 +464,7 @@ namespace Tools
             if (Initial != null)
             {
                 Current = Initial;
+                mValues = Current.Enter is Action ? new object[] { } : null;
  
                 if (Current.Enter is Action)
                     this.SafeInvoke(Current.Enter as Action);
@@ -473,6 +481,7 @@ namespace Tools
             if (Initial != null && Initial.Enter != null)
             {
                 Current = Initial;
+                mValues = Current.Enter is Action<T> ? new object[] { value } : Current.Enter is Action ? new object[] { } : null;
  
                 if (Current.Enter is Action<T>)
                     this.SafeInvoke(Current.Enter as Action<T>, value);
@@ -489,6 +498,7 @@ namespace Tools
             if (Initial != null && Initial.Enter != null)
             {
                 Current = Initial;
+                mValues = Current.Enter is Action<T0, T1> ? new object[] { value0, value1 } : Current.Enter is Action ? new object[] { } : null;
  
                 if (Current.Enter is Action<T0, T1>)
                     this.SafeInvoke(Current.Enter as Action<T0, T1>, value0, value1);
@@ -499,9 +509,9 @@ namespace Tools
  
         /// <summary>
         /// Pops one entry and re-enters its state without adding to history. Enter is called by
-        /// reflection with the saved values, so their count and types must match the delegate's
-        /// parameters, or the call throws. It is not wrapped in SafeInvoke. Requires Current to be
-        /// non-null whenever history is non-empty.
+        /// reflection with the values it was entered with, and skipped if it did not run then. It
+        /// is not wrapped in SafeInvoke. Requires Current to be non-null whenever history is
+        /// non-empty.
         /// </summary>
         public void TryJumpBack()
         {
@@ -516,7 +526,8 @@ namespace Tools
                         this.SafeInvoke(Current.Exit);
  
                     Current = history.State;
-                    if (Current.Enter != null)
+                    mValues = history.Values;
+                    if (Current.Enter != null && mValues != null)
                     {
                         var invoker = Current.Enter.GetType().GetMethod("Invoke");
  

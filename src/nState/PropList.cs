@@ -46,9 +46,8 @@ namespace nState
 		{
 			var index = _list.Count;
 			_list.AddRange(items);
-			// The index passed is one before the first added item, unlike Add and Insert, which
-			// pass the item's own index; an empty list gives -1.
-			dChanged.Invoke(PropCollectionAction.Added, index - 1, _list.Count - index);
+			// The index passed is the first added item's, as in Add and Insert.
+			dChanged.Invoke(PropCollectionAction.Added, index, _list.Count - index);
 		}
 
 		public void Insert(int index, T item)

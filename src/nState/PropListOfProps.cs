@@ -70,9 +70,16 @@ namespace nState
 
 		public new void Remove(Prop<T> item)
 		{
-			// Items after the removed one are not told they moved here, unlike RemoveAt.
+			// Items after the removed one are told they moved, as in RemoveAt; an absent item
+			// (index -1) moves none.
+			int index = _list.IndexOf(item);
 			item.OnCollection(PropItemAction.WillBeRemoved);
 			base.Remove(item);
+			int ii = _list.Count;
+			for (int i = index; i >= 0 && i < ii; i++)
+			{
+				_list[i].OnCollection(PropItemAction.Moved);
+			}
 		}
 
 		public new void RemoveAt(int index)
@@ -80,10 +87,9 @@ namespace nState
 			_list[index].OnCollection(PropItemAction.WillBeRemoved);
 			base.RemoveAt(index);
 			int ii = _list.Count;
-			for (int i = index + 1; i < ii; i++)
+			for (int i = index; i < ii; i++)
 			{
-				// Starting at index + 1 after removal skips the item now at index, which has also
-				// shifted.
+				// After removal the item now at index has shifted too, so the loop starts there.
 				_list[i].OnCollection(PropItemAction.Moved);
 			}
 		}

@@ -36,10 +36,11 @@ namespace nState {
 		public void Trigger ( ) {
 			if (dChanged != null) dChanged();
 			if (dChangedOneTime != null) {
-				// Watchers are invoked before clearing, so one added during this call is dropped
-				// without ever running.
-				dChangedOneTime();
+				// Cleared before the watchers run, so one added during this call waits for the
+				// next trigger.
+				Changed oneTime = dChangedOneTime;
 				dChangedOneTime = null;
+				oneTime();
 			}
 		}
 		#endregion
