@@ -8,9 +8,9 @@ public class PinchScaler : MonoBehaviour
     void Update()
     {
         //Double Tap
-        if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Stationary)
+        if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began)
         {
-            // A second still touch within 0.5 s of the previous one resets the zoom.
+            // A second touch that begins within 0.5 s of the previous one resets the zoom.
             if (Time.time - lastTapTime <= 0.5f)
                 transform.localScale = Vector3.one;
                     

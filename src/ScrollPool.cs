@@ -305,9 +305,8 @@ public class ScrollPool : MonoBehaviour, IEndDragHandler
 
     IEnumerator OnScrollNearStopRoutine()
     {
-        // Compares the signed velocity, so movement in the negative direction ends the wait at
-        // once.
-        while(GetAxis(scroll.velocity) > nearStopVelocity)
+        // Compares the speed, so movement in either direction keeps the wait going.
+        while(Mathf.Abs(GetAxis(scroll.velocity)) > nearStopVelocity)
         {
             yield return null;
         }

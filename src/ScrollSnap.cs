@@ -319,7 +319,8 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             posB = -GetAxis(scroll.content.sizeDelta);
             yield break;
         }
-        if (direction == ScrollDirection.Vertical && normalizedPosition <= 0)
+        // Vertical content at its bottom end cannot move further down, only back up.
+        if (direction == ScrollDirection.Vertical && normalizedPosition <= 0 && posB > posA)
             yield break;
 
         // Replaces the curve's first key with a start value taken from the release speed, so a
@@ -440,11 +441,11 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
         if(swipeFixedAmount)
         {
             // In fixed-swipe mode a fast enough release moves a whole block of pages, with the
-            // direction taken from the drag delta's sign.
+            // direction taken from the drag delta's sign, flipped for vertical as pages go up.
             if (Mathf.Abs(GetAxis(eventData.delta)) > forceDragDelta)
             {
                 scroll.StopMovement();
-                ChangePage(swipePageAmount, GetAxis(eventData.delta) < 0);
+                ChangePage(swipePageAmount, direction == ScrollDirection.Vertical ? GetAxis(eventData.delta) > 0 : GetAxis(eventData.delta) < 0);
                 return;
             }
             else if(swipeOnly)
@@ -466,9 +467,9 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
         if (!isNegative && direction == ScrollDirection.Vertical && normalizedPosition <= 0)
             return;
 
-        // More offset than pages would make the last-page index negative, so the offset is dropped
-        // for this content.
-        if(GetEnabledChildCount(scroll.content) < maxPageOffset)
+        // As much offset as pages or more would make the last-page index negative, so the offset
+        // is dropped for this content.
+        if(GetEnabledChildCount(scroll.content) <= maxPageOffset)
         {
             maxPageOffset = 0;
         }
@@ -486,7 +487,8 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             return;
         }
 
-        if(maxPageOffset > 0 && normalizedPosition > 1)
+        // Vertical content past its bottom end shows the last reachable page.
+        if(maxPageOffset > 0 && direction == ScrollDirection.Vertical && normalizedPosition < 0)
         {
             PageIndex = GetEnabledChildCount(scroll.content) - (1 + maxPageOffset);
 

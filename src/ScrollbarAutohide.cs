@@ -10,6 +10,7 @@ public class ScrollbarAutohide : MonoBehaviour
     private bool scrolling;
     private IEnumerator coroutine;
     private CanvasGroup canvasGroup;
+    private UnityEngine.Events.UnityAction<Vector2> onScroll;
 
 	void Awake () 
     {
@@ -17,21 +18,21 @@ public class ScrollbarAutohide : MonoBehaviour
         // starting over.
         coroutine = ShowScrollbar();
         canvasGroup = GetComponent<CanvasGroup>();
+        onScroll = (vec) => { scrolling = true; };
 	}
 	
 	void OnEnable()
     {
         scrolling = false;
         canvasGroup.alpha = 0;
-        scrollRect.onValueChanged.AddListener((vec) => { scrolling = true; });
+        scrollRect.onValueChanged.AddListener(onScroll);
         StartCoroutine(coroutine);
 	}
 
     void OnDisable()
     {
-        // Removes every script-added listener on this ScrollRect, not only the one added in
-        // OnEnable.
-        scrollRect.onValueChanged.RemoveAllListeners();
+        // Removes only the listener added in OnEnable; other scripts keep theirs.
+        scrollRect.onValueChanged.RemoveListener(onScroll);
         StopCoroutine(coroutine);
     }
 

@@ -427,6 +427,18 @@ namespace Game.Tests
 					Assert.Equal(777, cells[1].data.Purse.chips);
 					Assert.False(cells[1].tog.interactable);
 
+					// A fast fling back up the list is not yet near a stop.
+					var pool = play.scene.Find("ModuleDialogFriends").GetComponent<nModule.nView.ModuleDialogFriends>().scrollPool;
+					var nearStops = 0;
+					pool.OnScrollNearStop += () => nearStops++;
+					pool.scroll.velocity = new Vector2(0, -800);
+					((UnityEngine.EventSystems.IEndDragHandler)pool).OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null));
+					play.Frames(0.1);
+					Assert.Equal(0, nearStops);
+					pool.scroll.velocity = Vector2.zero;
+					play.Frames(0.1);
+					Assert.Equal(1, nearStops);
+
 					Assert.True(UnityEngine.UI.Finger.Click(cells[3].gameObject));
 					Assert.False(play.scene.Find("ModuleDialogFriends/togAll").GetComponent<UnityEngine.UI.Toggle>().isOn);
 					play.Click("ModuleDialogFriends/btnInvite");

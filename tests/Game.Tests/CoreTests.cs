@@ -4,6 +4,8 @@ using nModule.nBackend;
 using nState;
 using Tools;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -112,6 +114,22 @@ namespace Game.Tests
 			trig.Trigger();
 			trig.Trigger();
 			Assert.Equal(2, fired);
+
+			// A one-time watcher that watches again while it runs is called on the next trigger.
+			var rearmed = 0;
+			PropTrig.Changed again = null;
+			again = () =>
+			{
+				if (++rearmed < 2)
+				{
+					trig.WatchOneTime(again);
+				}
+			};
+			trig.WatchOneTime(again);
+			trig.Trigger();
+			trig.Trigger();
+			trig.Trigger();
+			Assert.Equal(2, rearmed);
 		}
 
 		[Fact]
@@ -122,7 +140,27 @@ namespace Game.Tests
 			list.Watch((action, index, count) => listActions.Add(action + " " + index + " " + list.Count()));
 			list.Add("a");
 			list.RemoveAt(0);
-			Assert.Equal(new[] { "Added 0 1", "WillBeRemoved 0 1" }, listActions);
+			list.AddRange(new[] { "b", "c" });
+			Assert.Equal(new[] { "Added 0 1", "WillBeRemoved 0 1", "Added 0 2" }, listActions);
+
+			// Every prop after a removed one is told it moved, by RemoveAt as by Remove.
+			PropListOfProps<int> props = new List<Prop<int>>();
+			var moves = new List<string>();
+			for (var i = 0; i < 4; i++)
+			{
+				Prop<int> item = i;
+				item.WatchInCollection(action =>
+				{
+					if (action == PropItemAction.Moved)
+					{
+						moves.Add(item.val + " at " + props.IndexOf(item));
+					}
+				});
+				props.Add(item);
+			}
+			props.RemoveAt(0);
+			props.Remove(props[1]);
+			Assert.Equal(new[] { "1 at 0", "2 at 1", "3 at 2", "3 at 1" }, moves);
 
 			PropDict<string, int> dict = new Dictionary<string, int>();
 			var dictActions = new List<string>();
@@ -146,6 +184,113 @@ namespace Game.Tests
 			Assert.False(machine.TryJump("go"));
 			Assert.Equal("running", machine.Current.StateId);
 			Assert.Equal(new[] { "idle", "running" }, entered);
+
+			// Going back enters each state again with the values it was first entered with.
+			var back = new StateMachine<string>();
+			back.State("list").OnEnter(() => entered.Add("list")).Jump("open", "item");
+			back.State<int>("item").OnEnter(id => entered.Add("item " + id)).Jump("more", "info");
+			back.State("info").OnEnter(() => entered.Add("info"));
+			entered.Clear();
+			back.Start();
+			Assert.True(back.TryJump("open", 7));
+			Assert.True(back.TryJump("more"));
+			back.TryJumpBack();
+			back.TryJumpBack();
+			Assert.Equal(new[] { "list", "item 7", "info", "item 7", "list" }, entered);
+		}
+
+		static void FramesFor(float seconds)
+		{
+			var end = Time.time + seconds;
+			while (Time.time < end)
+			{
+				Host.Frame();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		[Fact]
+		public void AStillFingerKeepsThePinchZoom()
+		{
+			Host.Reset();
+			var pinch = new GameObject("photo").AddComponent<PinchScaler>();
+			pinch.transform.localScale = new Vector3(2f, 2f, 1f);
+			Finger.Hold(1);
+			try
+			{
+				FramesFor(0.2f);
+			}
+			finally
+			{
+				Finger.Hold(0);
+			}
+			Assert.Equal(2f, pinch.transform.localScale.x);
+		}
+
+		[Fact]
+		public void AnAutohidingScrollbarLeavesOtherScrollListenersOnDisable()
+		{
+			Host.Reset();
+			var scroll = new GameObject("list").AddComponent<ScrollRect>();
+			var bar = new GameObject("scrollbar").AddComponent<ScrollbarAutohide>();
+			bar.scrollRect = scroll;
+			Host.Frame();
+			var heard = 0;
+			scroll.onValueChanged.AddListener(v => heard++);
+			bar.gameObject.SetActive(false);
+			scroll.onValueChanged.Invoke(Vector2.zero);
+			Assert.Equal(1, heard);
+		}
+
+		/// <summary>
+		/// A vertical snap over five pages of 400 in a view of 400, its content hanging from the
+		/// view's top edge as in a vertical scroll view.
+		/// </summary>
+		[Fact]
+		public void AVerticalSnapMovesTheWayTheFingerDoes()
+		{
+			Host.Reset();
+			var snap = new GameObject("snap").AddComponent<ScrollSnap>();
+			var view = (RectTransform)snap.transform;
+			view.sizeDelta = new Vector2(600, 400);
+			view.pivot = new Vector2(0.5f, 1f);
+			var content = (RectTransform)new GameObject("content").transform;
+			content.SetParent(view, false);
+			content.anchorMin = content.anchorMax = content.pivot = new Vector2(0.5f, 1f);
+			content.sizeDelta = new Vector2(600, 2000);
+			snap.gameObject.AddComponent<ScrollRect>().content = content;
+			for (var i = 0; i < 5; i++)
+			{
+				var page = (RectTransform)new GameObject("page" + i).transform;
+				page.SetParent(content, false);
+				page.sizeDelta = new Vector2(600, 400);
+			}
+			snap.direction = ScrollDirection.Vertical;
+			snap.swipeFixedAmount = true;
+			Host.Frame();
+
+			// An upward swipe moves a block of pages on.
+			snap.OnEndDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(0, 50) });
+			Assert.Equal(3, snap.PageIndex);
+			FramesFor(0.5f);
+			Assert.Equal(1200f, content.anchoredPosition.y);
+
+			// From the bottom an earlier page is still reached.
+			content.anchoredPosition = new Vector2(0, 1600);
+			snap.SnapTo(1);
+			FramesFor(0.5f);
+			Assert.Equal(400f, content.anchoredPosition.y);
+
+			// Pulled past the top, it settles on the first page.
+			snap.swipeFixedAmount = false;
+			snap.maxPageOffset = 1;
+			content.anchoredPosition = Vector2.zero;
+			snap.OnBeginDrag(new PointerEventData(EventSystem.current));
+			content.anchoredPosition = new Vector2(0, -100);
+			snap.OnEndDrag(new PointerEventData(EventSystem.current));
+			FramesFor(0.5f);
+			Assert.Equal(0, snap.PageIndex);
+			Assert.Equal(0f, content.anchoredPosition.y);
 		}
 
 		[Fact]
