@@ -64,10 +64,11 @@ namespace nState
 
 			if (dChangedOneTime != null)
 			{
-				dChangedOneTime(_val);
-				// One-time watchers are dropped after they are called, even if they subscribed
-				// again while running.
+				// Cleared before the watchers run, so one that subscribes again while running waits
+				// for the next change.
+				Changed oneTime = dChangedOneTime;
 				dChangedOneTime = null;
+				oneTime(_val);
 			}
 
 			if (dChangeUntil != null)

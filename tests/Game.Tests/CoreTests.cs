@@ -107,6 +107,15 @@ namespace Game.Tests
 			prop.val = 4;
 			Assert.Equal(new[] { 2, 3, 4 }, seen);
 			Assert.Equal(new[] { 2, 3 }, until);
+			// A one-time watcher that watches again while it runs is called on the next change.
+			var once = new List<int>();
+			Prop<int>.Changed rewatch = null;
+			rewatch = v => { once.Add(v); if (once.Count < 2) prop.WatchOneTime(rewatch); };
+			prop.WatchOneTime(rewatch);
+			prop.val = 5;
+			prop.val = 6;
+			prop.val = 7;
+			Assert.Equal(new[] { 5, 6 }, once);
 
 			PropTrig trig = new PropTrig();
 			var fired = 0;
