@@ -59,9 +59,12 @@ public class LobbyRaffleProduct : PropertyBindableBehaviourBase
         // Cleared first so the previous raffle's icon does not show while the new image loads. The
         // raffle must have at least one image.
         Icon = null;
-        SpriteLoader.Instance.Load(mModel.info.images[0], s =>
+        var url = mModel.info.images[0];
+        SpriteLoader.Instance.Load(url, s =>
         {
-            Icon = s;
+            // A slower load for an earlier model's image must not replace the current one.
+            if (mModel.info.images[0] == url)
+                Icon = s;
         });
         // Sold over total, for example 30 sold and 70 left gives 0.3. With nothing sold or left
         // the result is NaN.

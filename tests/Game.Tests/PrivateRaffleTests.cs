@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BelteNor.Tools;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Server.Generated.Payload.LuckyStarz;
 using UnityEngine.UI;
 using WebSocketSharp;
 using Xunit;
@@ -425,6 +427,69 @@ namespace Game.Tests
 				play.Click(Popup + "btnApply");
 				play.Until(() => play.scene.Find(BuyPopup + "btnClose") != null, "the buy popup again");
 			}
+		}
+
+		[Fact]
+		public void ARaffleImageChangedAndChangedBackKeepsTheCurrentImage()
+		{
+			using (var play = new Play())
+			{
+				ToLuckyStarz(play);
+				var icon = play.scene.Find(Tile + "imgIcon").GetComponent<Image>();
+				play.Until(() => icon.sprite != null, "the raffle's image");
+				var shown = icon.sprite;
+
+				// One batch: a new image for the raffle, then its old image again with a ticket
+				// sold, while the new image still loads.
+				string other = null;
+				play.server.Update(m =>
+				{
+					var raffle = JObject.FromObject(m.RaffleJson(m.FindRaffle("raffle1"), m.FindPlayer("P1")));
+					var changed = (JObject)raffle.DeepClone();
+					other = m.Img("raffle_other");
+					changed["info"]["images"] = new JArray(other);
+					raffle["status"]["ticketsLeft"] = 499;
+					play.server.PushBatch("P1", ("Raffle.updated", new { raffle = changed }), ("Raffle.updated", new { raffle = raffle }));
+				});
+				play.Until(() => TextOf(play, Tile + "txtTicketsToGo") == "499", "both updates");
+				var loaded = false;
+				SpriteLoader.Instance.Load(other, s => loaded = true);
+				play.Until(() => loaded, "the new image");
+				Assert.Same(shown, icon.sprite);
+				Assert.Same(shown, play.scene.Find(Detail + "imgIcon").GetComponent<Image>().sprite);
+			}
+		}
+
+		[Fact]
+		public void ALobbyRaffleTileKeepsTheImageOfItsCurrentRaffle()
+		{
+			using (var play = new Play())
+			{
+				string first = null, second = null;
+				play.server.Update(m =>
+				{
+					first = m.Img("raffle_raffle1");
+					second = m.Img("raffle_raffle2");
+				});
+				UnityEngine.Sprite secondImage = null;
+				SpriteLoader.Instance.Load(second, s => secondImage = s);
+				play.Until(() => secondImage != null, "the second raffle's image");
+
+				// The tile gets the first raffle, then the second while the first one's image still
+				// loads.
+				var tile = new UnityEngine.GameObject("tile").AddComponent<LobbyRaffleProduct>();
+				tile.Model = RaffleWithImage("raffle1", first);
+				tile.Model = RaffleWithImage("raffle2", second);
+				var loaded = false;
+				SpriteLoader.Instance.Load(first, s => loaded = true);
+				play.Until(() => loaded, "the first raffle's image");
+				Assert.Same(secondImage, tile.Icon);
+			}
+		}
+
+		static Raffle RaffleWithImage(string id, string image)
+		{
+			return new Raffle { info = new RaffleInfo { id = id, images = new[] { image } }, status = new RaffleStatus { ticketsLeft = 1 } };
 		}
 
 		// ---------------------------------------------------------------- 35 results

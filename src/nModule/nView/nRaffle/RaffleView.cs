@@ -438,11 +438,13 @@ namespace nModule.nView.nRaffle
                     Icon    = null;
                     mIconUrl = mModel.info.images[0];
 
-                    // The callback runs later; if the URL changed meanwhile, a slower earlier load
-                    // can still overwrite Icon.
+                    // The callback runs later; if the URL changed meanwhile, the slower earlier
+                    // load is dropped.
                     var that = this;
+                    var url = mIconUrl;
 
                     SpriteLoader.Instance.Load(mIconUrl, s => {
+                                                             if (!that.mIconUrl.Equals(url)) return;
                                                              that.Icon = s;
                                                              that.RefreshReferencedViewIfSelected();
                                                          });
