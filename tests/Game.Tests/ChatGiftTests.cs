@@ -121,6 +121,14 @@ namespace Game.Tests
 				// an unknown smiley shows as its text
 				play.Type("ModulePanelChat/chatControls/inMessage", "[99]");
 				play.Until(() => ChatLine(play, "[99]") != null, "the unknown smiley as text");
+
+				// another player's text that opens a bracket and never closes it shows as its text
+				play.server.Update(m =>
+				{
+					var bob = m.CreatePlayer("bob-device", "guest");
+					play.server.Push(play.STATE.connection.profileId, "Chat.newMessage", new { playerId = bob.Id, msg = new { from = m.ChatPerson(bob), to = "*", text = "[oops", createdAt = Model.Now } });
+				});
+				play.Until(() => ChatLine(play, "[oops") != null, "the open bracket as text");
 			}
 		}
 

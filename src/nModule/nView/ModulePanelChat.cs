@@ -226,9 +226,8 @@ namespace nModule.nView
 				msgData.isPlayer = STATE.connection.profileId == playerID;
 
 				// A message starting with "[" is read as a smiley id up to "]". For "[3]" the key
-				// is "Smile3". With no "]" in the text, Substring throws. An empty text throws on
-				// data.text[0].
-				if (data.text[0] == '[')
+				// is "Smile3". An empty text, or one with no "]", is shown as it is.
+				if (data.text.Length > 0 && data.text[0] == '[' && data.text.IndexOf(']') > 0)
 				{
 					string smileID = "Smile" + data.text.Substring(1, data.text.IndexOf(']') - 1);
 					if (smileSprites.ContainsKey(smileID))
