@@ -248,6 +248,41 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ASaleTimerOfWholeDaysStillShowsItsHours()
+		{
+			using (var play = new Play(s => s.Update(m => m.WelcomeOfferSeconds = 48 * 3600 + 30 * 60)))
+			{
+				TutorialLeftBefore();
+				play.GuestToLobby();
+				play.Until(() => !string.IsNullOrEmpty(Text(play, "ModulePanelProfile/txtSaleTimer")), "the sale timer");
+				Assert.Equal("48h 29m", Text(play, "ModulePanelProfile/txtSaleTimer"));
+			}
+		}
+
+		[Fact]
+		public void AnOfferLengthenedWhileTheLinkWasDownIsNotEndedByTheOldTimer()
+		{
+			using (var play = new Play(s => s.Update(m => m.WelcomeOfferSeconds = 20)))
+			{
+				TutorialLeftBefore();
+				play.GuestToLobby();
+				play.Until(() => !string.IsNullOrEmpty(Text(play, "ModulePanelProfile/txtSaleTimer")), "the sale timer");
+				var oldEnd = play.server.Model.Players[0].CreatedAt + 20;
+
+				// The link breaks and the server lengthens the offer by two minutes and an hour
+				// meanwhile: at the new login the lobby timer starts again.
+				play.server.Update(m => m.WelcomeOfferSeconds = 20 + 3600 + 120);
+				play.STATE.backend.error = "broken pipe";
+				play.Until(() => Text(play, "ModulePanelProfile/txtSaleTimer") == "1h 2m", "the lengthened timer");
+
+				play.Until(() => GameServer.Model.Now > oldEnd + 1, "the old end to pass", 25);
+				Assert.False(play.STATE.storage.welcomeOfferDone.val);
+				Assert.True(play.STATE.VIEW.PANEL.profile.showBtnSale.val);
+				Assert.True(Interactable(play, "ModulePanelProfile/btnSale"));
+			}
+		}
+
 		// ------------------------------------------------------------ 28: private-room key
 
 		[Fact]

@@ -380,7 +380,7 @@ namespace nModule.nView
                 mySequence.Append(tweenFadeOut)
                     .Insert(0, tweenMove);
                 if (coSaleTimer != null) {
-                    StopCoroutine(coSaleTimer);
+                    STATE.coroutinator.mono.StopCoroutine(coSaleTimer);
                     coSaleTimer = null;
                 }
             }
@@ -396,7 +396,7 @@ namespace nModule.nView
                 // minutes part, so 2h05m reads as "2h 5m" and exactly 3h reads as "3h".
                 var timeLeft = (timeDiff.TotalSeconds <= 60)
                     ? timeDiff.Seconds + GetLocal("TxtShortSeconds")
-                    : ((timeDiff.Hours > 0) ? (int)timeDiff.TotalHours + GetLocal("TxtShortHours") + " " : String.Empty) +
+                    : ((timeDiff.TotalHours >= 1) ? (int)timeDiff.TotalHours + GetLocal("TxtShortHours") + " " : String.Empty) +
                         ((timeDiff.Minutes > 0) ? timeDiff.Minutes + GetLocal("TxtShortMinutes") : String.Empty);
 
                 txtSaleTimer.text = timeLeft;
