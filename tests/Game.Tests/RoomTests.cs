@@ -142,6 +142,15 @@ namespace Game.Tests
 			Assert.True(loadingShown);
 		}
 
+		[Fact]
+		public void WithoutAnAutodealerRoomTheListShowsTheOtherRooms()
+		{
+			using (var play = ReturningGuest(s => s.Update(m => m.Rooms.RemoveAll(r => r.Id == "auto"))))
+			{
+				Assert.Equal(new[] { "RoomKate", "RoomAnna", "RoomMei", "RoomLin" }, Tiles(play));
+			}
+		}
+
 		// ==============================================
 		// 10: entering rooms
 		// ==============================================
@@ -256,6 +265,26 @@ namespace Game.Tests
 				{
 					Assert.Equal(before + 100, play.server.Model.FindPlayer(PlayerId(play)).Chips);
 				}
+			}
+		}
+
+		[Fact]
+		public void ATieGivesAPlayerBetBackAsPushed()
+		{
+			using (var play = ReturningGuest(s => s.Update(m =>
+			{
+				// Player 9 against banker 9: a tie, no third cards.
+				foreach (var card in new[] { "9H", "9C", "KD", "KS" }) m.ForcedCards.Enqueue(card);
+			})))
+			{
+				ToBetting(play);
+				var before = Chips(play);
+				play.Click(Table + "btnPlayer");
+
+				play.Until(() => play.scene.Find(Table + "txtPlayer") != null && Text(play, Table + "txtPlayer") != string.Empty, "the result text", 20);
+				Assert.Equal("Pushed", Text(play, Table + "txtPlayer"));
+				Assert.Null(play.scene.Find(Table + "animWinYou"));
+				play.Until(() => Chips(play) == before, "the bet back in the purse");
 			}
 		}
 

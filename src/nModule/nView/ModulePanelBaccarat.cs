@@ -308,12 +308,11 @@ namespace nModule.nView
                     }
                     else if (betState.playerWin > 0 || betState.bankerWin > 0)
                     {
-                        txtPlayer.text = betState.playerWin > 0 ? "Lost" : string.Empty;
-                        txtBanker.text = betState.bankerWin > 0 ? "Lost" : string.Empty;
+                        // Without a tie bet the player and banker bets are only returned: a push,
+                        // not a loss.
+                        txtPlayer.text = betState.playerWin > 0 ? "Pushed" : string.Empty;
+                        txtBanker.text = betState.bankerWin > 0 ? "Pushed" : string.Empty;
                         txtTie.text = string.Empty;
-
-                        STATE.sound.play.SetByForce("lose");
-                        STATE.deltaDna.Room.RoundLost();
                     }
                     else
                     {
@@ -369,8 +368,8 @@ namespace nModule.nView
         }
 
         /// <summary>
-        /// Counts up in steps of endValue / steps, then sets the exact value. Integer division
-        /// drops the remainder, and the final line covers it.
+        /// Counts up in steps of endValue / steps (at least 1), then sets the exact value. Integer
+        /// division drops the remainder, and the final line covers it.
         /// </summary>
         private IEnumerator CR_CountWinAmount(Text txt, int endValue, int steps, float updateRate)
         {
@@ -378,7 +377,7 @@ namespace nModule.nView
 
             while (result < endValue)
             {
-                result += endValue / steps;
+                result += Mathf.Max(1, endValue / steps);
                 txt.text = result.ToString();
                 yield return new WaitForSeconds(updateRate);
             }

@@ -495,8 +495,8 @@ namespace nModule.nView
                         sorted.AddRange(roomsThaiEN);
                         sorted.AddRange(roomsOther);
                         
-                        // If no auto-dealer room was received, this adds a null entry to the list.
-                        sorted.Add(autodealer);
+                        // Without an auto-dealer room in the list, none is added.
+                        if (autodealer != null) sorted.Add(autodealer);
                         InjectPrivateRooms(sorted);
                         sorted.AddRange(roomsUKFU);
                         sorted.AddRange(roomsCNFU);
@@ -512,7 +512,7 @@ namespace nModule.nView
                         sorted.AddRange(roomsUKEN);
                         sorted.AddRange(roomsOther);
 
-                        sorted.Add(autodealer);
+                        if (autodealer != null) sorted.Add(autodealer);
                         InjectPrivateRooms(sorted);
                         sorted.AddRange(roomsCNFU);
                         sorted.AddRange(roomsTWFU);
@@ -528,7 +528,7 @@ namespace nModule.nView
                     sorted.AddRange(roomsUKEN);
                     sorted.AddRange(roomsOther);
                     
-                    sorted.Add(autodealer);
+                    if (autodealer != null) sorted.Add(autodealer);
                     InjectPrivateRooms(sorted);
                     sorted.AddRange(roomsUKFU);
                     sorted.AddRange(roomsOtherFU);
@@ -538,7 +538,7 @@ namespace nModule.nView
                     sorted.AddRange(roomsCNEN);
                     sorted.AddRange(roomsOther);
                     
-                    sorted.Add(autodealer);
+                    if (autodealer != null) sorted.Add(autodealer);
                     InjectPrivateRooms(sorted);
                     sorted.AddRange(roomsCNFU);
                     sorted.AddRange(roomsOtherFU);
@@ -548,7 +548,7 @@ namespace nModule.nView
                     sorted.AddRange(roomsTWEN);
                     sorted.AddRange(roomsOther);
                     
-                    sorted.Add(autodealer);
+                    if (autodealer != null) sorted.Add(autodealer);
                     InjectPrivateRooms(sorted);
                     sorted.AddRange(roomsTWFU);
                     sorted.AddRange(roomsOtherFU);
@@ -558,7 +558,7 @@ namespace nModule.nView
                     sorted.AddRange(roomsThaiEN);
                     sorted.AddRange(roomsOther);
                     
-                    sorted.Add(autodealer);
+                    if (autodealer != null) sorted.Add(autodealer);
                     InjectPrivateRooms(sorted);
                     sorted.AddRange(roomsThaiFU);
                     sorted.AddRange(roomsOtherFU);
