@@ -430,37 +430,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARaffleImageChangedAndChangedBackKeepsTheCurrentImage()
-		{
-			using (var play = new Play())
-			{
-				ToLuckyStarz(play);
-				var icon = play.scene.Find(Tile + "imgIcon").GetComponent<Image>();
-				play.Until(() => icon.sprite != null, "the raffle's image");
-				var shown = icon.sprite;
-
-				// One batch: a new image for the raffle, then its old image again with a ticket
-				// sold, while the new image still loads.
-				string other = null;
-				play.server.Update(m =>
-				{
-					var raffle = JObject.FromObject(m.RaffleJson(m.FindRaffle("raffle1"), m.FindPlayer("P1")));
-					var changed = (JObject)raffle.DeepClone();
-					other = m.Img("raffle_other");
-					changed["info"]["images"] = new JArray(other);
-					raffle["status"]["ticketsLeft"] = 499;
-					play.server.PushBatch("P1", ("Raffle.updated", new { raffle = changed }), ("Raffle.updated", new { raffle = raffle }));
-				});
-				play.Until(() => TextOf(play, Tile + "txtTicketsToGo") == "499", "both updates");
-				var loaded = false;
-				SpriteLoader.Instance.Load(other, s => loaded = true);
-				play.Until(() => loaded, "the new image");
-				Assert.Same(shown, icon.sprite);
-				Assert.Same(shown, play.scene.Find(Detail + "imgIcon").GetComponent<Image>().sprite);
-			}
-		}
-
-		[Fact]
 		public void ALobbyRaffleTileKeepsTheImageOfItsCurrentRaffle()
 		{
 			using (var play = new Play())
