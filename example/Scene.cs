@@ -66,8 +66,8 @@ namespace Example
 			}
 
 			// The device's network: the web host the code names itself (the abuse-report CMS of the
-			// dev endpoint) resolves to the server stand-in.
-			Host.WebHosts["dev.cms.example"] = "127.0.0.1:" + settings.port;
+			// dev endpoint) resolves to the server stand-in, which answers its https over plain http.
+			Host.WebHosts["dev.cms.example"] = "http://127.0.0.1:" + settings.port;
 
 			var root = new GameObject("Main");
 			main = root.AddComponent<Main>();

@@ -7,7 +7,8 @@
 //                                 new child, an asset field (Sprite, TextAsset...) a blank asset; arrays/lists stay.
 //   Host.Prefab(gameObject)       takes an object out of the scene as a prefab asset: never active, gets no messages,
 //                                 not found by Find; Instantiate(prefab) gives live copies.
-//   Host.WebHosts[name] = "host:port"   where WWW/UnityWebRequest send URLs naming that host (a hosts file).
+//   Host.WebHosts[name] = "host:port"   where WWW/UnityWebRequest send URLs naming that host (a hosts file);
+//                                 "scheme://host:port" sends them there with that scheme.
 //   Host.Reset()                  forgets every object and pending callback (tests); PlayerPrefs and the device id
 //                                 are read again from persistentDataPath (GAME_DATA_DIR) on next use.
 //   Host.ApplicationPause/Focus/Quit   send OnApplicationPause(bool)/OnApplicationFocus(bool)/OnApplicationQuit.
@@ -133,7 +134,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Host names the device's network resolves elsewhere ("host:port"), as a hosts file would;
-		/// WWW and UnityWebRequest send a URL naming one of them there.
+		/// WWW and UnityWebRequest send a URL naming one of them there ("scheme://host:port": with that scheme).
 		/// </summary>
 		public static readonly System.Collections.Generic.Dictionary<string, string> WebHosts = new System.Collections.Generic.Dictionary<string, string>();
 

@@ -41,7 +41,7 @@ namespace UnityEngine
 				string mapped;
 				if (Host.WebHosts.TryGetValue(uri.Host, out mapped))
 				{
-					url = uri.Scheme + "://" + mapped + uri.PathAndQuery;
+					url = (mapped.Contains("://") ? mapped : uri.Scheme + "://" + mapped) + uri.PathAndQuery;
 				}
 				var req = (HttpWebRequest)WebRequest.Create(url);
 				req.Method = body != null ? "POST" : "GET";

@@ -158,6 +158,30 @@ namespace Game.Tests
 			}
 		}
 
+		// job 6 with the server gone: the fresh connect that follows the switch fails like any other
+		[Fact]
+		public void LinkingFacebookWhileTheServerIsGoneGivesThreeReconnectsThenRetry()
+		{
+			using (var fb = new FbPlay("Cy Fb"))
+			{
+				var play = fb.play;
+				play.GuestToLobby();
+				play.Click("ModuleWindowLobby/btnLogin");
+				play.Until(() => play.scene.Find("ModuleDialogLoginLogout/areaLogin/btnLoginFB") != null, "the login dialog");
+				var connects = 0;
+				play.STATE.backend.connect.Watch(() => connects++);
+				// The server goes as the switch drops the link.
+				play.STATE.backend.phase.Watch(phase => { if (phase == State.SocketPhase.DISCONNECT) play.server.Stop(); });
+				play.Click("ModuleDialogLoginLogout/areaLogin/btnLoginFB");
+
+				play.Until(() => play.STATE.VIEW.WINDOW.login.phase.val == State.LoginPhase.CONNECTING_RETRY || connects > 10, "the retry button", 20);
+				Assert.Equal(4, connects);
+				play.server.Start(play.server.Port);
+				play.Click("ModuleWindowLogin/btnRetry");
+				play.Until(() => play.STATE.connection.type.val == State.AuthType.FACEBOOK && play.STATE.VIEW.scene.val == State.Scene.lobby, "the lobby as a Facebook player");
+			}
+		}
+
 		static void OpenOwnProfile(Play play)
 		{
 			play.Click("ModulePanelProfile/btnProfile");
@@ -418,7 +442,13 @@ namespace Game.Tests
 				play.Click("ModulePanelProfile/btnMenuShow");
 				play.Click("ModulePanelProfile/btnReport");
 				play.Until(() => play.scene.Find("ModuleDialogReport/btnReportDealer") != null, "the report dialog");
+				var urls = new System.Collections.Generic.List<string>();
+				UnityEngine.Application.LogCallback onUrl = (text, stack, type) => { if (text.StartsWith("REPORT URL: ")) urls.Add(text); };
+				UnityEngine.Application.logMessageReceived += onUrl;
 				play.Click("ModuleDialogReport/btnReportDealer");
+				UnityEngine.Application.logMessageReceived -= onUrl;
+				// The player's ids and device leave over https.
+				Assert.Equal(new[] { "REPORT URL: https://dev.cms.example/user-abuse-reports/report-new" }, urls);
 
 				play.Until(() => play.scene.Find("ViewButton1/Area/txtMessage") != null, "the thanks popup");
 				Assert.Equal(play.STATE.localization.actionGetText("TxtThankYou"), Text(play, "ViewButton1/Area/txtTitle"));

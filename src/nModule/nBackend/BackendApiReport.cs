@@ -32,7 +32,7 @@ namespace nModule.nBackend {
 
         private void SendReport(bool toChat) {
 
-            string reportUrl = "http://";
+            string reportUrl = "https://";
 
             switch (Game.STATE.backend.endpoint.val) {
                 case nState.State.Endpoint.dev:

@@ -91,8 +91,8 @@ namespace nModule.nConnection {
     bool facebookFlag = false;
     bool wechatFlag = false;
     /// <summary>
-    /// Makes the disconnect after logout go to a fresh connect rather than the retry loop. Cleared
-    /// in ConnectionErrorState.
+    /// Makes the disconnect after logout or a network switch go to a fresh connect rather than the
+    /// retry loop. Cleared in ConnectionErrorState, so a failed fresh connect goes to the retry loop.
     /// </summary>
     bool loggedOut = false;
 
@@ -286,7 +286,7 @@ namespace nModule.nConnection {
 
       // A disconnect caused on purpose (network switch or logout) reconnects at once without
       // counting attempts. Any other disconnect goes through the limited reconnect loop.
-      if(wechatFlag || facebookFlag || loggedOut){
+      if(loggedOut){
         loggedOut = false;
         mSM.TryJump(Transition.connect);
       } else{
@@ -296,6 +296,7 @@ namespace nModule.nConnection {
 
     private void ConnectedState () {
       Debug.Log("ModuleConnection.ConnectedState");
+      connectionAttempts = 0;
       
       // Order matters here. A pending network switch wins over a stored session, so the new
       // account replaces it. The stored session wins over a leftover WeChat code.
@@ -588,6 +589,7 @@ namespace nModule.nConnection {
           if (string.IsNullOrEmpty(result.Error)){
             Debug.Log("Logged IN with AccessToken");
             facebookFlag = true;
+            loggedOut = true;
             STATE.backend.disconnect.Trigger();
           } else {
             Debug.LogWarning("FB Login error: " + result.Error);
@@ -605,6 +607,7 @@ namespace nModule.nConnection {
     private void LoginWeChatFromGame () {
      if (STATE.wechat.module.isInstalled) {
         wechatFlag = true;
+        loggedOut = true;
         STATE.backend.disconnect.Trigger();
       } else {
         STATE.wechat.installWeChat.Trigger();
