@@ -89,6 +89,25 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AnErrorThatComesWithTheCloseLeavesTheReconnectsRunning()
+		{
+			using (var play = new Play())
+			using (var log = new LogLines())
+			{
+				play.GuestToLobby();
+				var connects = 0;
+				play.STATE.backend.connect.Watch(() => connects++);
+				play.server.Stop();
+
+				// The close and the socket's error both wait for the same frame.
+				Assert.True(SpinWait.SpinUntil(() => log.Has("ModuleBackend.OnClose"), 10000), "the close");
+				play.STATE.backend.error = "connection lost";
+				play.Until(() => play.STATE.VIEW.WINDOW.login.phase.val == nState.State.LoginPhase.CONNECTING_RETRY, "the retry button", 20);
+				Assert.Equal(3, connects);
+			}
+		}
+
 		// ============================================== 45 keepalive
 
 		[Fact]
@@ -106,6 +125,29 @@ namespace Game.Tests
 				lock (received) Assert.Contains(received, l => l.EndsWith(" ping"));
 				Assert.True(log.Has("[WebSocket] No PONG received"));
 				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.login, "the login window");
+			}
+		}
+
+		[Fact]
+		public void APingLeftUnansweredByALostLinkDoesNotDropTheNextOne()
+		{
+			using (var play = new Play())
+			using (var log = new LogLines())
+			{
+				var received = new List<string>();
+				play.server.Log = line => { lock (received) received.Add(line); };
+				play.GuestToLobby();
+				var port = play.server.Port;
+				play.server.Silent = true;
+				play.Until(() => { lock (received) return received.Any(l => l.EndsWith(" ping")); }, "the ping", 15);
+
+				play.server.Stop();
+				play.server.Silent = false;
+				play.server.Start(port);
+				play.Until(() => log.Count("ModuleConnection.AuthOkState") == 2, "the lobby again");
+				play.Frames(10);
+				Assert.False(log.Has("[WebSocket] No PONG received"));
+				Assert.Equal(nState.State.SocketPhase.CONNECTED, play.STATE.backend.phase.val);
 			}
 		}
 

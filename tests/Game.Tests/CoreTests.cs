@@ -162,5 +162,12 @@ namespace Game.Tests
 			Assert.Equal("rose", (string)json["giftId"]);
 			Assert.Equal(3, (int)json["count"]);
 		}
+
+		[Fact]
+		public void AnErrorWhoseRequestIdIsNoGuidIsParsedWithoutThrowing()
+		{
+			var parser = new BackendParser(false);
+			Assert.Null(Record.Exception(() => parser.Parse("{\"cmd\":\"error\",\"requestId\":\"42\",\"text\":\"wrong data\"}")));
+		}
 	}
 }

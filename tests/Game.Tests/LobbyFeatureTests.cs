@@ -186,6 +186,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeaderboardShowsSteelToAPlayerInALeagueNotListed()
+		{
+			using (var play = Start())
+			{
+				play.GuestToLobby();
+				Me(play, 500, "bronze");
+				play.Click("ModuleWindowLobby/btnLeader");
+				play.Until(() => play.scene.Find("ModuleDialogLeader/listEmpty") != null, "the empty steel league");
+				Assert.Null(play.scene.Find("ModuleDialogLeader/player"));
+			}
+		}
+
+		[Fact]
 		public void LeagueUnlockAndPromotionPopupsLeadToTheLeaderboard()
 		{
 			using (var play = Start())

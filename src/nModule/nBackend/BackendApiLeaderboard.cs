@@ -22,7 +22,7 @@ namespace nModule.nBackend {
             if (string.IsNullOrEmpty(leagueID)) {
                 return null;
             }
-            return GetLeague(leagueID).info;
+            return GetLeague(leagueID)?.info;
         }
 
         public Payload.LeaderBoardEntry GetYourData() {

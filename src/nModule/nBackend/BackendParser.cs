@@ -152,8 +152,8 @@ namespace nModule.nBackend
             {
                 Err err = JsonUtility.FromJson<Err>(json);
                 Debug.LogFormat("RECV ERROR: '{0}','{1}' - {2}", requestId, cmd, err.text);
-                // An empty or null request id becomes Guid.Empty.
-                ServerApi.OnReceive(string.IsNullOrEmpty(requestId) ? Guid.Empty : new Guid(requestId), cmd, json);
+                // A request id that is empty, null or no GUID becomes Guid.Empty.
+                ServerApi.OnReceive(GetGuid(requestId, json), cmd, json);
             }
             else
             {

@@ -242,6 +242,8 @@ namespace nModule.nBackend {
 
             connectionCallback = () => {
 
+                // A ping left unanswered by the old link is not this link's.
+                waitingForPong = false;
                 state.phase.val = nState.State.SocketPhase.CONNECTED;
                 this.STATE.connection.connected.Trigger();
 
@@ -254,6 +256,8 @@ namespace nModule.nBackend {
             state.closeReason = e.Reason;
             connectionCallback = () =>{
 
+                // An error raised with the close has nothing left to close.
+                state.error = string.Empty;
                 state.phase.val = nState.State.SocketPhase.DISCONNECTED;
                 this.STATE.connection.disconnected.Trigger();
             };
@@ -264,7 +268,10 @@ namespace nModule.nBackend {
         }
 
         private void OnMessage(object sender, MessageEventArgs e) {
-            messages.Enqueue(e.Data);
+            // Runs on the socket's thread; the frame loop dequeues under the same lock.
+            lock (messages) {
+                messages.Enqueue(e.Data);
+            }
         }
 
         // CALLBACKS
@@ -277,7 +284,10 @@ namespace nModule.nBackend {
 
             if (messages.Count > 0) {
                 while( messages.Count > 0) {
-                    string json = messages.Dequeue();
+                    string json;
+                    lock (messages) {
+                        json = messages.Dequeue();
+                    }
                     parser.Parse(json);
                 }
                 lastRecvTime = Time.realtimeSinceStartup;

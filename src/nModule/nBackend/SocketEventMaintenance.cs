@@ -40,7 +40,7 @@ namespace nModule.nBackend
 			if (timeFromStart.Ticks > 0)
 			{
 				String timeStr = " ";
-				timeStr += (timeFromStart.Hours > 0) ? timeFromStart.Hours + " " + localTxt("TxtMoreHours") : localTxt("TxtLessHour");
+				timeStr += (timeFromStart.TotalHours >= 1) ? (int)timeFromStart.TotalHours + " " + localTxt("TxtMoreHours") : localTxt("TxtLessHour");
 
 				txt = localTxt("TxtMaintenanceWait1") + timeStr + ",  " + localTxt("TxtMaintenanceWait2");
 			}

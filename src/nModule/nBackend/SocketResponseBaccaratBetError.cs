@@ -41,9 +41,11 @@ namespace nModule.nBackend {
 		public override void Process( string json ) {
 			base.Process( json );
 			// The error text is passed on, while a successful bet state passes null instead.
-			Game.Stats.RoomBaccarat.LastBetAsk.Process( ResponseData.text );
-			Game.STATE.deltaDna.Room.BetFail();
-			Game.Stats.RoomBaccarat.ResetLastBetAsk();
+			if(Game.Stats.RoomBaccarat.LastBetAsk != null){
+				Game.Stats.RoomBaccarat.LastBetAsk.Process( ResponseData.text );
+				Game.STATE.deltaDna.Room.BetFail();
+				Game.Stats.RoomBaccarat.ResetLastBetAsk();
+			}
 			Game.STATE.CONT.profile.module.UpdatePurse( ResponseData.playerPurse, false );
 			// The bet is counted from the server's purse, not from the one kept at round start.
 			Game.Stats.RoomBaccarat.UpdateLocalPurse( ResponseData.playerPurse );

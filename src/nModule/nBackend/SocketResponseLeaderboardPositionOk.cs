@@ -36,7 +36,9 @@ namespace nModule.nBackend {
 
 			if( !string.IsNullOrEmpty(ResponseData.myLeagueId) ) {
 				State.Backend.Leaderboard.League league = STATE.backend.api.leaderboard.GetLeague(ResponseData.myLeagueId);
-				league.items = ResponseData.top;
+				if( league != null ) {
+					league.items = ResponseData.top;
+				}
 			}
 
             long score = ResponseData.me != null ? ResponseData.me.score : 0;

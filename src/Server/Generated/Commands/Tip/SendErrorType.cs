@@ -11,6 +11,6 @@ namespace Server.Generated.Commands.Tip
 		UnknownError = 9999,
 		RaffleNotFound = 1,
 		NoRequested = 2,
-		IncorrectData = 2,
+		IncorrectData = 3,
 	}
 }
