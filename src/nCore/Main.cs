@@ -161,8 +161,9 @@ namespace nCore
 			if (proxy.embededPrefab == null)
 			{
 				Debug.LogWarning("Missing embededPrefab: " + proxy.name);
-				// Returns without calling back, so this group's count never reaches zero and later
-				// groups and the ready flag wait forever.
+				// The proxy is skipped but still counts as done, so later groups and the ready flag
+				// do not wait for it.
+				callback();
 				return;
 			}
 

@@ -14,7 +14,7 @@ namespace nCore
 
 		public bool embeded = true;
 		/// <summary>
-		/// Must be set and must carry a Module component, or loading stalls or fails.
+		/// Must be set and must carry a Module component, or the module is skipped or loading fails.
 		/// </summary>
 		public GameObject embededPrefab;
 

@@ -79,7 +79,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AProxyWithoutPrefabStallsTheLaterGroups()
+		public void AProxyWithoutPrefabIsSkippedAndTheLaterGroupsLoad()
 		{
 			var root = NewScene();
 			Proxy(root, "broken", 0, withPrefab: false);
@@ -87,8 +87,8 @@ namespace Game.Tests
 			Host.Frame();
 			Host.Frame();
 
-			Assert.Empty(RecordingModule.registered);
-			Assert.False(scene.STATE._meta.isReady.val);
+			Assert.Equal(new[] { "next" }, RecordingModule.registered);
+			Assert.True(scene.STATE._meta.isReady.val);
 		}
 
 		[Fact]
