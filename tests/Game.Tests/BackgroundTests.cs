@@ -310,6 +310,72 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ALineLoggedOnAnotherThreadReachesTheConsoleOnTheMainThread()
+		{
+			using (var play = new Play())
+			{
+				play.Until(() => play.STATE._meta.isReady.val, "the modules");
+				play.Frames(0.3);
+				OpenConsole(play);
+				var count = Text(play, Console + "txtLines");
+
+				var worker = new Thread(() => Debug.Log("from a worker"));
+				worker.Start();
+				worker.Join();
+				Assert.Equal(count, Text(play, Console + "txtLines"));
+				play.Frames(0.05);
+				Assert.Contains("<color=silver>from a worker</color>", Text(play, Console + "txtLog"));
+			}
+		}
+
+		[Fact]
+		public void AConsoleScrolledToTheTopShowsTheTopWhenTheOldestLinesAreDropped()
+		{
+			using (var play = new Play())
+			{
+				play.Until(() => play.STATE._meta.isReady.val, "the modules");
+				play.Frames(0.3);
+				OpenConsole(play);
+				play.Click(Console + "btnClean");
+
+				for (var i = 0; i < 300; i++)
+				{
+					Debug.Log("line " + i);
+				}
+				play.scene.Find(Console + "scrollbarV").GetComponent<UnityEngine.UI.Scrollbar>().value = 0f;
+				for (var i = 300; i < 1200; i++)
+				{
+					Debug.Log("line " + i);
+				}
+				Assert.Equal("1100", Text(play, Console + "txtLines"));
+				Assert.StartsWith("<color=silver>line 100</color>" + Environment.NewLine, Text(play, Console + "txtLog"));
+			}
+		}
+
+		[Fact]
+		public void DraggingAConsoleItsLinesJustFillStaysAtTheTop()
+		{
+			using (var play = new Play())
+			{
+				play.Until(() => play.STATE._meta.isReady.val, "the modules");
+				play.Frames(0.3);
+				OpenConsole(play);
+				play.Click(Console + "btnClean");
+				var logger = UnityEngine.Object.FindObjectOfType<nModule.nLogger.ModuleLogger>();
+				var maxLines = (int)typeof(nModule.nLogger.ModuleLogger).GetField("maxLines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(logger);
+
+				for (var i = 0; i < maxLines; i++)
+				{
+					Debug.Log("line " + i);
+				}
+				var scrollbar = play.scene.Find(Console + "scrollbarV").GetComponent<UnityEngine.UI.Scrollbar>();
+				scrollbar.value = 0.5f;
+				Assert.Equal(0f, scrollbar.value);
+				Assert.StartsWith("<color=silver>line 0</color>" + Environment.NewLine, Text(play, Console + "txtLog"));
+			}
+		}
+
 		static int FreePort()
 		{
 			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
@@ -529,6 +595,23 @@ namespace Game.Tests
 				play.Frames(0.6);
 				Assert.False(nModule.Game.Stats.RoomBaccarat.IsPlayerSitDown);
 				Assert.False(play.STATE.VIEW.PANEL.baccarat.visible.val);
+			}
+		}
+
+		[Fact]
+		public void RoomStatsClearedByANewLoginNoLongerFollowTheApp()
+		{
+			using (var play = new Play())
+			using (var log = new LogLines())
+			{
+				EnterAnnasRoom(play, log);
+				// what a login's clean-up does with the stats of a room still open
+				nModule.Game.Stats.CleanUp();
+				Assert.Null(nModule.Game.Stats.RoomBaccarat);
+
+				SwitchAway(true);
+				play.Frames(0.1);
+				Assert.True(play.STATE.VIEW.PANEL.baccarat.visible.val);
 			}
 		}
 

@@ -52,6 +52,9 @@ namespace nModule.nLogger {
         private Dictionary<LogType, System.Action<string, string>> logParser;
         private List<string> log;
         private StringBuilder sb;
+        // Lines logged on other threads wait here for Update on the main thread.
+        private readonly Queue<System.Action> offThread = new Queue<System.Action>();
+        private System.Threading.Thread mainThread;
 
         static Application.LogCallback pv;
 
@@ -98,6 +101,7 @@ namespace nModule.nLogger {
 
             sb = new StringBuilder();
             log = new List<string>();
+            mainThread = System.Threading.Thread.CurrentThread;
 
             logParser = new Dictionary<LogType, System.Action<string, string>> {
                 { LogType.Log, (c, s) => {
@@ -229,7 +233,25 @@ namespace nModule.nLogger {
             }
         }
 
+        void Update() {
+            lock (offThread) {
+                while (offThread.Count > 0)
+                    offThread.Dequeue()();
+            }
+        }
+
+        // The list and the texts are touched on the main thread only.
+        private bool Queued(System.Action line) {
+            if (System.Threading.Thread.CurrentThread == mainThread)
+                return false;
+            lock (offThread)
+                offThread.Enqueue(line);
+            return true;
+        }
+
         private void LogLineInit(string condition, string stack, LogType type) {
+            if (Queued(() => LogLineInit(condition, stack, type)))
+                return;
             // All five LogType values are mapped, so this lookup covers every type Unity sends.
             logParser[type](condition, stack);
             lines = log.Count;
@@ -244,6 +266,8 @@ namespace nModule.nLogger {
         }
 
         private void LogLine(string condition, string stack, LogType type) {
+            if (Queued(() => LogLine(condition, stack, type)))
+                return;
             // Only the first line of a multi-line message is kept, marked with "....".
             int index = condition.IndexOf('\n');
             if (index != -1) {
@@ -257,10 +281,11 @@ namespace nModule.nLogger {
             logParser[type](condition, stack);
 
             // Past 1100 entries the oldest 100 are dropped, and scroll is shifted so the same
-            // lines stay in view.
+            // lines stay in view, or the top when they were dropped.
             if (log.Count > 1100) {
                 log.RemoveRange(0, 100);
-                scroll -= 100;
+                scroll = Mathf.Max(scroll - 100, 0);
+                lines = log.Count;
                 Print();
             }
 
@@ -285,7 +310,7 @@ namespace nModule.nLogger {
 
             Print();
 
-            float value = (float)scroll / (float)(lines - maxLines);
+            float value = maxScroll == 0 ? 0f : (float)scroll / (float)maxScroll;
 
             scrollbarV.value = value;
         }

@@ -49,7 +49,10 @@ namespace nModule.nStats
         public void CleanUp()
         {
             if (RoomBaccarat != null)
+            {
+                RoomBaccarat.BeforeRoomExit();
                 BaccaratRoomExit();
+            }
 
             if (DailyBonus != null)
                 DailyBonusExit();
