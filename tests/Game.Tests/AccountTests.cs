@@ -601,6 +601,28 @@ namespace Game.Tests
 			}
 		}
 
+		// job 55: the sound turned off while the music still fades in
+		[Fact]
+		public void SoundTurnedOffWhileTheMusicFadesInKeepsTheMusicSilent()
+		{
+			using (var play = new Play())
+			{
+				play.GuestToLobby();
+				var music = UnityEngine.Object.FindObjectOfType<nModule.nSound.ModuleSound>().music;
+				OpenSettings(play);
+				// as the dealer's stream starts and stops
+				play.STATE.sound.muteMusic.val = true;
+				play.Until(() => music.volume == 0f, "the music to fade out", 4);
+				play.STATE.sound.muteMusic.val = false;
+				play.Frames(0.3);
+
+				play.Click("ModuleDialogSettings/btnSoundRight");
+				Assert.Equal(0f, music.volume);
+				play.Frames(2.2);
+				Assert.Equal(0f, music.volume);
+			}
+		}
+
 		// job 6, error paths: a cancelled Facebook sign-in leaves the guest as it is; WeChat is missing
 		[Fact]
 		public void InGameLinkCancelledOrWithoutWeChatKeepsTheGuestInTheLobby()

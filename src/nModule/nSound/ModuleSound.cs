@@ -24,6 +24,7 @@ namespace nModule.nSound
         /**************************/
         private Dictionary<string, AudioSource> sources;
         private bool muted;
+        private Coroutine fade;
 
         public ModuleSound()
             : base()
@@ -76,11 +77,12 @@ namespace nModule.nSound
 
         /// <summary>
         /// Target is 0.5 only when not muted and the sound setting is on; otherwise 0. Each call
-        /// starts a new coroutine, so overlapping fades can run at once.
+        /// stops the fade still running, so the latest target wins.
         /// </summary>
         void CheckMusic(bool immediately = false)
         {
-            StartCoroutine(CR_Fade(music, !muted && STATE.storage.settingsSound.val ? 0.5f : 0.0f, immediately? 0 : 2));
+            if (fade != null) StopCoroutine(fade);
+            fade = StartCoroutine(CR_Fade(music, !muted && STATE.storage.settingsSound.val ? 0.5f : 0.0f, immediately? 0 : 2));
         }
 
         /// <summary>
