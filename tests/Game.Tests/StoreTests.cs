@@ -106,6 +106,27 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AReconnectWhileBillingStillRetriesKeepsTheSpecialsApart()
+		{
+			using (var play = new Play())
+			{
+				StandInBilling.FailNextInitializations(29);
+				play.GuestToLobby();
+				play.Until(() => play.STATE.store.module.GetSpecialItemArray() != null, "both lists");
+				var port = play.server.Port;
+
+				play.server.Stop();
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.login, "the login window");
+				play.server.Start(port);
+				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby again");
+				Assert.False(play.STATE.store.isInitialized.val);
+				play.Until(() => play.STATE.store.isInitialized.val, "the store to initialise", 20);
+				play.Frames(0.3);
+				Assert.Equal(new[] { "welcome1" }, play.STATE.store.module.GetSpecialItemArray().Select(i => i.itemId));
+			}
+		}
+
 		// ------------------------------------------------------------ 21: store dialog
 
 		[Fact]
@@ -216,6 +237,27 @@ namespace Game.Tests
 				Assert.Equal(300000, Chips(play));
 				Assert.False(play.STATE.VIEW.PANEL.profile.showBtnSale.val);
 				Assert.True(play.server.Model.Players[0].WelcomeOfferBought);
+			}
+		}
+
+		[Fact]
+		public void TheWelcomeOffersOldPriceKeepsTheStoresPriceFormat()
+		{
+			using (var play = new Play())
+			{
+				TutorialLeftBefore();
+				play.GuestToLobby();
+				play.Until(() => play.scene.Find("ModuleDialogWelcomeOffer") != null, "the welcome offer");
+				play.Click("ModuleDialogWelcomeOffer/btnClose");
+				play.Until(() => play.scene.Find("ModuleDialogWelcomeOffer") == null, "the offer to close");
+
+				// a store in a euro locale writes the amount first, with a decimal comma
+				var controller = (IStoreController)typeof(nModule.nStore.ModuleStore).GetField("controller", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(play.STATE.store.module);
+				typeof(Product).GetProperty("metadata").SetValue(controller.products.WithID("welcome1"), new ProductMetadata("5,99 €", "welcome1", "welcome1", "EUR", 5.99m));
+				play.Click("ModulePanelProfile/btnSale");
+				play.Until(() => play.scene.Find("ModuleDialogWelcomeOffer") != null, "the offer from the sale button");
+				Assert.Equal("11,98 €", Text(play, "ModuleDialogWelcomeOffer/item0/txtPriceOld"));
+				Assert.Equal("5,99 €", Text(play, "ModuleDialogWelcomeOffer/item0/txtPrice"));
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace nModule.nStore
 
         /// <summary>
         /// Keyed by purchase token; an entry lives from ProcessPurchase or emulated Buy until the
-        /// server's Ok or Error reply. A repeated token makes Add throw.
+        /// server's Ok or Error reply. A repeated token replaces its entry.
         /// </summary>
         private Dictionary<string, Product> pendingProducts;
 
@@ -46,11 +46,16 @@ namespace nModule.nStore
             Ready(true);
 
             // On every auth: page 1 always; page 2 is asked again only once purchasing is
-            // initialized, since before that ListItemResponse asks for it itself.
+            // initialized, since before that ListItemResponse asks for it itself, taking the
+            // reply to page 1 as the main list again.
             STATE.connection.authOk.Watch(() => {
                 if (state.isInitialized.val)
                 {
                     new SocketRequestStoreListItemAsk(2).Send();
+                }
+                else
+                {
+                    state.readyToInit = false;
                 }
 
                 new SocketRequestStoreListItemAsk(1).Send();
@@ -234,11 +239,21 @@ namespace nModule.nStore
         {
             ProductMetadata m = controller.products.WithID(GetStoreItemById(itemId).data.sku).metadata;
 
-            // Puts the price string's first character in front of twice the numeric price, e.g.
-            // "$4.99" gives "$9.98".
-            decimal doubled = m.localizedPrice * 2;
+            // Doubles the amount in the price string digit by digit from the right, so the currency
+            // symbol, separators and decimals stay where the store put them, e.g. "$4.99" gives
+            // "$9.98", "5,99 €" gives "11,98 €".
+            char[] doubled = m.localizedPriceString.ToCharArray();
+            int carry = 0;
+            for (int i = doubled.Length - 1; i >= 0; i--)
+            {
+                if (doubled[i] < '0' || doubled[i] > '9') continue;
+                int digit = (doubled[i] - '0') * 2 + carry;
+                doubled[i] = (char)('0' + digit % 10);
+                carry = digit / 10;
+            }
 
-            return m.localizedPriceString[0] + doubled.ToString();
+            string price = new string(doubled);
+            return carry == 0 ? price : price.Insert(price.IndexOfAny("0123456789".ToCharArray()), "1");
         }
 
         // GET LOCALIZED PRICE PRIVATE ROOM STRING 
@@ -254,8 +269,8 @@ namespace nModule.nStore
         public void ListItemResponse(StoreItem[] itemsData, PKeyStoreItem itemPrivateRoom)
         {
             // First reply is the main list and private room item; the second, once readyToInit is
-            // set, is the specials list, which then starts Unity IAP. A later reply on reauth only
-            // refreshes specials and re-initializes.
+            // set, is the specials list, which then starts Unity IAP. A reauth before IAP is
+            // initialized loads both lists again.
             if (!state.readyToInit)
             {
                 items = new List<StoreItem>();
@@ -440,7 +455,7 @@ namespace nModule.nStore
                 }
 
                 // add product
-                pendingProducts.Add(recj.purchaseToken, p);
+                pendingProducts[recj.purchaseToken] = p;
             }
             else if (platform == GamePlatform.IOS)
             {
@@ -460,7 +475,7 @@ namespace nModule.nStore
                     }
 
                     // add product
-                    pendingProducts.Add(rec.Payload, p);
+                    pendingProducts[rec.Payload] = p;
                 }
                 else
                 {
