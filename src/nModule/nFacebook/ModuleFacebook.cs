@@ -79,15 +79,15 @@ namespace nModule.nFacebook
 		}
 
 		/// <summary>
-		/// Without an initialized SDK, a login and a current token, the callback gets null instead
-		/// of a person.
+		/// Without an initialized SDK, a login and a current token, or without a result, the
+		/// callback gets null instead of a person.
 		/// </summary>
 		public void GetAvatar(int width, int height, Action<PlayerPerson> callback)
 		{
 			if (FB.IsInitialized && FB.IsLoggedIn && (AccessToken.CurrentAccessToken != null))
 			{
 				SendRequest("/me?fields=id,name,picture.width(" + width + ").height(" + height + ")", delegate(IGraphResult result) {
-					var person = ParsePerson(result.ResultDictionary, false);
+					var person = result.ResultDictionary != null ? ParsePerson(result.ResultDictionary, false) : null;
 					callback(person);
 				});
 			}
