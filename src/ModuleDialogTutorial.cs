@@ -143,6 +143,8 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 		inpChat.interactable = false;
 		btnBaccaratPlayer.interactable = false;
 		btnBaccaratPlayer.onClick.RemoveAllListeners();
+		btnGiftSend.onClick.RemoveAllListeners();
+		btnTutorialRoom.onClick.RemoveAllListeners();
 
 		txtChatInput.text = string.Empty;
 		// The bet animation is rewound only while its object is active; the panel is hidden right

@@ -435,8 +435,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Each dialog hooks the cards' static close event for good (one game run has one dialog);
-		/// this process runs many games, so the hooks of the earlier ones are dropped first.
+		/// Each dialog hooks the cards' static close event until it is destroyed; the engine
+		/// stand-in ends a game without destroying its objects, and this process runs many games,
+		/// so the hooks of the earlier ones are dropped first.
 		/// </summary>
 		static Play BalancePlay()
 		{
@@ -491,6 +492,50 @@ namespace Game.Tests
 				play.Until(() => play.STATE.VIEW.DIALOG.balanceUpdate.visible.val == false, "the dialog to close");
 				play.Frames(0.3);
 				Assert.Single(me.PendingUpdates);
+			}
+		}
+
+		// job 40, error path: the background tap closes the card on screen, and the one queued behind it shows
+		[Fact]
+		public void BackgroundTapClosesTheCardOnScreenAndShowsTheNextOne()
+		{
+			using (var play = BalancePlay())
+			{
+				play.GuestToLobby();
+				var me = play.server.Model.FindPlayer(play.STATE.connection.profileId);
+				play.server.AdjustBalance(me.Id, 500, -5);
+				play.Until(() => Cards().Length == 1, "the first card");
+				var first = Cards()[0];
+				play.Click("ModuleDialogBalanceUpdate/btnBgClose");
+				play.Until(() => Cards().Length == 1 && Cards()[0] != first, "the split diamond card");
+				Assert.Equal("5", Cards()[0].txtDiamonds.text);
+			}
+		}
+
+		// job 40: a destroyed dialog no longer takes the cards' close
+		[Fact]
+		public void ADestroyedBalanceDialogLeavesTheCardsToTheNextOne()
+		{
+			using (var play = BalancePlay())
+			{
+				play.GuestToLobby();
+				var me = play.server.Model.FindPlayer(play.STATE.connection.profileId);
+				play.server.AdjustBalance(me.Id, 1000, 0);
+				play.Until(() => Cards().Length == 1, "the card");
+				var dialog = Cards()[0].GetComponentInParent<nModule.nView.nDialog.nBalanceUpdate.ModuleDialogBalanceUpdate>();
+				Finger(Cards()[0].gameObject, "btnClose");
+				play.Until(() => play.STATE.VIEW.DIALOG.balanceUpdate.visible.val == false, "the dialog to close");
+				UnityEngine.Object.Destroy(dialog.gameObject);
+				play.Frames(0.1);
+			}
+			using (var play = new Play())
+			{
+				play.GuestToLobby();
+				var me = play.server.Model.FindPlayer(play.STATE.connection.profileId);
+				play.server.AdjustBalance(me.Id, 1000, 0);
+				play.Until(() => Cards().Length == 1, "the card");
+				Finger(Cards()[0].gameObject, "btnClose");
+				play.Until(() => play.STATE.VIEW.DIALOG.balanceUpdate.visible.val == false, "the dialog to close");
 			}
 		}
 

@@ -225,7 +225,8 @@ namespace Game.Tests
 				var first = play.STATE.storage.news.val;
 				Assert.Equal("1", Get<Text>(play, "txtNewsCountBadge/txtNewsCount").text);
 				play.Frames(0.5);
-				Assert.Contains(Get<Text>(play, "ModuleDialogNews/txtRibbon").text, new[] { "Welcome to the tables", "Lucky Starz raffles are open" });
+				// both unread: the server's last comes first, whichever picture arrives first
+				Assert.Equal("Lucky Starz raffles are open", Get<Text>(play, "ModuleDialogNews/txtRibbon").text);
 
 				play.Click("ModuleDialogNews/btnRight");
 				play.Until(() => play.STATE.storage.news.val.Length > first.Length, "the second page read");
@@ -395,6 +396,43 @@ namespace Game.Tests
 				Tap(play, tutorial.btnSkip, "skip the replay");
 				play.Until(() => play.STATE.VIEW.scene.val == nState.State.Scene.lobby, "the lobby after the replay");
 				Assert.Equal(2, play.STATE.storage.tutorial.val);
+			}
+		}
+
+		// the tutorial room entered again from the lobby's tile: one gift tap is one gift
+		[Fact]
+		public void TutorialRunAgainTakesOneGiftTap()
+		{
+			var gifts = 0;
+			Application.LogCallback count = (text, stack, type) =>
+			{
+				if (text.StartsWith("DDNA event tutorialGiftSent ")) gifts++;
+			};
+			Application.logMessageReceivedThreaded += count;
+			try
+			{
+				using (var play = Start())
+				{
+					play.GuestToLobby();
+					var tutorial = Tutorial(play);
+					Tap(play, tutorial.btnSkip, "skip on the first step");
+					for (var run = 1; run <= 2; run++)
+					{
+						play.Until(() => !play.STATE.VIEW.DIALOG.tutorial.visible.val && play.scene.Find("RoomTutorial/btnEnter") != null, "the lobby's tutorial tile");
+						play.Click("RoomTutorial/btnEnter");
+						Next(play, Table);
+						Tap(play, tutorial.btnBaccaratPlayer, "the Player bet");
+						Next(play, "You won! A Player bet pays 1:1. You can also send gifts to the dealer.", 30);
+						Tap(play, tutorial.btnGiftSend, "the gift");
+						play.Until(() => Ribbon(play) == "Thank you for the gift!" && tutorial.btnNext.interactable, "the thanks");
+						Assert.Equal(run, gifts);
+						Tap(play, tutorial.btnSkip, "skip");
+					}
+				}
+			}
+			finally
+			{
+				Application.logMessageReceivedThreaded -= count;
 			}
 		}
 	}

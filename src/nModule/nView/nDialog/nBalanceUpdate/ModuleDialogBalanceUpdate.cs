@@ -34,8 +34,7 @@ namespace nModule.nView.nDialog.nBalanceUpdate {
     }
 
     private void Awake () {
-      // Static event: every card of any dialog reports here, and the handler stays subscribed
-      // after this object is gone.
+      // Static event: every card of any dialog reports here, until OnDestroy unsubscribes.
       BalanceUpdateItem.OnItemClosed += OnItemClosed;
 
       tweenPopup.OnHide.AddListener (() => {
@@ -43,7 +42,7 @@ namespace nModule.nView.nDialog.nBalanceUpdate {
       });
       
       btnBgClose.onClick.AddListener (() => {
-        // Background tap closes the newest card without fading it or sending its viewed
+        // Background tap closes the card on screen without fading it or sending its viewed
         // confirmation.
         if (itemLast != null) {
           OnItemClosed (itemLast);
@@ -88,7 +87,10 @@ namespace nModule.nView.nDialog.nBalanceUpdate {
       tweenPopup.imgBgFade.transform.SetAsFirstSibling ();
       itemView.SetData (id, chips, diamonds);
       items.Add (itemView, itemView);
-      itemLast = itemView;
+      // itemLast is the card on screen, so a hidden card queued behind it does not replace it.
+      if (items.Count == 1) {
+        itemLast = itemView;
+      }
       return itemView.gameObject;
     }
 
@@ -108,6 +110,10 @@ namespace nModule.nView.nDialog.nBalanceUpdate {
       } else {
         tweenPopup.Hide ();
       }
+    }
+
+    private void OnDestroy () {
+      BalanceUpdateItem.OnItemClosed -= OnItemClosed;
     }
   }
 }
