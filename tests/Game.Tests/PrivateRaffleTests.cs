@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using nModule.nView.nPopups;
 using UnityEngine.UI;
 using WebSocketSharp;
 using Xunit;
@@ -10,7 +11,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Private rooms (create, join, tip, the partner) and the Lucky Starz raffles.
+	/// Private rooms (create, join, tip, the partner), the Lucky Starz raffles and the popup queues
+	/// they show in.
 	/// </summary>
 	public class PrivateRaffleTests
 	{
@@ -503,6 +505,64 @@ namespace Game.Tests
 					play.server.Update(m => viewed = m.FindRaffle("raffle2").Viewed.Contains("P1"));
 					return viewed;
 				}, "the result marked viewed");
+			}
+		}
+
+		// ---------------------------------------------------------------- popups: queues and their cache
+
+		static void ModulesLoaded(Play play)
+		{
+			play.Until(() => play.scene.Find("ModuleWindowTerms/btnAccept") != null, "the modules loaded");
+		}
+
+		[Fact]
+		public void APopupCachedByOneQueueShowsUnderTheOtherQueue()
+		{
+			using (var play = new Play())
+			{
+				ModulesLoaded(play);
+				var view = ModulePopups.Show("ViewButton1", "general");
+				ModulePopups.Hide(view);
+				play.Until(() => !view.gameObject.activeSelf, "the popup hidden");
+				Assert.Same(view, ModulePopups.Show("ViewButton1", "stack"));
+				Assert.Equal("stack", view.transform.parent.name);
+			}
+		}
+
+		[Fact]
+		public void ALowerStackedPopupHiddenFirstIsCachedOnce()
+		{
+			using (var play = new Play())
+			{
+				ModulesLoaded(play);
+				var lower = ModulePopups.Show("ViewButton1Tall", "stack");
+				var top = ModulePopups.Show("ViewButton1Tall", "stack");
+				ModulePopups.Hide(lower);
+				play.Until(() => !lower.gameObject.activeSelf, "the lower popup hidden");
+				ModulePopups.Hide("stack");
+				Assert.False(top.gameObject.activeSelf);
+				ModulePopups.Hide("stack");
+
+				var shown = new[] { ModulePopups.Show("ViewButton1Tall", "stack"), ModulePopups.Show("ViewButton1Tall", "stack"), ModulePopups.Show("ViewButton1Tall", "stack") };
+				Assert.Equal(3, shown.Distinct().Count());
+			}
+		}
+
+		[Fact]
+		public void AReusedPopupDoesNotRunThePreviousHidingHandler()
+		{
+			using (var play = new Play())
+			{
+				ModulesLoaded(play);
+				var view = ModulePopups.Show("ViewButton1", "general");
+				var hidings = 0;
+				view.OnHiding = () => hidings++;
+				ModulePopups.Hide(view);
+				play.Until(() => !view.gameObject.activeSelf, "the popup hidden");
+				Assert.Same(view, ModulePopups.Show("ViewButton1", "general"));
+				ModulePopups.Hide(view);
+				play.Until(() => !view.gameObject.activeSelf, "the popup hidden again");
+				Assert.Equal(1, hidings);
 			}
 		}
 	}

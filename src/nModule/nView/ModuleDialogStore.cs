@@ -182,6 +182,7 @@ namespace nModule.nView
     private void ShowError(StoreError error)
     {
       info.SetActive(true);
+      animLoading.SetActive(false);
       // The message depends only on the platform. Every error value gives the same text.
       var txtId = Utilz.GetPlatform() == GamePlatform.ANDROID ? "txtUnavailableGooglePlay" : "txtUnavailableAppStore";
       infoText.text = STATE.localization.actionGetText(txtId);

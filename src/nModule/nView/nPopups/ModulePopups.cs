@@ -58,13 +58,14 @@ namespace nModule.nView.nPopups
                 r.sizeDelta = new Vector2(0, 0);
                 mQueue[name] = q;
 
-                // Only a positive order gets its own Canvas that draws above the others; 0 uses
-                // the parent's sort order.
+                // Only a positive order gets its own Canvas that draws above the others, with its
+                // own raycaster so its popups take taps; 0 uses the parent's sort order.
                 if (sortingOrder > 0)
                 {
                     var c = q.gameObject.AddComponent<Canvas>();
                     c.overrideSorting = true;
                     c.sortingOrder = sortingOrder;
+                    q.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
                 }
 
                 return q;

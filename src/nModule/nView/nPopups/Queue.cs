@@ -23,8 +23,9 @@ namespace nModule.nView.nPopups
 			if (mCache.TryGetValue(name, out stack) && stack.Any())
 			{
 				popup                = stack.Pop();
-				// A cached view may have been hidden by another queue, so its owner is reset on
-				// every reuse.
+				// A cached view may have been hidden by another queue, so its owner and parent are
+				// reset on every reuse.
+				popup.transform.SetParent(transform, false);
 				popup.Queue          = this;
 				return popup;
 			}
@@ -107,10 +108,15 @@ namespace nModule.nView.nPopups
 		}
 		public override void Hide(View view)
 		{
-			// Only the top is popped; hiding a lower view leaves its entry in the stack.
+			// The top is popped; a lower view's entry is taken out from under the others, so a
+			// later Hide() does not hide and cache it again.
 			if (mStack.Any() && mStack.Peek().GetInstanceID() == view.GetInstanceID())
 			{
 				mStack.Pop();
+			}
+			else
+			{
+				mStack = new Stack<View>(mStack.Where(v => v.GetInstanceID() != view.GetInstanceID()).Reverse());
 			}
 			view.OnHide();
 			view.gameObject.SetActive(false);

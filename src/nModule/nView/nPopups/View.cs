@@ -50,9 +50,10 @@ namespace nModule.nView.nPopups
 		}
 		public virtual void OnHide()
 		{
-			// OnHiding is not cleared here, so a handler stays on a reused view until it is
-			// replaced.
+			// OnHiding is cleared once it has run, so a reused view does not run the previous
+			// caller's handler.
 			if (OnHiding != null) OnHiding();
+			OnHiding = null;
 			if (mCountdown!=null)
 			{
 				mCountdown.Stop();

@@ -255,7 +255,10 @@ namespace nModule.nView.nDialog.nNews
                     .GetComponent<ModuleDialogNewsItem>();
 
                 item.SetData(www.texture, details, id, title, btnTitle);
-                items.Add(item);
+                // Each page takes its place in dataSorted, in whatever order the downloads finish.
+                var index = items.FindAll(i => dataSorted.FindIndex(a => a.id == i.id) < dataSorted.FindIndex(a => a.id == id)).Count;
+                items.Insert(index, item);
+                item.transform.SetSiblingIndex(index);
                 
                 // The first item reuses the template dot; each further item adds one copy of it.
                 if (NewsCount > 1)
