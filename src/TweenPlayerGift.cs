@@ -26,20 +26,23 @@ public class TweenPlayerGift : MonoBehaviour
     private void Awake()
     {
         // Captured before the object is deactivated; every flight restarts from here.
-        startPos = transform.position;
+        startPos = transform.anchoredPosition;
         this.gameObject.SetActive(false);
     }
 
     public void Show(Transform target, Action onCompleted = null)
     {
+        isHidden = false;
+        // A hide fade may have left the icon transparent.
+        this.imgGift.color = new Color(1, 1, 1, 1);
         this.gameObject.SetActive(true);
         StartCoroutine(CR_MoveTo(target, duration, onCompleted));
     }
 
     public void Hide()
     {
-        // Guards against restarting the fade while one is running. The flag is never cleared here,
-        // so later calls do nothing.
+        // Guards against restarting the fade while one is running. Show clears the flag for the
+        // next flight.
         if (isHidden == true)
         {
             return;
@@ -75,8 +78,7 @@ public class TweenPlayerGift : MonoBehaviour
     {
         float time = 0;
 
-        // startPos was read from world position in Awake but is applied here as an anchored
-        // position.
+        // startPos is the anchored position read in Awake.
         transform.anchoredPosition = startPos;
         animator.Play("AnimGift_02", 0, 0);
         // Waits one frame so the animator has entered the clip before its clip info is read.

@@ -62,6 +62,7 @@ public class TweenPopup : MonoBehaviour
         if (content)
             return DOTween
                 .Sequence()
+                .SetTarget(content)
                 .Append(content.DOScale(Vector3.one, duration).SetEase(fadeInCurve))
                 .OnComplete(() =>
                 {
@@ -81,6 +82,7 @@ public class TweenPopup : MonoBehaviour
     {
         IsVisible = false;
         // Unlike Show and Hide, this assumes content is assigned.
+        DOTween.Kill(content);
         content.localScale = Vector3.zero;
     }
 
@@ -114,6 +116,8 @@ public class TweenPopup : MonoBehaviour
 
         if (content)
         {
+            // A show still growing the content stops here, so it cannot scale it back up.
+            DOTween.Kill(content);
             content.localScale = Vector3.one;
             // Scale-out uses a fixed 0.3s, not duration, so onHide can run before the alpha fade
             // ends (0.5s by default).

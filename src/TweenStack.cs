@@ -45,11 +45,14 @@ public class TweenStack : MonoBehaviour
             {
                 if (stack[i].gameObject != null)
                 {
+                    // The card loses its view as the fade starts, so a gift added during the fade
+                    // picks the next card, and the fade destroys the card it started on even if
+                    // the list has changed since.
+                    GameObject fading = stack[i].gameObject;
+                    stack[i].gameObject = null;
                     stack[i].view.Hide(true).OnComplete(() =>
                     {
-                        // The lambda captures the loop variable i. The break stops i from
-                        // changing, so it still indexes the same card when the tween completes.
-                        Destroy(stack[i].gameObject);
+                        Destroy(fading);
                     });
                     break;
                 }

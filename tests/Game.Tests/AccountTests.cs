@@ -191,6 +191,38 @@ namespace Game.Tests
 			}
 		}
 
+		// job 19, closed at once: the dialog and its toast stay shrunk while still growing in
+		[Fact]
+		public void ProfileClosedAsItOpensStaysShrunkWithItsToast()
+		{
+			using (var play = new Play())
+			{
+				play.GuestToLobby();
+				OpenOwnProfile(play);
+				var dialog = play.scene.Find("ModuleDialogProfile").GetComponent<nModule.nView.ModuleDialogProfile>();
+				play.Click("ModuleDialogProfile/btnClose");
+				play.Until(() => !play.STATE.VIEW.DIALOG.profile.visible.val, "the profile to close");
+
+				play.Click("ModulePanelProfile/btnProfile");
+				play.Until(() => play.scene.Find("ModuleDialogProfile/btnClose") != null, "the profile opening");
+				play.Click("ModuleDialogProfile/btnClose");
+				play.Until(() => !play.STATE.VIEW.DIALOG.profile.visible.val, "the profile to close again");
+				play.Frames(1);
+				Assert.False(dialog.tweenPopup.IsVisible);
+				Assert.Equal(0f, dialog.tweenPopup.content.localScale.x);
+
+				// the toast shows as the profile closes
+				OpenOwnProfile(play);
+				play.Click("ModuleDialogProfile/btnCopyID");
+				play.Click("ModuleDialogProfile/btnClose");
+				play.Until(() => !play.STATE.VIEW.DIALOG.profile.visible.val, "the profile to close with its toast");
+				OpenOwnProfile(play);
+				play.Frames(1);
+				Assert.False(dialog.tweenPopupCopyID.IsVisible);
+				Assert.Equal(0f, dialog.tweenPopupCopyID.content.localScale.x);
+			}
+		}
+
 		// job 19, a Facebook player: the friends tab lists the Facebook friends
 		[Fact]
 		public void FacebookPlayersProfileListsTheirFriends()

@@ -171,6 +171,62 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OwnGiftFliesFromItsPlaceAndFadesEachTimeItsCardLeavesEarly()
+		{
+			using (var play = new Play())
+			{
+				// The screen-space canvas sits at the middle of the screen, as on a device.
+				play.scene.Find("Canvas").transform.position = new UnityEngine.Vector3(540, 960, 0);
+				EnterRoom(play);
+				play.Until(() => play.scene.Find("giftScroll/content/Gift2") != null, "the gift list");
+				// Only a gift whose picture has loaded flies.
+				play.Until(() => new[] { "kiss", "rose" }.All(id => CrutchGifts.views[id].normal != null), "the gift pictures");
+				var flight = play.scene.Find("ModulePanelGiftStack").GetComponent<nModule.nView.ModulePanelGiftStack>().tweenStack.tweenPlayerGift;
+				var rest = flight.transform.anchoredPosition;
+				var me = play.STATE.connection.profileId;
+				Action<int> roseFrom = n =>
+				{
+					object profile = null, gift = null;
+					play.server.Update(m =>
+					{
+						profile = m.Profile(m.CreatePlayer("other-device-" + n, "guest"));
+						gift = m.GiftJson(new GiftRecord { Id = "rose", Count = 1, Diamonds = 1 });
+					});
+					play.server.Push(me, "Gift.sent", new { player = profile, gift = gift });
+				};
+				// Two others' gifts push the player's card out while its gift still flies to it: the
+				// flying gift fades out where it is.
+				int sender = 0;
+				Func<bool> fadesWhenItsCardLeaves = () =>
+				{
+					roseFrom(++sender);
+					roseFrom(++sender);
+					var faded = false;
+					play.Until(() =>
+					{
+						faded |= flight.gameObject.activeSelf && flight.imgGift.color.a < 1;
+						return !flight.gameObject.activeSelf;
+					}, "the end of the flight");
+					return faded;
+				};
+
+				play.Click("giftScroll/content/Gift2");
+				play.Click("ModulePanelGifts/btnSend");
+				play.Until(() => flight.gameObject.activeSelf, "the kiss flying");
+				Assert.Equal(rest.x, flight.transform.anchoredPosition.x);
+				Assert.Equal(rest.y, flight.transform.anchoredPosition.y);
+				Assert.True(fadesWhenItsCardLeaves());
+
+				// the next flight shows its icon again and fades the same way
+				play.Click("giftScroll/content/Gift1");
+				play.Click("ModulePanelGifts/btnSend");
+				play.Until(() => flight.gameObject.activeSelf, "the rose flying");
+				Assert.Equal(1f, flight.imgGift.color.a);
+				Assert.True(fadesWhenItsCardLeaves());
+			}
+		}
+
+		[Fact]
 		public void GiftWithoutDiamondsOpensNoDiamondsAndHugeGiftsFireworks()
 		{
 			using (var play = new Play(s => s.Update(m => m.StartDiamonds = 1000)))
