@@ -110,6 +110,7 @@ public static class CrutchGifts
                 {
                     Debug.LogWarning("Can't load Gift ICON (" + url + ") - " + www.error);
                 }
+                www.Dispose();
             }
             else
             {

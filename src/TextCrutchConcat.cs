@@ -22,6 +22,8 @@ public class TextCrutchConcat : MonoBehaviour {
         }
         if (empty) {
             Debug.LogError("SET landID to - " + this.name);
+            // Destroy waits for the end of the frame; disabled now, the component skips OnEnable.
+            enabled = false;
             Destroy(this);
         } else {
             txt = GetComponent<Text>();

@@ -45,6 +45,10 @@ public class TweenCard : MonoBehaviour
 
 	public void Reset()
 	{
+		// Tweens still running would overwrite what is restored below.
+		DOTween.Kill(transform);
+		DOTween.Kill(content);
+		DOTween.Kill(viewCG);
 		isAppeared = false;
 		isRevealed = false;
 		content.localScale = Vector3.one;
@@ -71,7 +75,7 @@ public class TweenCard : MonoBehaviour
 		if (tex != null) rawCard.texture = tex;
 		// Squashing to 0.3 and back to full width looks like a flip. The delay only holds back the
 		// cover fade, not the scale.
-		return DOTween.Sequence()
+		return DOTween.Sequence().SetTarget(content)
 			.Append(content.DOScaleX(0.3f, scaleDuration))
 			.Append(content.DOScaleX(1f, scaleDuration))
 			.Insert(0f, imgCover.DOColor(new Color(0f, 0f, 0f, 0f), colorDuration)
@@ -86,11 +90,13 @@ public class TweenCard : MonoBehaviour
 	public void Translucent(bool isReverse = false)
 	{
 		if (!isAppeared) return;
+		// A fade still running stops, so only the latest one sets the alpha.
+		DOTween.Kill(viewCG);
 		if (isReverse) {
 			if (viewCG.alpha != 1f)
-				DOTween.To(()=> viewCG.alpha, x=> viewCG.alpha = x, 1f, translucentDuration);
+				DOTween.To(()=> viewCG.alpha, x=> viewCG.alpha = x, 1f, translucentDuration).SetTarget(viewCG);
 		} else {
-			DOTween.To(()=> viewCG.alpha, x=> viewCG.alpha = x, translucentValue, translucentDuration);
+			DOTween.To(()=> viewCG.alpha, x=> viewCG.alpha = x, translucentValue, translucentDuration).SetTarget(viewCG);
 		}
 	}
 }

@@ -114,6 +114,11 @@ public class TweenStackItemView : MonoBehaviour
                 this.pendingAvatar = true;
                 STATE.coroutinator.mono.StartCoroutine(this.LoadAvatar(this.loadedAvatarUrl, delegate(Texture2D tex)
                 {
+                    // The card may have been destroyed during the download.
+                    if (this.rawAvatar == null)
+                    {
+                        return;
+                    }
                     this.rawAvatar.texture = tex;
                     this.rawAvatar.gameObject.SetActive(true);
                     pendingAvatar = false;
@@ -137,6 +142,11 @@ public class TweenStackItemView : MonoBehaviour
         {
             WWW www = new WWW(giftUrl);
             yield return www;
+            // The card may have been destroyed during the download.
+            if (imgGift == null)
+            {
+                yield break;
+            }
             if (string.IsNullOrEmpty(www.error))
             {
                 // Replaces any earlier texture for the same URL instead of throwing on a duplicate

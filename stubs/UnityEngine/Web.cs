@@ -178,5 +178,10 @@ namespace UnityEngine.Networking
 		{
 			return new UnityWebRequest(uri, new DownloadHandlerTexture());
 		}
+
+		/// <summary>Releases the request; the stand-in holds nothing native to free.</summary>
+		public void Dispose()
+		{
+		}
 	}
 }
