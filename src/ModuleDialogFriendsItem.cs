@@ -29,6 +29,8 @@ public class ModuleDialogFriendsItem : MonoBehaviour
         this.index = index;
 
         tog = GetComponent<Toggle>();
+        // A pooled cell gets new data as the list scrolls, so the previous data's listeners go.
+        tog.onValueChanged.RemoveAllListeners();
         if (data.IsInvited)
         {
             tog.interactable = false;
@@ -38,8 +40,6 @@ public class ModuleDialogFriendsItem : MonoBehaviour
         {
             tog.interactable = true;
             tog.isOn = selected;
-            // Listeners are added on every SetData and never removed, so a reused cell fires each
-            // toggle once per earlier call.
             tog.onValueChanged.AddListener(delegate (bool value) { OnToggle(value); });
             // Reads this.index when fired, so it reports the cell's current data index.
             tog.onValueChanged.AddListener(delegate (bool value) { OnToggleAction(value, this.index); });

@@ -474,6 +474,80 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// Signs in as a Facebook user with the given friends (none of them playing) and invitable
+		/// friends, opens the friends dialog and runs the check once the list shows.
+		/// </summary>
+		static void WithFriends(string[] friends, string[] invitable, Action<Play> check)
+		{
+			Facebook.Unity.FB.LogOut();
+			var user = new Facebook.Unity.StandInFacebookUser("fb100", "Bob", "token-bob");
+			foreach (var name in friends) user.Friends.Add(new Facebook.Unity.StandInFacebookPerson("fb-" + name, name));
+			foreach (var name in invitable) user.InvitableFriends.Add(new Facebook.Unity.StandInFacebookPerson("fb-" + name, name));
+			Facebook.Unity.FB.StandInUser = user;
+			try
+			{
+				using (var play = new Play())
+				using (var log = new LogLines())
+				{
+					OpenFriends(play);
+					play.Until(() => log.Has("DDNA event facebookFriendPanelShow"), "the list");
+					play.Frames(0.5);
+					check(play);
+				}
+			}
+			finally
+			{
+				Facebook.Unity.FB.StandInUser = null;
+				Facebook.Unity.FB.LogOut();
+			}
+		}
+
+		static string[] Names(int count)
+		{
+			return Enumerable.Range(1, count).Select(i => "P" + i).ToArray();
+		}
+
+		[Fact]
+		public void ASingleFriendAndAnEvenNumberOfFriendsAllShow()
+		{
+			WithFriends(new string[0], new[] { "Dan" }, play => Assert.Equal(new[] { "Dan" }, Cells(play).Select(c => c.data.Name).ToArray()));
+			WithFriends(new[] { "Ann", "Cid" }, new[] { "Dan", "Eve" }, play => Assert.Equal(4, Cells(play).Length));
+		}
+
+		[Fact]
+		public void SeventeenFriendsWithTheSameChipsAllShow()
+		{
+			WithFriends(Names(17), new[] { "Dan" }, play =>
+			{
+				Assert.Equal(18, Cells(play).Length);
+				Assert.True(play.scene.Find("ModuleDialogFriends/togAll").GetComponent<UnityEngine.UI.Toggle>().interactable);
+			});
+		}
+
+		[Fact]
+		public void AScrolledListShowsItsLastPairAndARecycledCellReportsAPickOnce()
+		{
+			WithFriends(new string[0], Names(30), play =>
+			{
+				var pool = play.scene.Find("ModuleDialogFriends").GetComponent<nModule.nView.ModuleDialogFriends>().scrollPool;
+				// two rows scrolled past: their cells now hold P21 to P24
+				pool.content.anchoredPosition = new Vector2(0, 250);
+				play.Frames(0.2);
+				var cell = Cells(play).First(c => c.data.Name == "P21");
+				var picks = 0;
+				cell.OnToggle += on => picks++;
+				Assert.True(UnityEngine.UI.Finger.Click(cell.gameObject));
+				Assert.Equal(1, picks);
+				Assert.False(play.scene.Find("ModuleDialogFriends/togAll").GetComponent<UnityEngine.UI.Toggle>().isOn);
+
+				pool.content.anchoredPosition = new Vector2(0, 1400);
+				play.Frames(0.2);
+				Assert.Contains("P29", Cells(play).Select(c => c.data.Name));
+				Assert.Contains("P30", Cells(play).Select(c => c.data.Name));
+			});
+		}
+
 		// ============================================== 58 app focus and quit
 
 		static void EnterAnnasRoom(Play play, LogLines log)

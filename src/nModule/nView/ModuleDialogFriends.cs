@@ -136,11 +136,10 @@ namespace nModule.nView
 
             if (friends != null)
 			{
-                // Orders friends by chips ascending; the comparer never returns 0, so equal chips
-                // have no fixed order.
+                // Orders friends by chips ascending; equal chips have no fixed order.
                 Array.Sort(friends, delegate(PlayerPerson a, PlayerPerson b)
                 {
-                    return (a.Purse.chips > b.Purse.chips) ? 1 : -1;
+                    return a.Purse.chips.CompareTo(b.Purse.chips);
                 });
 
                 foreach (var friend in friends)
@@ -199,8 +198,8 @@ namespace nModule.nView
         /// </summary>
         void onItemAppear(RectTransform item, int dataIndex, bool spawnAtTop)
         {
-            // Rejects indices outside 0..Count-2, so a list of one friend never fills a row here.
-            if (dataIndex < 0 || dataIndex > friendsData.Count - 2)
+            // Rejects indices outside 0..Count-1.
+            if (dataIndex < 0 || dataIndex > friendsData.Count - 1)
             {
                 return;
             }
@@ -264,9 +263,8 @@ namespace nModule.nView
                 item1.rawAvatar.enabled = false;
             }
 
-            // The right slot is filled only when dataIndex + 1 is below Count - 1, so the last
-            // entry is never placed in it.
-            if ((dataIndex + 1) < friendsData.Count - 1) 
+            // The right slot is filled only when dataIndex + 1 is a valid entry.
+            if ((dataIndex + 1) < friendsData.Count)
             {
                 item2.SetData(friendsData[dataIndex + 1], dataIndex + 1, friendsSelected[dataIndex + 1]);
 
