@@ -213,6 +213,44 @@ namespace Game.Tests
 			}
 		}
 
+		// job 19: the friends list filled again while a friend's photo still downloads
+		[Fact]
+		public void FriendsListFilledAgainWhileAPhotoLoadsShowsEveryPhoto()
+		{
+			using (var fb = new FbPlay("Dee Fb"))
+			using (var held = new System.Threading.ManualResetEventSlim(false))
+			{
+				var play = fb.play;
+				FB.StandInUser.Friends.Add(new StandInFacebookPerson("f1", "Eve", play.server.Model.Img("fb_f1")));
+				FB.StandInUser.Friends.Add(new StandInFacebookPerson("f2", "Finn", play.server.Model.Img("fb_f2")));
+				// the photos download only once the test lets them
+				play.server.Log = line => { if (line.Contains("GET /img/fb_")) held.Wait(10000); };
+				try
+				{
+					ToLoginWindow(play);
+					play.Click("ModuleWindowLogin/btnFacebook");
+					play.Until(() => play.STATE.VIEW.scene.val == State.Scene.lobby, "the lobby");
+					OpenOwnProfile(play);
+					play.Click("ModuleDialogProfile/btnFriends");
+					Func<nModule.nView.ProfileFriendsItem[]> shown = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<nModule.nView.ProfileFriendsItem>(), f => f.gameObject.activeInHierarchy);
+					play.Until(() => shown().Length == 2, "the friends");
+
+					var friends = play.scene.Find("ModuleDialogProfile").GetComponent<nModule.nView.ModuleDialogProfile>().friends;
+					play.STATE.facebook.module.GetFriends(result => friends.SetData(result));
+					play.Frames(0.2);
+					held.Set();
+					play.Until(() => Array.TrueForAll(shown(), f => f.rawAvatar.gameObject.activeSelf), "both photos");
+					Assert.Equal(2, shown().Length);
+					var items = (System.Collections.IList)typeof(nModule.nView.ProfileFriends).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(friends);
+					Assert.Equal(2, items.Count);
+				}
+				finally
+				{
+					held.Set();
+				}
+			}
+		}
+
 		static void TypeName(Play play, string name)
 		{
 			play.Click("ModuleDialogRename/popupWarning/btnProceed");

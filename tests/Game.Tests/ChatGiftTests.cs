@@ -242,6 +242,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DealerDialogShowsTheNextShiftWhereMonthNamesAreShort()
+		{
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("zh-TW");
+			try
+			{
+				using (var play = new Play())
+				{
+					// Anna's next shift starts on the 3rd of next March at 20:00; the month is "3月" here.
+					var shift = new DateTime(DateTime.Today.Year + 1, 3, 3, 20, 0, 0).ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+					play.server.Update(m => m.FindRoom("R1").EndTime = (long)shift.TotalSeconds - 12 * 3600);
+					EnterRoom(play);
+					play.Until(() => Text(play, "ModulePanelBroadcaster/txtName") == "Anna", "the dealer's panel");
+					play.Click("ModulePanelBroadcaster/btnAvatar");
+					play.Until(() => Text(play, "ModuleDialogBroadcaster/txtTitle") == "ANNA'S Profile", "the dealer's dialog");
+					Assert.Equal("3月, 3 at 8 PM", Text(play, "ModuleDialogBroadcaster/txtNextShift"));
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void DealerErrorsShowTheirPopupAndHideFollow()
 		{
 			using (var play = new Play())
@@ -278,6 +303,41 @@ namespace Game.Tests
 				Assert.Equal("0", Text(play, "ModuleDialogProfile/stats/txtHandsPlayed"));
 				Assert.Null(play.scene.Find("ModuleDialogProfile/btnRename"));
 				play.Until(() => play.scene.Find("ModuleDialogProfile/rawAvatar") != null, "Alice's avatar");
+			}
+		}
+
+		[Fact]
+		public void AnAvatarCutOffByClosingTheProfileLoadsOnTheNextOpening()
+		{
+			using (var held = new System.Threading.ManualResetEventSlim(false))
+			using (var play = new Play(WithAlice))
+			{
+				string avatar = null;
+				play.server.Update(m => avatar = "GET /img/avatar_" + m.Players.First(p => p.Nickname == "Alice").Id + ".png");
+				var asked = 0;
+				// Alice's photo downloads only once the test lets it
+				play.server.Log = line => { if (line.Contains(avatar)) { System.Threading.Interlocked.Increment(ref asked); held.Wait(10000); } };
+				try
+				{
+					EnterRoom(play);
+					play.Until(() => ChatLine(play, "hi all") != null, "Alice's line");
+					Finger.Click(ChatLine(play, "hi all").btnProfile.gameObject);
+					play.Until(() => Text(play, "ModuleDialogProfile/txtPlayerName") == "Alice", "Alice's profile");
+					play.Until(() => asked == 1, "Alice's avatar asked");
+					play.Click("ModuleDialogProfile/btnClose");
+					play.Until(() => play.scene.Find("ModuleDialogProfile") == null, "the profile closed");
+					held.Set();
+					play.Frames(0.2);
+
+					Finger.Click(ChatLine(play, "hi all").btnProfile.gameObject);
+					play.Until(() => Text(play, "ModuleDialogProfile/txtPlayerName") == "Alice", "Alice's profile again");
+					play.Until(() => asked == 2, "Alice's avatar asked again");
+					play.Until(() => play.scene.Find("ModuleDialogProfile/rawAvatar") != null, "Alice's avatar");
+				}
+				finally
+				{
+					held.Set();
+				}
 			}
 		}
 

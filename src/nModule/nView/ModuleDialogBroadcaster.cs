@@ -147,7 +147,7 @@ namespace nModule.nView {
                     var data = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(time.Month);
                     // Month name comes from the current culture while the AM/PM marker is always
                     // invariant. The hour is the 12-hour value, e.g. 15:00 shows as "3 PM".
-                    txtNextShift.text = data.Substring(0, 3) + ", " + time.Day + " at " + time.ToString("%h", CultureInfo.InvariantCulture) + " " + time.ToString("tt", CultureInfo.InvariantCulture);
+                    txtNextShift.text = data.Substring(0, Math.Min(3, data.Length)) + ", " + time.Day + " at " + time.ToString("%h", CultureInfo.InvariantCulture) + " " + time.ToString("tt", CultureInfo.InvariantCulture);
                 }
                 txtViewerCount.text = state.viewCount.ToString();
                 live.SetActive(state.isLive);

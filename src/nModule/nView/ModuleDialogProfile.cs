@@ -159,6 +159,7 @@ namespace nModule.nView
                 btnFriends.gameObject.SetActive(false);
 
                 btnLogin.gameObject.SetActive(false);
+                btnFBLogin.gameObject.SetActive(false);
             }
 
             // A null ID asks for the local player's own profile; the reply arrives through
@@ -279,7 +280,8 @@ namespace nModule.nView
 
         /// <summary>
         /// The same URL as before just reshows the cached texture. An invalid URL leaves the avatar
-        /// hidden. avatarUrl is stored before the download, so a failed load is not retried.
+        /// hidden. avatarUrl is stored only once its texture is shown, so an unfinished or failed
+        /// load is retried.
         /// </summary>
         private IEnumerator LoadPhoto(string url)
         {
@@ -291,13 +293,13 @@ namespace nModule.nView
 
             if (Utilz.IsValidUrl(url))
             {
-                avatarUrl = url;
                 var www = new WWW(url);
 
                 yield return www;
 
                 if (string.IsNullOrEmpty(www.error))
                 {
+                    avatarUrl = url;
                     rawAvatar.texture = www.texture;
                     rawAvatar.gameObject.SetActive(true);
                 }

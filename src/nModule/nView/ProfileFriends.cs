@@ -40,6 +40,7 @@ namespace nModule.nView
         public void SetData(PlayerPerson[] data)
         {
             Utilz.ClearContainer(content);
+            items.Clear();
 
             foreach (var item in data)
             {
@@ -68,8 +69,11 @@ namespace nModule.nView
                 scroll.vertical = true;
             }
 
-            // A previous load coroutine is not stopped here; ClearData is the only place that
-            // stops it.
+            // A previous load still running walks the old list, so it is stopped first.
+            if (coLoad != null)
+            {
+                mono.StopCoroutine(coLoad);
+            }
             coLoad = mono.StartCoroutine(LoadPhotos());
         }
 
