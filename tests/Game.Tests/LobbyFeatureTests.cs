@@ -141,6 +141,48 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAvatarArrivingAfterTheTabChangedStaysOffTheRowsNewPlayer()
+		{
+			using (var held = new System.Threading.ManualResetEventSlim(false))
+			using (var play = Start(s => s.Update(m =>
+			{
+				Rival(m, "Alice", 50000, "gold");
+				Rival(m, "Bob", 2000000, "platinum");
+			})))
+			{
+				play.GuestToLobby();
+				Me(play, 20000, "gold");
+				string bob = null;
+				play.server.Update(m => bob = "GET /img/avatar_" + m.Players.First(p => p.Nickname == "Bob").Id + ".png");
+				var asked = 0;
+				// Bob's photo downloads only once the test lets it
+				play.server.Log = line => { wire.Enqueue(line); if (line.Contains(bob)) { System.Threading.Interlocked.Increment(ref asked); held.Wait(10000); } };
+				try
+				{
+					play.Click("ModuleWindowLobby/btnLeader");
+					play.Until(() => play.scene.Find("ModuleDialogLeader/player") != null, "my row");
+					var row0 = Get<RawImage>(play, "containerList/row0/rawAvatar");
+					play.Until(() => row0.texture != null, "Alice's avatar");
+					var alice = row0.texture;
+
+					play.Click("tab_platinum/btn");
+					play.Until(() => Get<Text>(play, "containerList/row0/txtPlayerName")?.text == "Bob", "Bob's row");
+					play.Until(() => asked == 1, "Bob's avatar asked");
+					play.Click("tab_gold/btn");
+					Assert.Equal("Alice", Get<Text>(play, "containerList/row0/txtPlayerName").text);
+					Assert.Same(alice, row0.texture);
+					held.Set();
+					play.Frames(0.5);
+					Assert.Same(alice, row0.texture);
+				}
+				finally
+				{
+					held.Set();
+				}
+			}
+		}
+
+		[Fact]
 		public void LeaderboardPutsTheDiamondTopOnThePodiumAndShowsEmptyLeagues()
 		{
 			using (var play = Start(s => s.Update(m =>

@@ -403,6 +403,11 @@ namespace nModule.nView
                         {
                             var www = new WWW(url);
                             yield return www;
+                            // A row rebound to another player meanwhile got its avatar from UpdateAvatar.
+                            if ( item.data.avatarUrl != url )
+                            {
+                                continue;
+                            }
                             if ( string.IsNullOrEmpty(www.error) )
                             {
                                 // Another load stored this url first; the fallback texture is
