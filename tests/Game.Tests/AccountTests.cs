@@ -266,6 +266,13 @@ namespace Game.Tests
 				var names = Array.ConvertAll(shown(), f => f.txtName.text);
 				Assert.Equal(new[] { "Eve", "Finn" }, names);
 				Assert.Null(play.scene.Find("ModuleDialogProfile/btnLogin"));
+
+				// the SDK's login has lapsed: the profile still opens, with its stats
+				play.Click("ModuleDialogProfile/btnClose");
+				play.Until(() => play.scene.Find("ModuleDialogProfile/txtPlayerID") == null, "the profile to close");
+				FB.LogOut();
+				OpenOwnProfile(play);
+				play.Until(() => Text(play, "ModuleDialogProfile/stats/txtHandsPlayed") == "0", "the stats");
 			}
 		}
 

@@ -133,7 +133,8 @@ namespace nModule.nView
 
                 if (STATE.CONT.profile.person.IsFacebook)
                 {
-                    STATE.facebook.module.GetAvatar(272, 272, (person) => StartCoroutine(LoadPhoto(person.PhotoUrl)));
+                    // Without the SDK's login the avatar comes back as no person.
+                    STATE.facebook.module.GetAvatar(272, 272, (person) => { if (person != null) StartCoroutine(LoadPhoto(person.PhotoUrl)); });
                     STATE.facebook.module.GetFriends(result => friends.SetData(result));
                 }
                 else
