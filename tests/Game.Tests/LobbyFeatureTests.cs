@@ -273,6 +273,8 @@ namespace Game.Tests
 			{
 				// a device where the tutorial was skipped before
 				PlayerPrefs.SetInt("Baccarat_TUTORIAL", 1);
+				// that read an older announcement whose id holds news1's
+				PlayerPrefs.SetString("Baccarat_NEWS", "news12");
 				play.GuestToLobby();
 				play.Until(() => play.STATE.VIEW.DIALOG.news.visible.val, "the news carousel on its own");
 				Assert.Equal(1, Count("<-", "Announcement.listAsk"));
@@ -285,7 +287,7 @@ namespace Game.Tests
 
 				play.Click("ModuleDialogNews/btnRight");
 				play.Until(() => play.STATE.storage.news.val.Length > first.Length, "the second page read");
-				Assert.Equal(new[] { "news1", "news2" }, play.STATE.storage.news.val.Split(',').OrderBy(id => id));
+				Assert.Equal(new[] { "news1", "news12", "news2" }, play.STATE.storage.news.val.Split(',').OrderBy(id => id));
 				Assert.Null(play.scene.Find("ModuleWindowLobby/txtNewsCountBadge"));
 				Assert.Equal(play.STATE.storage.news.val, PlayerPrefs.GetString("Baccarat_NEWS"));
 				play.Click("ModuleDialogNews/btnClose");

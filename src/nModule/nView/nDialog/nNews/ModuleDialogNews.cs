@@ -122,7 +122,7 @@ namespace nModule.nView.nDialog.nNews
 
                 for (int i = 0; i < serverData.Length; i++)
                 {
-                    if (readData.Contains(serverData[i].id))
+                    if (System.Array.IndexOf(readData.Split(','), serverData[i].id) != -1)
                     {
                         dataSorted.Add(serverData[i]);
                         // Decrements for read items before any image loads; the increments per
@@ -297,9 +297,8 @@ namespace nModule.nView.nDialog.nNews
             var itemId = items[pageIndex].id;
             var ids = STATE.storage.news.val;
 
-            // This is a substring check on the stored string, so an id contained inside a longer
-            // stored id counts as read already.
-            if (ids.IndexOf(itemId) == -1)
+            // The stored string is a comma-separated list of whole ids.
+            if (System.Array.IndexOf(ids.Split(','), itemId) == -1)
             {
                 // Example: "" becomes "a", then "a" becomes "a,b".
                 ids += (ids == string.Empty ? string.Empty : ",") + itemId;
