@@ -122,6 +122,11 @@ namespace UnityEngine
 		/// <summary>A texture sized from the downloaded PNG/JPEG (8x8 when the bytes are not an image).</summary>
 		public Texture2D texture => isDone ? job.Texture() : null;
 
+		/// <summary>Releases the request; the stand-in holds nothing native to free.</summary>
+		public void Dispose()
+		{
+		}
+
 		public static string EscapeURL(string s)
 		{
 			return Uri.EscapeDataString(s ?? "").Replace("%20", "+");

@@ -212,6 +212,7 @@ namespace nModule.nView
 			} else {
 				Debug.LogWarning("Broadcaster panel Can't Load (" + url + ") - " + www.error);
 			}
+			www.Dispose();
 		}
 	}
 }
