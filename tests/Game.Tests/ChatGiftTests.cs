@@ -192,23 +192,13 @@ namespace Game.Tests
 				var flight = play.scene.Find("ModulePanelGiftStack").GetComponent<nModule.nView.ModulePanelGiftStack>().tweenStack.tweenPlayerGift;
 				var rest = flight.transform.anchoredPosition;
 				var me = play.STATE.connection.profileId;
-				Action<int> roseFrom = n =>
-				{
-					object profile = null, gift = null;
-					play.server.Update(m =>
-					{
-						profile = m.Profile(m.CreatePlayer("other-device-" + n, "guest"));
-						gift = m.GiftJson(new GiftRecord { Id = "rose", Count = 1, Diamonds = 1 });
-					});
-					play.server.Push(me, "Gift.sent", new { player = profile, gift = gift });
-				};
 				// Two others' gifts push the player's card out while its gift still flies to it: the
 				// flying gift fades out where it is.
 				int sender = 0;
 				Func<bool> fadesWhenItsCardLeaves = () =>
 				{
-					roseFrom(++sender);
-					roseFrom(++sender);
+					play.RoseFromAnother(me, ++sender);
+					play.RoseFromAnother(me, ++sender);
 					var faded = false;
 					play.Until(() =>
 					{

@@ -88,6 +88,20 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A new player on the server sends the player with the given id a rose; n tells the senders apart.
+		/// </summary>
+		public void RoseFromAnother(string to, int n)
+		{
+			object profile = null, gift = null;
+			server.Update(m =>
+			{
+				profile = m.Profile(m.CreatePlayer("other-device-" + n, "guest"));
+				gift = m.GiftJson(new GameServer.GiftRecord { Id = "rose", Count = 1, Diamonds = 1 });
+			});
+			server.Push(to, "Gift.sent", new { player = profile, gift = gift });
+		}
+
+		/// <summary>
 		/// From a first launch: accepts the terms and logs in as a guest, up to the lobby.
 		/// </summary>
 		public void GuestToLobby()

@@ -471,21 +471,11 @@ namespace Game.Tests
 				var me = PlayerId(play);
 				var panel = play.scene.Find("ModulePanelGiftStack").GetComponent<ModulePanelGiftStack>();
 				var container = panel.tweenStack.container;
-				Action<int> roseFrom = n =>
-				{
-					object profile = null, gift = null;
-					play.server.Update(m =>
-					{
-						profile = m.Profile(m.CreatePlayer("other-device-" + n, "guest"));
-						gift = m.GiftJson(new GiftRecord { Id = "rose", Count = 1, Diamonds = 1 });
-					});
-					play.server.Push(me, "Gift.sent", new { player = profile, gift = gift });
-				};
 
 				// four senders at once: the two oldest cards fade out upward, the two newest stay
 				for (int n = 1; n <= 4; n++)
 				{
-					roseFrom(n);
+					play.RoseFromAnother(me, n);
 				}
 				play.Until(() => panel.giftStack.stack.Count == 4, "the four gifts");
 				play.Frames(1);
@@ -499,7 +489,7 @@ namespace Game.Tests
 				{
 					play.Click("ModulePanelProfile/btnExit");
 					play.Until(() => play.scene.Find("ViewButton2/Area/btnApply") != null, "the confirm popup");
-					roseFrom(5);
+					play.RoseFromAnother(me, 5);
 					play.Until(() => panel.giftStack.stack.Count == 5, "the fifth gift");
 					play.Click("ViewButton2/Area/btnApply");
 					play.Until(() => play.STATE.VIEW.WINDOW.lobby.visible.val, "the lobby");
