@@ -256,7 +256,8 @@ namespace nModule.nView.nDialog.nNews
 
                 item.SetData(www.texture, details, id, title, btnTitle);
                 // Each page takes its place in dataSorted, in whatever order the downloads finish.
-                var index = items.FindAll(i => dataSorted.FindIndex(a => a.id == i.id) < dataSorted.FindIndex(a => a.id == id)).Count;
+                var sortedIndex = dataSorted.FindIndex(a => a.id == id);
+                var index = items.FindAll(i => dataSorted.FindIndex(a => a.id == i.id) < sortedIndex).Count;
                 items.Insert(index, item);
                 item.transform.SetSiblingIndex(index);
                 
