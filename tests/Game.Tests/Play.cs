@@ -115,9 +115,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The popups keep their queues and cached views in statics, and ServerApi its pending
-		/// requests and event handlers; every game run in Unity starts them empty. One test process
-		/// runs many games, so each starts them empty again.
+		/// The popups keep their queues and cached views in statics, ServerApi its pending
+		/// requests and event handlers, and CrutchGifts its gift pictures and running downloads
+		/// (a game that ends mid-download leaves them unloaded for good); every game run in Unity
+		/// starts them empty. One test process runs many games, so each starts them empty again.
 		/// </summary>
 		static void ResetStatics()
 		{
@@ -128,6 +129,8 @@ namespace Game.Tests
 			((System.Collections.IDictionary)typeof(nModule.nView.nPopups.Queue).GetField("mCache", flags).GetValue(null)).Clear();
 			var stack = typeof(nModule.nView.nPopups.QueueStack).GetField("mStack", flags);
 			stack.SetValue(null, System.Activator.CreateInstance(stack.FieldType));
+			CrutchGifts.views.Clear();
+			typeof(CrutchGifts).GetField("currentReq", flags).SetValue(null, 0);
 		}
 
 		static int FreePort()
