@@ -303,8 +303,11 @@ namespace Game.Tests
 
 		const string Console = "ModuleLogger/container/";
 
+		// The five-finger hold opens the console once the modules have loaded.
 		static void OpenConsole(Play play)
 		{
+			play.Until(() => play.STATE._meta.isReady.val, "the modules");
+			play.Frames(0.3);
 			UnityEngine.UI.Finger.Hold(5);
 			try
 			{
@@ -357,8 +360,6 @@ namespace Game.Tests
 		{
 			using (var play = new Play())
 			{
-				play.Until(() => play.STATE._meta.isReady.val, "the modules");
-				play.Frames(0.3);
 				OpenConsole(play);
 				var count = Text(play, Console + "txtLines");
 
@@ -376,8 +377,6 @@ namespace Game.Tests
 		{
 			using (var play = new Play())
 			{
-				play.Until(() => play.STATE._meta.isReady.val, "the modules");
-				play.Frames(0.3);
 				OpenConsole(play);
 				play.Click(Console + "btnClean");
 
@@ -400,8 +399,6 @@ namespace Game.Tests
 		{
 			using (var play = new Play())
 			{
-				play.Until(() => play.STATE._meta.isReady.val, "the modules");
-				play.Frames(0.3);
 				OpenConsole(play);
 				play.Click(Console + "btnClean");
 				var logger = UnityEngine.Object.FindObjectOfType<nModule.nLogger.ModuleLogger>();
