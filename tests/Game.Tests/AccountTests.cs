@@ -55,7 +55,6 @@ namespace Game.Tests
 			return go.GetComponent<UnityEngine.UI.Text>().text;
 		}
 
-		// job 7
 		[Fact]
 		public void FacebookPlayerLogsOutFromSettingsToTheLoginWindow()
 		{
@@ -80,7 +79,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 3
 		[Fact]
 		public void FacebookLoginFromTheLoginWindowReachesTheLobbyAsThatUser()
 		{
@@ -98,7 +96,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 4
 		[Fact]
 		public void WeChatLoginWithoutWeChatReturnsToLoginAndAsksToInstallIt()
 		{
@@ -113,7 +110,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 6
 		[Fact]
 		public void GuestLinksFacebookFromTheLobbyAndComesBackAsThatPlayer()
 		{
@@ -134,7 +130,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 8
 		[Fact]
 		public void LostServerGivesThreeReconnectsThenRetryWhichReconnectsOnceItIsBack()
 		{
@@ -158,7 +153,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 6 with the server gone: the fresh connect that follows the switch fails like any other
+		// with the server gone: the fresh connect that follows the switch fails like any other
 		[Fact]
 		public void LinkingFacebookWhileTheServerIsGoneGivesThreeReconnectsThenRetry()
 		{
@@ -188,7 +183,6 @@ namespace Game.Tests
 			play.Until(() => play.scene.Find("ModuleDialogProfile/txtPlayerID") != null, "the profile with its id");
 		}
 
-		// job 19
 		[Fact]
 		public void OwnProfileShowsStatsAndIdAndCopiesTheIdWithAToast()
 		{
@@ -215,7 +209,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 19, closed at once: the dialog and its toast stay shrunk while still growing in
+		// closed at once: the dialog and its toast stay shrunk while still growing in
 		[Fact]
 		public void ProfileClosedAsItOpensStaysShrunkWithItsToast()
 		{
@@ -247,7 +241,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 19, a Facebook player: the friends tab lists the Facebook friends
+		// a Facebook player: the friends tab lists the Facebook friends
 		[Fact]
 		public void FacebookPlayersProfileListsTheirFriends()
 		{
@@ -276,7 +270,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 19: the friends list filled again while a friend's photo still downloads
+		// the friends list filled again while a friend's photo still downloads
 		[Fact]
 		public void FriendsListFilledAgainWhileAPhotoLoadsShowsEveryPhoto()
 		{
@@ -321,7 +315,6 @@ namespace Game.Tests
 			play.Frames(0.1);
 		}
 
-		// job 20
 		[Fact]
 		public void GoodNameIsAcceptedShownInTheHeaderAndStartsTheCooldown()
 		{
@@ -347,7 +340,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 20: the rules the client checks before sending
+		// the rules the client checks before sending
 		[Fact]
 		public void BadNamesShowTheirErrorsAndTheSameNameSendsNothing()
 		{
@@ -399,7 +392,6 @@ namespace Game.Tests
 			play.Until(() => play.STATE.VIEW.scene.val == State.Scene.room, "the room");
 		}
 
-		// job 36
 		[Fact]
 		public void RulesShowAllGamesInTheLobbyBaccaratInADealerRoomAndRaffleInLuckyStarz()
 		{
@@ -423,7 +415,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 37
 		[Fact]
 		public void SettingsSwitchSoundVibrationAndLanguageAndKeepThemForTheNextStart()
 		{
@@ -468,7 +459,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 38
 		[Fact]
 		public void SupportOpensAMailToSupportWithTheSessionAndProfile()
 		{
@@ -496,7 +486,6 @@ namespace Game.Tests
 			}
 		}
 
-		// job 39
 		[Fact]
 		public void AbuseReportsPostToTheServerAndThankThePlayer()
 		{
@@ -557,7 +546,6 @@ namespace Game.Tests
 			return Array.FindAll(UnityEngine.Object.FindObjectsOfType<BalanceUpdateItem>(), c => c.gameObject.activeInHierarchy);
 		}
 
-		// job 40
 		[Fact]
 		public void BalanceChangeCardsSplitByCurrencyAndTheLastOneTellsTheServerItWasSeen()
 		{
@@ -585,7 +573,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 40, error path: a tap on the background closes the card without telling the server
+		// error path: a tap on the background closes the card without telling the server
 		[Fact]
 		public void BackgroundTapClosesTheBalanceCardWithoutViewingIt()
 		{
@@ -602,7 +590,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 40, error path: the background tap closes the card on screen, and the one queued behind it shows
+		// error path: the background tap closes the card on screen, and the one queued behind it shows
 		[Fact]
 		public void BackgroundTapClosesTheCardOnScreenAndShowsTheNextOne()
 		{
@@ -619,7 +607,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 40: a destroyed dialog no longer takes the cards' close
+		// a destroyed dialog no longer takes the cards' close
 		[Fact]
 		public void ADestroyedBalanceDialogLeavesTheCardsToTheNextOne()
 		{
@@ -651,7 +639,6 @@ namespace Game.Tests
 			Assert.True(UnityEngine.UI.Finger.Click(card.transform.Find(button).gameObject), "nothing took " + button);
 		}
 
-		// job 41
 		[Fact]
 		public void AnotherSessionBlocksTheGameWithItsMessageAndExitQuits()
 		{
@@ -669,7 +656,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 41: the other reasons, a forced update, the room's forced logout and maintenance notices
+		// the other reasons, a forced update, the room's forced logout and maintenance notices
 		[Fact]
 		public void ServerNoticesBlockUpdateLeaveTheRoomOrWarnOfMaintenance()
 		{
@@ -716,7 +703,6 @@ namespace Game.Tests
 			return Array.Find(UnityEngine.Object.FindObjectOfType<nModule.nSound.ModuleSound>().GetComponents<UnityEngine.AudioSource>(), a => a.clip.name == name);
 		}
 
-		// job 55
 		[Fact]
 		public void ClipsPlayByNameAndTheMusicFadesForTheLiveStreamAndTheSoundSetting()
 		{
@@ -753,7 +739,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 55: the sound turned off while the music still fades in
+		// the sound turned off while the music still fades in
 		[Fact]
 		public void SoundTurnedOffWhileTheMusicFadesInKeepsTheMusicSilent()
 		{
@@ -775,7 +761,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 6, error paths: a cancelled Facebook sign-in leaves the guest as it is; WeChat is missing
+		// error paths: a cancelled Facebook sign-in leaves the guest as it is; WeChat is missing
 		[Fact]
 		public void InGameLinkCancelledOrWithoutWeChatKeepsTheGuestInTheLobby()
 		{
@@ -797,7 +783,7 @@ namespace Game.Tests
 			}
 		}
 
-		// job 3, error path
+		// error path
 		[Fact]
 		public void CancelledFacebookLoginReturnsToTheLoginButtons()
 		{
