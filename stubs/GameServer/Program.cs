@@ -105,7 +105,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Sends several messages to a player in one frame: a JSON array of message strings (protocol §1).</summary>
+		/// <summary>Sends several messages to a player in one frame: a JSON array of message strings.</summary>
 		public bool PushBatch(string playerId, params (string cmd, object payload)[] messages)
 		{
 			lock (Model)
