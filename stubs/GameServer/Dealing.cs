@@ -125,7 +125,7 @@ namespace GameServer
 		string Draw()
 		{
 			if (M.ForcedCards.Count > 0)	return M.ForcedCards.Dequeue();
-			return Cards.Ranks[M.Rng.Next(13)] + Cards.Suits[M.Rng.Next(4)];
+			return Cards.Ranks[M.Rng.Next(Cards.Ranks.Length)] + Cards.Suits[M.Rng.Next(Cards.Suits.Length)];
 		}
 
 		public void Tick()
