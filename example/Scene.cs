@@ -676,7 +676,7 @@ namespace Example
 		/// The news carousel: the snap pages the news list's own scroll rect, a page template,
 		/// and the paginator holds its dot template as child 0.
 		/// </summary>
-		static void News(nModule.nView.nDialog.nNews.ModuleDialogNews m)
+		static void News(ModuleDialogNews m)
 		{
 			((RectTransform)m.rectNews.transform).sizeDelta = new Vector2(800, 500);
 			m.rectNews.vertical = false;
