@@ -144,10 +144,10 @@ namespace nModule.nView {
                     // hour is the UTC hour with no local offset.
                     var delta = utcTime - STATE.app.pTimeNow.val;
                     var time = STATE.app.pTimeNow.val + delta;
-                    var data = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(time.Month);
+                    var month = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(time.Month);
                     // Month name comes from the current culture while the AM/PM marker is always
                     // invariant. The hour is the 12-hour value, e.g. 15:00 shows as "3 PM".
-                    txtNextShift.text = data.Substring(0, Math.Min(3, data.Length)) + ", " + time.Day + " at " + time.ToString("%h", CultureInfo.InvariantCulture) + " " + time.ToString("tt", CultureInfo.InvariantCulture);
+                    txtNextShift.text = month.Substring(0, Math.Min(3, month.Length)) + ", " + time.Day + " at " + time.ToString("%h", CultureInfo.InvariantCulture) + " " + time.ToString("tt", CultureInfo.InvariantCulture);
                 }
                 txtViewerCount.text = state.viewCount.ToString();
                 live.SetActive(state.isLive);

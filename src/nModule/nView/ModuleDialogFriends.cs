@@ -417,17 +417,17 @@ namespace nModule.nView
 
                 // True while no uninvited entry is selected; the button is enabled only when at
                 // least one is.
-                var interactable = true;
+                var noneSelected = true;
                 for (int i = 0; i < friendsSelected.Length; i++)
                 {
                     if (friendsData[i].IsInvited == false && friendsSelected[i])
                     {
-                        interactable = false;
+                        noneSelected = false;
                         break;
                     }
                 }
 
-                this.btnInvite.interactable = !interactable;
+                this.btnInvite.interactable = !noneSelected;
             }
         }
 

@@ -108,7 +108,7 @@ namespace nModule.nView.nPopups
 			Phone  = mModel.Phone;
 		}
 
-		void OnNameSet(string email)
+		void OnNameSet(string name)
 		{
 		}
 
@@ -130,7 +130,7 @@ namespace nModule.nView.nPopups
 			}
 		}
 
-		void OnPhoneSet(string email)
+		void OnPhoneSet(string phone)
 		{
 		}
 

@@ -522,15 +522,15 @@ namespace nModule.nView.nRaffle
         /// </summary>
         private float GetProgressNormalized(Raffle raffle)
         {
-            float denominator = raffle.status.ticketsSold;
-            float numerator   = raffle.status.ticketsSold + raffle.status.ticketsLeft;
+            float sold  = raffle.status.ticketsSold;
+            float total = raffle.status.ticketsSold + raffle.status.ticketsLeft;
 
-            if (numerator <= 0.0f)
+            if (total <= 0.0f)
             {
                 return 0.0f;
             }
 
-            return (float) Math.Abs(denominator / numerator);
+            return Math.Abs(sold / total);
         }
     }
 }
