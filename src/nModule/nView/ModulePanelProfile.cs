@@ -61,7 +61,7 @@ namespace nModule.nView
             state.updatePurseFancy.Watch(UpdatePurseFancy);
 
             // Show tutorial button only if user completed tutorial
-            STATE.storage.tutorial.Watch(state => btnTutorial.gameObject.SetActive(state == 2));
+            STATE.storage.tutorial.Watch(tutorial => btnTutorial.gameObject.SetActive(tutorial == (int)Game.TutorialState.Finished));
         }
 
 
@@ -187,7 +187,7 @@ namespace nModule.nView
                 }
             }
             else {
-                btnTutorial.gameObject.SetActive(Game.STATE.storage.tutorial.val == 2);
+                btnTutorial.gameObject.SetActive(Game.STATE.storage.tutorial.val == (int)Game.TutorialState.Finished);
                 btnExit.gameObject.SetActive(false);
 
                 btnStandUp.gameObject.SetActive(false);

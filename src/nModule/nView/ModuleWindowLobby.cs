@@ -148,7 +148,7 @@ namespace nModule.nView
             STATE.localization.lang.Watch(RefreshLocalization);
             // A stored tutorial value of 0 opens the first tutorial step instead of the welcome
             // offer. The welcome-offer watcher is added on each enable and never removed here.
-            if(STATE.storage.tutorial.val == 0)
+            if(STATE.storage.tutorial.val == (int)Game.TutorialState.NotStarted)
             {
                 STATE.VIEW.DIALOG.tutorial.showStep.val = 1;
             }
@@ -600,7 +600,7 @@ namespace nModule.nView
         {
             // The tutorial room is shown only while the tutorial is not finished and the stored
             // tutorial step is below 2.
-            if(!STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val && STATE.storage.tutorial.val < 2)
+            if(!STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val && STATE.storage.tutorial.val < (int)Game.TutorialState.Finished)
             {
                 var tutRoom = new BaccaratRoom();
                 tutRoom.roomId = "tutorial";

@@ -157,7 +157,7 @@ namespace nModule.nView.nPopups
 			{
 				var view  = ShowViewButton1(PopupApi.QUEUE_GENERAL);
 				// Platform 0 picks the Google Play text; any other value picks the App Store text.
-				var txt   = Utilz.GetPlatform() == 0 ? "txtUnavailableGooglePlay" : "txtUnavailableAppStore";
+				var txt   = Utilz.GetPlatform() == GamePlatform.ANDROID ? "txtUnavailableGooglePlay" : "txtUnavailableAppStore";
 				view.ApplyText      = SetLocal("BtnOk");
 				view.IsCloseable    = true;
 				view.Title          = SetLocal("txtStoreError");

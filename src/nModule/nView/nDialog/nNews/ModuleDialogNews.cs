@@ -149,8 +149,8 @@ namespace nModule.nView.nDialog.nNews
                             if (activePage == -1)
                             {
                                 snapNews.scroll.content.anchoredPosition = Vector2.zero;
-                                if (STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val && STATE.storage.tutorial.val != 0 ||
-                                    (STATE.VIEW.scene.val != Scene.room && STATE.storage.tutorial.val > 0))  
+                                if (STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val && STATE.storage.tutorial.val != (int)Game.TutorialState.NotStarted ||
+                                    (STATE.VIEW.scene.val != Scene.room && STATE.storage.tutorial.val > (int)Game.TutorialState.NotStarted))  
                                     if (STATE.VIEW.scene.val != Scene.room) ShowView();
                             }
                         }
