@@ -488,7 +488,7 @@ namespace nModule.nView
 
                 selRectTransform.anchoredPosition = Vector2.Lerp(posA, new Vector2(0.0f, -4.5f), time);
 
-                selRectTransform.localScale = (Vector3)Vector2.Lerp(scaleStart, Vector2.one, time);
+                selRectTransform.localScale = Vector2.Lerp(scaleStart, Vector2.one, time);
 
                 t += Time.deltaTime;
                 yield return new WaitForEndOfFrame();

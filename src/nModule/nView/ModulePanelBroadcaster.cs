@@ -65,9 +65,8 @@ namespace nModule.nView
 			btnAvatar.onClick.AddListener(
 				() => {
 					if (state.dealerId != String.Empty) {
-						var d = STATE.VIEW.DIALOG.broadcaster;
 						new SocketRequestDealerProfileAsk(state.dealerId).Send();
-						d.visible.val = true;
+						STATE.VIEW.DIALOG.broadcaster.visible.val = true;
 					}
 				}
 			);

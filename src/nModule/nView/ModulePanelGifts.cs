@@ -57,7 +57,7 @@ namespace nModule.nView
                     break;
             }
             Ready(false);
-            this.state.initStorage.Watch(new nState.Prop<GiftDescription[]>.Changed(this.InitStorage));
+            this.state.initStorage.Watch(this.InitStorage);
         }
 
         private void Awake()

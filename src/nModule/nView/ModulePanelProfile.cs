@@ -210,7 +210,7 @@ namespace nModule.nView
             var room = nState.State.View.Window.Room.roomActive;
             // An empty active room means no room is open, so the rules for every game are
             // requested instead.
-            STATE.VIEW.DIALOG.rules.showRulesFor.SetByForce(room == String.Empty ? "all" : nState.State.View.Window.Room.roomActive);
+            STATE.VIEW.DIALOG.rules.showRulesFor.SetByForce(room == String.Empty ? "all" : room);
         }
 
 

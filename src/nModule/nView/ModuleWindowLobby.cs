@@ -415,7 +415,6 @@ namespace nModule.nView
 
                 var roomsUKFU = new List<BaccaratRoom>();
                 var roomsCNFU = new List<BaccaratRoom>();
-                var roomsTW = new List<BaccaratRoom>();
                 var roomsOtherFU = new List<BaccaratRoom>();
 
                 var roomsTWEN = new List<BaccaratRoom>();

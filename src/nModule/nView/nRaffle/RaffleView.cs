@@ -440,13 +440,12 @@ namespace nModule.nView.nRaffle
 
                     // The callback runs later; if the URL changed meanwhile, the slower earlier
                     // load is dropped.
-                    var that = this;
                     var url = mIconUrl;
 
                     SpriteLoader.Instance.Load(mIconUrl, s => {
-                                                             if (!that.mIconUrl.Equals(url)) return;
-                                                             that.Icon = s;
-                                                             that.RefreshReferencedViewIfSelected();
+                                                             if (!mIconUrl.Equals(url)) return;
+                                                             Icon = s;
+                                                             RefreshReferencedViewIfSelected();
                                                          });
                 }
 
