@@ -440,13 +440,12 @@ namespace nModule.nView.nRaffle
 
                     // The callback runs later; if the URL changed meanwhile, the slower earlier
                     // load is dropped.
-                    var that = this;
                     var url = mIconUrl;
 
                     SpriteLoader.Instance.Load(mIconUrl, s => {
-                                                             if (!that.mIconUrl.Equals(url)) return;
-                                                             that.Icon = s;
-                                                             that.RefreshReferencedViewIfSelected();
+                                                             if (!mIconUrl.Equals(url)) return;
+                                                             Icon = s;
+                                                             RefreshReferencedViewIfSelected();
                                                          });
                 }
 
@@ -522,15 +521,15 @@ namespace nModule.nView.nRaffle
         /// </summary>
         private float GetProgressNormalized(Raffle raffle)
         {
-            float denominator = raffle.status.ticketsSold;
-            float numerator   = raffle.status.ticketsSold + raffle.status.ticketsLeft;
+            float sold  = raffle.status.ticketsSold;
+            float total = raffle.status.ticketsSold + raffle.status.ticketsLeft;
 
-            if (numerator <= 0.0f)
+            if (total <= 0.0f)
             {
                 return 0.0f;
             }
 
-            return (float) Math.Abs(denominator / numerator);
+            return Math.Abs(sold / total);
         }
     }
 }
