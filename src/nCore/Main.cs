@@ -199,10 +199,10 @@ namespace nCore
 			var proxies = new List<ModuleProxy>();
 			foreach (var root in roots)
 			{
-				var x = root.GetComponentsInChildren<ModuleProxy>(true);
-				foreach (var y in x)
+				var rootProxies = root.GetComponentsInChildren<ModuleProxy>(true);
+				foreach (var proxy in rootProxies)
 				{
-					proxies.Add(y);
+					proxies.Add(proxy);
 				}
 			}
 

@@ -48,10 +48,10 @@ namespace nModule.nDeltaDna
         
         public static void RaffleInfoSent(string raffleId, TranslateObject[] raffleName)
         {
-            var raffle = Game.STATE.localization.actionGetTextFromObjWithLang(raffleName, LangCode.en);
+            var name = Game.STATE.localization.actionGetTextFromObjWithLang(raffleName, LangCode.en);
             Send(new GameEvent("raffleInfoSent")
                 .AddParam("raffleID", raffleId)
-                .AddParam("raffleName", raffle));
+                .AddParam("raffleName", name));
         }
 
         /// <summary>
