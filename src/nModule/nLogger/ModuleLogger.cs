@@ -294,7 +294,7 @@ namespace nModule.nLogger {
             txtLines.text = lines.ToString();
             // E.g. 40 visible of 400 gives a thumb of 0.1. It is never smaller than 0.05.
             scrollbarV.size =
-                Mathf.Clamp((float)maxLines / (float)lines, 0.05f, 1f);
+                Mathf.Clamp((float)maxLines / lines, 0.05f, 1f);
 
             if (wasLastLine)
                 Scroll(int.MaxValue);
@@ -310,7 +310,7 @@ namespace nModule.nLogger {
 
             Print();
 
-            float value = maxScroll == 0 ? 0f : (float)scroll / (float)maxScroll;
+            float value = maxScroll == 0 ? 0f : (float)scroll / maxScroll;
 
             scrollbarV.value = value;
         }
