@@ -145,7 +145,7 @@ namespace nModule.nAuth
         private void InitTutorial()
         {
             // Tutorial progress is an int step, 0 when never stored.
-            STATE.storage.tutorial.val = PlayerPrefs.HasKey(prefix + "TUTORIAL") ? PlayerPrefs.GetInt(prefix + "TUTORIAL") : 0;
+            STATE.storage.tutorial.val = PlayerPrefs.HasKey(prefix + "TUTORIAL") ? PlayerPrefs.GetInt(prefix + "TUTORIAL") : (int)Game.TutorialState.NotStarted;
             STATE.storage.tutorial.Watch((t) =>
             {
                 PlayerPrefs.SetInt(prefix + "TUTORIAL", t);
