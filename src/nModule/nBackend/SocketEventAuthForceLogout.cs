@@ -1,4 +1,5 @@
 using nModule.nBackend;
+using Server.Generated.Commands.Auth;
 
 namespace nModule.nBackend
 {
@@ -30,10 +31,9 @@ namespace nModule.nBackend
 
             // Reason 1 gets a localized message; any other reason shows the raw code and server
             // text.
-            if (ResponseData.reason == 1)
+            if (ResponseData.reason == (int)LogoutReasonEnum.OtherSessionCreated)
             {
-                var ErrorString = Game.STATE.localization.actionGetText("TxtAnotherSession");
-                Game.STATE.VIEW.WINDOW.block.showInfo.val = ErrorString;
+                Game.STATE.VIEW.WINDOW.block.showInfo.val = Game.STATE.localization.actionGetText("TxtAnotherSession");
             }
             else
             {

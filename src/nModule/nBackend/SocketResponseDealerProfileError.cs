@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using nModule.nView.nPopups;
+using Server.Generated.Commands.System;
 
 namespace nModule.nBackend {
 	public class JsonResponseDealerProfileError : JsonResponse {
@@ -33,10 +34,10 @@ namespace nModule.nBackend {
 			// Only codes 1 and 9999 have localized text; any other code shows the popup with an
 			// empty message.
 			switch( ResponseData.code ) {
-			case 1:
+			case (int)DealerProfileErrorType.DealerNotFound:
 				error = getText( "TxtDealerNotFound" );
 				break;
-			case 9999:
+			case (int)DealerProfileErrorType.UnknownError:
 				error = getText( "TxtUnknownError" );
 				break;
 			default:

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using UnityEngine;
+using Server.Generated.Commands.Tutorial;
 
 namespace nModule.nBackend {
 	public class SocketResponseFinishTutorialError : SocketResponse<JsonResponseFinishTutorialError> {
@@ -20,9 +21,9 @@ namespace nModule.nBackend {
 		public override void Process(string json) {
 			base.Process(json);
 
-			if (ResponseData.code == 1) {
+			if (ResponseData.code == (int)FinishTutorialErrorType.AlreadyFinished) {
 				Game.STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val = false;
-				Game.STATE.storage.tutorial.val = 2;
+				Game.STATE.storage.tutorial.val = (int)Game.TutorialState.Finished;
 			}
 		}
 	}

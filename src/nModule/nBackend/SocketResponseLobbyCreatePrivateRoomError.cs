@@ -1,6 +1,7 @@
 using UnityEngine;
 using Newtonsoft.Json;
 using nModule.nView.nPopups;
+using Server.Generated.Commands.Lobby;
 
 namespace nModule.nBackend {
 	public class JsonResponseLobbyCreatePrivateRoomError : JsonResponse {
@@ -32,10 +33,10 @@ namespace nModule.nBackend {
 
 			string error = string.Empty;
 			switch( ResponseData.code ) {
-			case 1:
+			case (int)CreatePrivateRoomErrorType.NoPrivateKeyOrPrivateKeyExpired:
 				error = "TxtNoPKeyOrExp";
 				break;
-			case 2:
+			case (int)CreatePrivateRoomErrorType.PlayerAlreadyHasActivePrivateRoom:
 				error = "TxtPlayerAlreadyHasRoom";
 				break;
 			}

@@ -2,6 +2,7 @@ using UnityEngine;
 using static nModule.nBackend.Payload;
 using Newtonsoft.Json;
 using nModule.nView.nPopups;
+using Server.Generated.Commands.Lobby;
 
 namespace nModule.nBackend {
 	public class JsonResponseLobbyRoomEnterError : JsonResponse {
@@ -37,19 +38,19 @@ namespace nModule.nBackend {
 			string error = string.Empty;
 			// Codes not listed leave an empty key.
 			switch( ResponseData.code ) {
-			case 1:
+			case (int)RoomEnterErrorType.RoomNotExists:
 				error = "TxtRoomNotExists";
 				break;
-			case 2:
+			case (int)RoomEnterErrorType.RoomIsFull:
 				error = "TxtRoomFull";
 				break;
-			case 3:
+			case (int)RoomEnterErrorType.NeedPassword:
 				error = "TxtNeedPass";
 				break;
-			case 4:
+			case (int)RoomEnterErrorType.PasswordIncorrect:
 				error = "TxtPassWrong";
 				break;
-			case 9999:
+			case (int)RoomEnterErrorType.UnknownError:
 				error = "TxtUnknownError";
 				break;
 			}
