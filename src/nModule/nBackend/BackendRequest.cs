@@ -5,22 +5,22 @@ namespace nModule.nBackend
     /// </summary>
     public abstract class BackendRequest
     {
-        protected JsonRequest mr;
+        protected JsonRequest request;
 
         protected BackendRequest(string cmd)
         {
-            mr = new JsonRequest { cmd = cmd };
+            request = new JsonRequest { cmd = cmd };
         }
 
         protected BackendRequest(JsonRequest requestData)
         {
-            mr = requestData;
+            request = requestData;
         }
 
         /// <summary>
         /// Send goes through the shared backend action, so it fails if that action has not been set
         /// up.
         /// </summary>
-        public void Send() => Game.STATE.backend.actionSend.Invoke(mr);
+        public void Send() => Game.STATE.backend.actionSend.Invoke(request);
     }
 }

@@ -53,10 +53,10 @@ namespace nModule.nBackend
 				module.setData.Trigger();
 				
 				// The dialog keeps its own copy of the dealer name and social links.
-				State.View.Dialog.Broadcaster r_dialogBroadcaster = Game.STATE.VIEW.DIALOG.broadcaster;
-				r_dialogBroadcaster.dealerName = ResponseData.dealer.name;
-				r_dialogBroadcaster.facebookUrl = ResponseData.dealer.facebookUrl;
-				r_dialogBroadcaster.instagramUrl = ResponseData.dealer.instagramUrl;
+				State.View.Dialog.Broadcaster dialog = Game.STATE.VIEW.DIALOG.broadcaster;
+				dialog.dealerName = ResponseData.dealer.name;
+				dialog.facebookUrl = ResponseData.dealer.facebookUrl;
+				dialog.instagramUrl = ResponseData.dealer.instagramUrl;
 			}
 		}
 	}
