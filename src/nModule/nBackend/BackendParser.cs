@@ -62,17 +62,15 @@ namespace nModule.nBackend
             {
                 // JsonUtility cannot read a top-level array, so the batch is wrapped as the data
                 // field of Cmds. Each element must be a string holding one message.
-                string[] _cmds = JsonUtility.FromJson<Cmds>("{\"data\": " + data + "}").data;
-                List<string> cmds = new List<string>();
-                foreach (string __ in _cmds)
+                string[] messages = JsonUtility.FromJson<Cmds>("{\"data\": " + data + "}").data;
+                foreach (string message in messages)
                 {
-                    string cmd = GetCmd(__);
-                    cmds.Add(cmd);
+                    string cmd = GetCmd(message);
 
                     // Messages without a readable cmd are skipped; GetCmd has already logged them.
                     if (cmd != null)
                     {
-                        AddCmd(GetRequestId(__), cmd, __);
+                        AddCmd(GetRequestId(message), cmd, message);
                     }
                 }
             }
@@ -104,8 +102,7 @@ namespace nModule.nBackend
                 int id_end = json.IndexOf('"', id_beg);
                 if (id_end != -1)
                 {
-                    string requestId = json.Substring(id_beg, id_end - id_beg);
-                    return requestId;
+                    return json.Substring(id_beg, id_end - id_beg);
                 }
                 else
                     Debug.LogWarning("Can't parse requestID in response: " + json);
@@ -125,8 +122,7 @@ namespace nModule.nBackend
                 int cmd_end = json.IndexOf('"', cmd_beg);
                 if (cmd_end != -1)
                 {
-                    string cmd = json.Substring(cmd_beg, cmd_end - cmd_beg);
-                    return cmd;
+                    return json.Substring(cmd_beg, cmd_end - cmd_beg);
                 }
                 else
                     Debug.LogWarning("Can't parse cmd in response: " + json);
@@ -224,9 +220,7 @@ namespace nModule.nBackend
         /// <returns>A List of Types.</returns>
         public List<Type> GetSubclassListThroughHierarchy<T>(bool inclusiveAbstract = true)
         {
-            Type t = typeof(T);
-
-            return GetSubclassListThroughHierarchy(t, inclusiveAbstract);
+            return GetSubclassListThroughHierarchy(typeof(T), inclusiveAbstract);
         }
 
         /// <summary>Gets subclasses of type type.</summary>
