@@ -17,8 +17,7 @@ namespace nModule.nBackend {
             RequestData.topCount = 50;
             RequestData.leagueId = leagueID;
 
-            var league = STATE.backend.api.leaderboard.GetLeague(leagueID);
-            league.pending = true;
+            STATE.backend.api.leaderboard.GetLeague(leagueID).pending = true;
         }
     }
 

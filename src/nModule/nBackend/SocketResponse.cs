@@ -28,7 +28,7 @@ namespace nModule.nBackend
             // The base call fills the untyped ResponseData first; this class's ResponseData hides
             // it, so code through a BackendResponse reference sees only cmd.
             base.Process(json);
-            ResponseData = (TData)JsonConvert.DeserializeObject(json, typeof(TData));
+            ResponseData = JsonConvert.DeserializeObject<TData>(json);
         }
     }
 

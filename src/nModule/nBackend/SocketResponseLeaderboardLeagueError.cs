@@ -22,8 +22,7 @@ namespace nModule.nBackend {
 
 			base.Process(json);
 
-			var league = STATE.backend.api.leaderboard.GetLeague(ResponseData.leagueId);
-			league.pending = false;
+			STATE.backend.api.leaderboard.GetLeague(ResponseData.leagueId).pending = false;
 
 			UnityEngine.Debug.LogWarning("ERROR: " + ResponseData.code + " - " + ResponseData.text);
 		}

@@ -22,8 +22,7 @@ namespace nModule.nBackend {
 
 			base.Process(json);
 
-			var you = STATE.backend.leaderboard.you;
-			you.pending = false;
+			STATE.backend.leaderboard.you.pending = false;
 
 			UnityEngine.Debug.LogWarning("ERROR: " + ResponseData.code + " - " + ResponseData.text);
 		}
