@@ -63,7 +63,7 @@ namespace nModule.nBackend {
 
             state.actionSend = Send;
 
-            state.endpoint = (nState.Prop<nState.State.Endpoint>)endpoint;
+            state.endpoint = endpoint;
 
             state.endpoint.Watch((nState.State.Endpoint ep) => ChangeEndpoint());
 
