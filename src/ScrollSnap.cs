@@ -42,13 +42,12 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
     {
         get
         {
-            // The enum is compared as an integer: value 0 means horizontal, anything else uses the
-            // vertical axis.
-            return (int)direction == 0 ? scroll.horizontalNormalizedPosition : scroll.verticalNormalizedPosition;
+            // Horizontal reads the horizontal position; anything else uses the vertical axis.
+            return direction == ScrollDirection.Horizontal ? scroll.horizontalNormalizedPosition : scroll.verticalNormalizedPosition;
         }
         set
         {
-            if ((int)direction == 0)
+            if (direction == ScrollDirection.Horizontal)
             {
                 scroll.horizontalNormalizedPosition = value;
             }
@@ -62,11 +61,11 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
     {
         get
         {
-            return (int)direction == 0 ? scroll.content.localPosition.x : scroll.content.localPosition.y;
+            return direction == ScrollDirection.Horizontal ? scroll.content.localPosition.x : scroll.content.localPosition.y;
         }
         set
         {
-            if ((int)direction == 0)
+            if (direction == ScrollDirection.Horizontal)
             {
                 scroll.content.localPosition = new Vector3(value, scroll.content.localPosition.y, scroll.content.localPosition.z);
             }
@@ -194,12 +193,12 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
         // index.
         PageIndex = GetPageIndexAtPos(closestPos, positions);
 
-        if ((int)direction == 0 && normalizedPosition <= 0 && isNegative)
+        if (direction == ScrollDirection.Horizontal && normalizedPosition <= 0 && isNegative)
         {
             yield break;
         }
 
-        if ((int)direction == 0)
+        if (direction == ScrollDirection.Horizontal)
         {
             float dist = isNegative ? posA - posB : posB - posA;
 
@@ -252,7 +251,7 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
 
         PageIndex = newPageIndex;
 
-        if ((int)direction == 0 && normalizedPosition <= 0 && isNegative)
+        if (direction == ScrollDirection.Horizontal && normalizedPosition <= 0 && isNegative)
         {
             yield break;
         }
@@ -314,7 +313,7 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
 
         // Here the first page lies past the content end, so the animation stops and the position
         // is left as it is.
-        if ((int)direction == 0 && posB < -GetAxis(scroll.content.sizeDelta) && PageIndex == 0)
+        if (direction == ScrollDirection.Horizontal && posB < -GetAxis(scroll.content.sizeDelta) && PageIndex == 0)
         {
             posB = -GetAxis(scroll.content.sizeDelta);
             yield break;
@@ -386,7 +385,7 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
 
     float GetAxis(Vector2 vectorValue)
     {
-        return ((int)direction == 0) ? vectorValue.x : vectorValue.y;
+        return (direction == ScrollDirection.Horizontal) ? vectorValue.x : vectorValue.y;
     }
 
     private float[] GetChildrenPositions(Vector2[] childrenSizes, ScrollDirection direction)
@@ -398,7 +397,7 @@ public class ScrollSnap : MonoBehaviour, IEndDragHandler, IBeginDragHandler
             output[i] = offset;
             // Horizontal pages go to negative x as content slides left; vertical pages go to
             // positive y as content slides up.
-            offset += ((int)direction == 0) ? -childrenSizes[i].x : childrenSizes[i].y;
+            offset += (direction == ScrollDirection.Horizontal) ? -childrenSizes[i].x : childrenSizes[i].y;
         }
         return output;
     }
