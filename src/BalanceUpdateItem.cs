@@ -111,8 +111,7 @@ public class BalanceUpdateItem : MonoBehaviour {
     // confirmation.
     if (!string.IsNullOrEmpty (id)) {
       // Send feedback command
-      nModule.nBackend.SocketRequestBalanceUpdateViewed socketRequestBalanceUpdateViewed = new nModule.nBackend.SocketRequestBalanceUpdateViewed (id);
-      socketRequestBalanceUpdateViewed.Send ();
+      new nModule.nBackend.SocketRequestBalanceUpdateViewed (id).Send ();
     }
   }
 }

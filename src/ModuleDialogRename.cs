@@ -183,8 +183,7 @@ public class ModuleDialogRename : nModule.nView.ModuleDialog<nState.State.View.D
 
   private void SaveName (string name) {
     // Sends the nameNew field, not the name parameter.
-    nModule.nBackend.SocketRequestPlayerUpdateProfileAsk socketRequestPlayerEditProfile = new nModule.nBackend.SocketRequestPlayerUpdateProfileAsk (nameNew);
-    socketRequestPlayerEditProfile.Send ();
+    new nModule.nBackend.SocketRequestPlayerUpdateProfileAsk (nameNew).Send ();
     HideView ();
   }
 
