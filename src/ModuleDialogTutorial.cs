@@ -104,7 +104,7 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 
 		STATE.connection.authOk.Watch(() =>
 		{
-			if (STATE.storage.tutorial.val != 2)
+			if (STATE.storage.tutorial.val != (int)nModule.Game.TutorialState.Finished)
 			{
 				new SocketRequestTutorialGetPrize().Send();
 			}
@@ -676,9 +676,9 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 							txtTapContinue.DOColor(new Color(1, 1, 1, 0), durationText / 2f);
 							// Players who already finished once skip the diamond reward and go
 							// straight to the final popup.
-							if (state.isTutorialFinished.val || nModule.Game.STATE.storage.tutorial.val == 2)
+							if (state.isTutorialFinished.val || nModule.Game.STATE.storage.tutorial.val == (int)nModule.Game.TutorialState.Finished)
 							{
-								STATE.storage.tutorial.val = 2;
+								STATE.storage.tutorial.val = (int)nModule.Game.TutorialState.Finished;
 								ToggleRibbon(true, durationRibbon).OnComplete(ShowPopupFinal);
 							}
 							else
@@ -736,7 +736,7 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 			STATE.deltaDna.tutorial.DiamondsReceived();
 			STATE.deltaDna.tutorial.RewardReceived(state.diamonds.val);
 			new SocketRequestTutorialFinishTutorialAsk().Send();
-			STATE.storage.tutorial.val = 2;
+			STATE.storage.tutorial.val = (int)nModule.Game.TutorialState.Finished;
 
 			popupReward.SetActive(false);
 			ShowPopupRename();
@@ -788,9 +788,9 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 
 		// Storage value 2 means finished; 1 means left before finishing. Login only asks for the
 		// prize while the value is not 2.
-		STATE.storage.tutorial.val = state.isTutorialFinished.val ? 2 : 1;
+		STATE.storage.tutorial.val = state.isTutorialFinished.val ? (int)nModule.Game.TutorialState.Finished : (int)nModule.Game.TutorialState.InProgress;
 
-		if (STATE.storage.tutorial.val == 2)
+		if (STATE.storage.tutorial.val == (int)nModule.Game.TutorialState.Finished)
 		{
 			STATE.VIEW.DIALOG.tutorial.isTutorialFinished.val = true;
 		}
@@ -805,7 +805,7 @@ public class ModuleDialogTutorial : ModuleVisible<State.View.Dialog.Tutorial>
 
 		// The welcome offer is triggered now if already in the lobby, otherwise by the one-time
 		// watchers once the lobby shows.
-		if(nModule.Game.STATE.VIEW.scene.val == State.Scene.lobby && STATE.storage.tutorial.val > 0)
+		if(nModule.Game.STATE.VIEW.scene.val == State.Scene.lobby && STATE.storage.tutorial.val > (int)nModule.Game.TutorialState.NotStarted)
 		{
 			STATE.VIEW.DIALOG.welcomeOffer.tryShow.Trigger();
 		}

@@ -117,7 +117,7 @@ public class ModuleDialogWelcomeOffer : ModuleDialog<State.View.Dialog.WelcomeOf
     {
         if (state.didShowAtStart
             || STATE.storage.welcomeOfferDone.val
-            || STATE.storage.tutorial.val == 0
+            || STATE.storage.tutorial.val == (int)nModule.Game.TutorialState.NotStarted
             || !state.readyToShow.val)
         {
             return;
