@@ -185,7 +185,13 @@ namespace Example
 			Proxy<ModuleDialogProfile>(ui, 3, ProfileDialog);
 			Proxy<ModuleDialogReport>(ui, 3);
 			Proxy<ModuleDialogRules>(ui, 3);
-			Proxy<ModuleDialogSettings>(ui, 3, m => m.flags = Enum.GetNames(typeof(Server.Generated.Payload.LangCode)).Select(Flag).ToArray());
+			Proxy<ModuleDialogSettings>(ui, 3, m =>
+			{
+				m.flags = Enum.GetNames(typeof(Server.Generated.Payload.LangCode)).Select(Flag).ToArray();
+				// The close button and the background hide the popup (inspector-wired clicks).
+				m.btnClose.onClick.AddPersistentListener(m.tweenPopup, "Hide");
+				m.btnBgClose.onClick.AddPersistentListener(m.tweenPopup, "Hide");
+			});
 			Proxy<ModuleDialogStore>(ui, 3, m =>
 			{
 				m.itemPrefab = StoreRow();

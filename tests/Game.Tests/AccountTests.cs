@@ -734,6 +734,7 @@ namespace Game.Tests
 				play.Frames(0.1);
 				Assert.Equal(0f, music.volume);
 				play.Click("ModuleDialogSettings/btnClose");
+				play.Until(() => play.scene.Find("ModuleDialogSettings") == null, "the settings to close");
 				play.Click("ModuleWindowLobby/togCn");
 				Assert.False(Clip("btn").isPlaying);
 			}
